@@ -1,0 +1,8 @@
+/// <summary>
+/// Combines multiple check results.
+/// </summary>
+public enum CheckOperator
+{
+	@and,
+	@or
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Source a game load comes from.
+/// </summary>
+public enum ElkLoadType
+{
+	saveFile,
+	debug,
+	freeroam,
+	none,
+	menu
+}

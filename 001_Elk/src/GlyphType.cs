@@ -1,0 +1,10 @@
+/// <summary>
+/// Visual variants for input glyphs.
+/// </summary>
+public enum GlyphType
+{
+	normal,
+	small,
+	disabled,
+	highlight
+}

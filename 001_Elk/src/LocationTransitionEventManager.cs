@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class LocationTransitionEventManager : MonoBehaviour
+{
+    string _lastLocation;
+
+    void OnEnable()
+    {
+        LocationManager.OnLocationChange += NewHandleNewLocation;
+    }
+
+    void OnDisable()
+    {
+        LocationManager.OnLocationChange -= NewHandleNewLocation;
+    }
+
+    void NewHandleNewLocation(string locationName)
+    {
+        // On the first change _lastLocation is still null, so no row with a non-null from can
+        // match.
+        foreach (LocationTransitionEvent locationTransitionEvent in SnapshotManager.instance.currentSnapshot.transitionAudioEvents.GetTransitions(_lastLocation, locationName))
+        {
+            Audio.Event(locationTransitionEvent.eventName);
+        }
+        
+        _lastLocation = locationName;
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Speech bubble styles; names are kept as spelled.
+/// </summary>
+public enum SpeechBubbleType
+{
+	normal,
+	thougt,
+	offScreen
+}

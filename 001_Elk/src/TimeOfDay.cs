@@ -1,0 +1,8 @@
+/// <summary>
+/// Day or night state.
+/// </summary>
+public enum TimeOfDay
+{
+	day,
+	night
+}

@@ -1,0 +1,25 @@
+using EasyBuild;
+using TMPro;
+using UnityEngine;
+
+public class VersionNumberText : MonoBehaviour
+{
+    void Start()
+    {
+        RuntimeBuildConfig buildConfig = RuntimeBuildConfig.GetInstance();
+        if (!buildConfig.ShowWatermark)
+        {
+            // Destroy is deferred until the end of the frame, so the text below is still written
+            // this frame.
+            Destroy(this);
+        }
+
+        TextMeshProUGUI text = GetComponent<TextMeshProUGUI>();
+        text.text = "V" + Application.version;
+
+        if (!string.IsNullOrEmpty(buildConfig.BuildFor))
+        {
+            text.text += "\nBuild for: " + buildConfig.BuildFor;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// Members take implicit values from zero in order, so inserting or reordering renumbers them.
+/// </summary>
+public enum Language : System.Int32
+{
+    en,
+    da,
+    fr,
+    de,
+    es,
+    pt_BR,
+    ko
+}

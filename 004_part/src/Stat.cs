@@ -1,0 +1,8 @@
+public class Stat
+{
+    /// <summary>
+    /// Matched against StatSO.id by string equality; the first match wins.
+    /// </summary>
+    public string id;
+    public long value;
+}
