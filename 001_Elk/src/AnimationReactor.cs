@@ -1,4 +1,3 @@
-using ElkGeneral.Audio;
 using UnityEngine;
 using Yarn.Unity;
 

@@ -2,8 +2,6 @@ using System.Diagnostics;
 using Cinemachine;
 using DG.Tweening;
 using EasyBuild;
-using ElkGeneral;
-using Pixelplacement;
 using Rewired;
 using UnityEngine;
 

@@ -1,12 +1,8 @@
-using PixelCrushers;
 using System.Collections.Generic;
-using Tweens;
 using Yarn.Unity;
 using UnityEngine;
 using UnityEngine.U2D;
-using Pixelplacement;
 using Rewired;
-using ElkGeneral;
 
 /// <summary>
 /// Static lists track agents in the current conversation and the enabled agents by name.

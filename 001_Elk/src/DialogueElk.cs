@@ -1,7 +1,6 @@
 using Elk;
 using UnityEngine;
 using Yarn.Unity;
-using Literally;
 
 public class DialogueElk : MonoBehaviour
 {

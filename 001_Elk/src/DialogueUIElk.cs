@@ -8,11 +8,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Yarn.Unity;
 using Yarn;
-using Yarn.Markup;
 using Elk;
 using Rewired;
-using UnityEngine.SubsystemsImplementation;
-using Literally;
 
 public class DialogueUIElk : DialogueUIBehaviour
 {

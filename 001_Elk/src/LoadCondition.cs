@@ -8,5 +8,6 @@ public enum LoadCondition
 {
 	always,
 	onFreshLoad,
-	onContinue
+	onContinue,
+	InitialLoad = onContinue
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Stats;
 using UnityEngine;
 using Yarn.Unity;
 

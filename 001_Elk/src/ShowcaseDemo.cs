@@ -1,5 +1,4 @@
 using EasyBuild;
-using ElkGeneral;
 using Rewired;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,15 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 
-/// <summary>
-/// normal and thougt share one bubble and differ only by animator trigger.
-/// </summary>
-public enum SpeechBubbleType
-{
-    normal,
-    thougt,
-    offScreen
-}
 
 public class SpeechBubbleManager : MonoBehaviour
 {

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class StartManager : MonoBehaviour
 {
-    public enum ReloadInto { game, menu }
+    public enum ReloadInto { game, menu, previousScene = game }
     public enum ReloadMethod { normal, debug}
 
     public static StartManager instance;

@@ -8,11 +8,11 @@ public static class LockManager
     public enum LockType
     {
         /// <summary>
-        /// Bits 0 to 9 set, the ten flags below: ~0 &lt;&lt; 10 clears the low ten bits, and
-        /// inverting leaves only those. A new flag at bit 10 or above is left out of all unless
+        /// Bits 0 to 11 set, the twelve flags below: ~0 &lt;&lt; 12 clears the low twelve bits, and
+        /// inverting leaves only those. A new flag at bit 12 or above is left out of all unless
         /// this shift grows.
         /// </summary>
-        all = ~(~0 << 10),
+        all = ~(~0 << 12),
         none = 0,
         playerControl = 1 << 0,
         miniGamesControls = 1 << 1,
@@ -24,6 +24,45 @@ public static class LockManager
         overrideShowCursor = 1 << 7,
         menuControl = 1 << 8,
         forceEnableMenuControl = 1 << 9,
+        camera = 1 << 10,
+        esc = 1 << 11,
+
+        // The same locks under the names the other parts use.
+        player = playerControl,
+        Player = playerControl,
+        playerMovement = playerControl,
+        MovementAndInteraction = playerControl,
+        NoMove = playerControl,
+        DontRequestFPC = playerControl,
+        timedAction = playerControl,
+        /// <summary>
+        /// The lock held during dialogue: it stops the player and frees the cursor.
+        /// </summary>
+        dialogue = playerControl | showCursor,
+        Dialogue = dialogue,
+        WORLD_INPUT = dialogue,
+        DialogueOpen = showCursor,
+        cursor = showCursor,
+        MouseDisabled = overrideShowCursor,
+        DIALOGUE_INPUT_STOP = dialogueControl,
+        NoUI = comicControl,
+        minigame = miniGamesControls,
+        menu = menuControl,
+        InputModulOff = menuControl,
+        pause = forceEnableMenuControl,
+        InputModulOn = forceEnableMenuControl,
+        TRANSITION = transition,
+        /// <summary>
+        /// These setters wait for the screen to cover, so they hold the transition too.
+        /// </summary>
+        Cinematic = playerControl | transition,
+        PlayerMovement = playerControl | transition,
+        /// <summary>
+        /// Every control, but not the transition, which would cover the screen.
+        /// </summary>
+        fullLock = all & ~transition,
+        All = fullLock,
+        Everything = fullLock,
     }
 
     public class Lock

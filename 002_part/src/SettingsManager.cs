@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class SettingsManager : MonoBehaviour
 {
-    public enum Setting { sfx, music, uiScale }
+    public enum Setting { sfx, music, uiScale, masterVolume = music, sfxVolume = sfx }
 
     public UnityEngine.Audio.AudioMixer videoAudioMixerGroup;
 

@@ -4,7 +4,6 @@ using DG.Tweening;
 using UnityEngine;
 using TMPro;
 using Rewired;
-using ElkGeneral;
 using UnityEngine.UI;
 
 namespace MiniGames.BottleGame

@@ -1,5 +1,4 @@
 using Sirenix.OdinInspector;
-using Worldmap;
 using UnityEngine;
 
 namespace MiniGames.Comics

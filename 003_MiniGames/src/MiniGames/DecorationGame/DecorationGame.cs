@@ -1,8 +1,5 @@
 using System.Collections;
-using Cutscenes;
-using Elk.Variables;
 using UnityEngine;
-using Worldmap;
 
 namespace MiniGames.DecorationGame
 {

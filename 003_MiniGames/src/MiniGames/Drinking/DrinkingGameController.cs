@@ -1,4 +1,3 @@
-using MiniGames._Core;
 using System;
 using System.Collections;
 using UnityEngine;

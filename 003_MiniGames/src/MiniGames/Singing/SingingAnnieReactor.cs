@@ -1,6 +1,5 @@
 using UnityEngine;
 using Sirenix.OdinInspector;
-using Elk.Core;
 
 namespace MiniGames.Singing
 {

@@ -1,4 +1,3 @@
-using Elk.Core;
 using DG.Tweening;
 using UnityEngine;
 

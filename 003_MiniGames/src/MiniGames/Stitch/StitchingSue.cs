@@ -1,6 +1,4 @@
 using System.Collections;
-using DialogueSystem;
-using Events;
 using UnityEngine;
 
 namespace MiniGames.Stitch {

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using DG.Tweening;
-using Cutscenes;
 
 namespace MiniGames.Comics.MrBo
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Cutscenes;
 
 namespace MiniGames.Comics.MrBo
 {

@@ -1,0 +1,79 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Does the engine's part: registers the scene builders and assets, runs the frame loop and carries out the
+    /// typed commands (wait, key, look, quit). The tests drive the game through the same class.
+    /// </summary>
+    public class GameHost
+    {
+        readonly TextWriter _out;
+        public bool quit;
+
+        public GameHost(TextWriter output)
+        {
+            _out = output;
+        }
+
+        /// <summary>Resets the engine and registers what the scenes and assets need.</summary>
+        public bool Boot(string snapshotName)
+        {
+            Engine.Reset();
+            HostAssets.Register();
+            return true;
+        }
+
+        public void Execute(string line)
+        {
+            var parts = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || parts[0].StartsWith("#")) return;
+            switch (parts[0])
+            {
+                case "wait":
+                    Engine.RunSeconds(Number(parts, 1, 1f));
+                    break;
+                case "key":
+                    if (parts.Length > 1 && Enum.TryParse<KeyCode>(parts[1], true, out var key))
+                    {
+                        Input.HoldKey(key, 1);
+                        Engine.RunFrames(2);
+                    }
+                    else _out.WriteLine("unknown key: " + (parts.Length > 1 ? parts[1] : ""));
+                    break;
+                case "cue":
+                    if (parts.Length > 1) AkSoundEngine.TriggerCue(parts[1]);
+                    Engine.RunFrames(1);
+                    break;
+                case "look":
+                    Look();
+                    break;
+                case "quit":
+                    quit = true;
+                    break;
+                default:
+                    _out.WriteLine("unknown command: " + parts[0]);
+                    break;
+            }
+            if (Engine.quitRequested) quit = true;
+        }
+
+        static float Number(string[] parts, int index, float fallback)
+            => parts.Length > index && float.TryParse(parts[index], NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : fallback;
+
+        /// <summary>What is on screen: one line per active text and sprite or image, with the active camera.</summary>
+        public void Look()
+        {
+            _out.WriteLine("--- look (t=" + Time.time.ToString("F2", CultureInfo.InvariantCulture) + ")");
+            foreach (var line in Screen())
+                _out.WriteLine(line);
+            _out.WriteLine("---");
+        }
+
+        public static string[] Screen() => ScreenLines.Collect().ToArray();
+    }
+}

@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>The host's `look`: every active, visible text and sprite or image, and the active camera.</summary>
+    public static class ScreenLines
+    {
+        public static IEnumerable<string> Collect()
+        {
+            foreach (var t in Object.FindObjectsOfType<TMPro.TMP_Text>())
+                if (Visible(t, t.color.a) && !string.IsNullOrWhiteSpace(t.text))
+                    yield return "text  " + Path(t) + ": " + t.text.Replace("\n", " / ");
+            foreach (var t in Object.FindObjectsOfType<UnityEngine.UI.Text>())
+                if (Visible(t, t.color.a) && !string.IsNullOrWhiteSpace(t.text))
+                    yield return "text  " + Path(t) + ": " + t.text.Replace("\n", " / ");
+            foreach (var i in Object.FindObjectsOfType<UnityEngine.UI.Image>())
+                if (Visible(i, i.color.a) && i.sprite != null)
+                    yield return "image " + Path(i) + ": " + i.sprite.name;
+            foreach (var s in Object.FindObjectsOfType<SpriteRenderer>())
+                if (s.enabled && s.gameObject.activeInHierarchy && s.color.a > 0 && s.sprite != null)
+                    yield return "sprite " + Path(s) + ": " + s.sprite.name;
+            var cam = Camera.main;
+            if (cam != null)
+            {
+                var brain = cam.GetComponent<Cinemachine.CinemachineBrain>();
+                var live = brain != null ? brain.ActiveVirtualCamera : null;
+                yield return "camera " + cam.name + (live != null ? " live " + live.VirtualCameraGameObject.name : "")
+                    + " at " + cam.transform.position;
+            }
+        }
+
+        static bool Visible(Component c, float alpha)
+        {
+            if (alpha <= 0.001f) return false;
+            if (c is Behaviour b && !b.isActiveAndEnabled) return false;
+            for (var t = c.transform; t != null; t = t.parent)
+            {
+                var group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && group.alpha <= 0.001f) return false;
+                var canvas = t.GetComponent<Canvas>();
+                if (canvas != null && !canvas.enabled) return false;
+            }
+            return true;
+        }
+
+        static string Path(Component c)
+        {
+            var names = new List<string>();
+            for (var t = c.transform; t != null && names.Count < 3; t = t.parent) names.Insert(0, t.name);
+            return string.Join("/", names);
+        }
+    }
+}
