@@ -7,25 +7,6 @@ using Xunit;
 /// <summary>The rules of parts 002, 004 and 005 that the jobs rest on.</summary>
 public class PartsTests
 {
-    /// <summary>A PlayerPrefsManager with its file handler objects and the save icon, as the boot scene holds them.</summary>
-    static PlayerPrefsManager MakePrefsManager()
-    {
-        var icon = new GameObject("SaveIcon");
-        icon.AddComponent<RectTransform>();
-        icon.AddComponent<SaveIcon>();
-        var iconImage = new GameObject("Image");
-        iconImage.AddComponent<RectTransform>();
-        iconImage.AddComponent<Image>();
-        iconImage.transform.SetParent(icon.transform, false);
-
-        var go = new GameObject("PlayerPrefsManager");
-        var manager = go.AddComponent<PlayerPrefsManager>();
-        manager.fileIoFileHandlerObj = new GameObject("FileIoFileHandler", typeof(FileIoFileHandler));
-        manager.playerPrefsFileHandlerObj = new GameObject("PlayerPrefsFileHandler", typeof(PlayerPrefsFileHandler));
-        Engine.RunFrames(1);
-        return manager;
-    }
-
     static bool Load(PlayerPrefsManager manager)
     {
         bool loaded = false;
@@ -37,7 +18,7 @@ public class PartsTests
     public void SaveFileIsWrittenAndReadBack()
     {
         using var game = new TestGame();
-        var manager = MakePrefsManager();
+        var manager = TestGame.MakePrefsManager();
         string savePath = Path.Combine(game.dataPath, "Save.elk");
 
         Assert.True(Load(manager));
@@ -91,7 +72,7 @@ public class PartsTests
     public void SettingIsStoredAndSurvivesAReload()
     {
         using var game = new TestGame();
-        var manager = MakePrefsManager();
+        var manager = TestGame.MakePrefsManager();
         Load(manager);
         var settings = new GameObject("SettingsManager").AddComponent<SettingsManager>();
         settings.videoAudioMixerGroup = new UnityEngine.Audio.AudioMixer();

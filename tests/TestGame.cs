@@ -24,6 +24,36 @@ public sealed class TestGame : IDisposable
         LockManager.Clear();
     }
 
+    /// <summary>A PlayerPrefsManager with its file handler objects and the save icon, as the boot scene holds them.</summary>
+    public static PlayerPrefsManager MakePrefsManager()
+    {
+        var icon = new GameObject("SaveIcon");
+        icon.AddComponent<RectTransform>();
+        icon.AddComponent<SaveIcon>();
+        var iconImage = new GameObject("Image");
+        iconImage.AddComponent<RectTransform>();
+        iconImage.AddComponent<UnityEngine.UI.Image>();
+        iconImage.transform.SetParent(icon.transform, false);
+
+        var go = new GameObject("PlayerPrefsManager");
+        var manager = go.AddComponent<PlayerPrefsManager>();
+        manager.fileIoFileHandlerObj = new GameObject("FileIoFileHandler", typeof(FileIoFileHandler));
+        manager.playerPrefsFileHandlerObj = new GameObject("PlayerPrefsFileHandler", typeof(PlayerPrefsFileHandler));
+        Engine.RunFrames(1);
+        return manager;
+    }
+
+    /// <summary>Adds a component to an inactive object, lets the caller set its fields, then wakes it.</summary>
+    public static T Make<T>(string name, Action<T> setup = null) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        var component = go.AddComponent<T>();
+        setup?.Invoke(component);
+        go.SetActive(true);
+        return component;
+    }
+
     public void Dispose()
     {
         Engine.Reset();

@@ -316,3 +316,16 @@ namespace UnityEngine.Audio
         public AudioMixer audioMixer { get; set; }
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>A text file asset: the host makes it from the file's text.</summary>
+    public class TextAsset : Object
+    {
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
+        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
+        public override string ToString() => text;
+    }
+}
