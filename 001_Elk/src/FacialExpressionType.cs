@@ -20,5 +20,12 @@ public enum FacialExpressionType
 	notImpressed,
 	veryHappy,
 	sleeping,
-	drunkUneasy
+	drunkUneasy,
+	Happy,
+	HappyHands,
+	Ecstatic,
+	FriggSing1,
+	FriggSing2,
+	FriggSing3,
+	FriggSing4
 }

@@ -122,12 +122,3 @@ namespace Yarn
     /// <summary>A function that scripts can call in expressions (e.g. visited("Node")).</summary>
     public delegate object ReturningFunction(Value[] parameters);
 }
-
-namespace Yarn.Markup
-{
-    /// <summary>Text with its markup removed. Declared so that the game's `using Yarn.Markup;` compiles; nothing calls it.</summary>
-    public struct MarkupParseResult
-    {
-        public string Text;
-    }
-}

@@ -63,7 +63,7 @@ namespace MiniGames.Singing
             switch (note)
             {
                 case 0:
-                    if (doExpression) _character.SetExpression(FacialExpressionType.Angry.ToString());
+                    if (doExpression) _character.SetExpression(FacialExpressionType.angry.ToString());
                     if (justPlayThisAnimation != "" && justPlayThisAnimation != null)
                     {
                         _character.SetAnimation(justPlayThisAnimation);
