@@ -25,6 +25,22 @@ namespace Host
         {
             Engine.Reset();
             HostAssets.Register();
+            Scenes.Register();
+            Rewired.ReInput.RegisterActionsFrom(typeof(RewiredConsts.Action));
+            if (snapshotName != null)
+            {
+                var snapshot = HostAssets.FindSnapshot(snapshotName);
+                if (snapshot == null)
+                {
+                    _out.WriteLine("Unknown snapshot '" + snapshotName + "'. Known snapshots:");
+                    foreach (var s in HostAssets.AllSnapshots) _out.WriteLine("  " + s.name);
+                    return false;
+                }
+                HostAssets.PersonalSettings.loadType = ElkLoadType.debug;
+                HostAssets.PersonalSettings.debugSnapshot = snapshot;
+            }
+            UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("PreScene");
+            Engine.RunFrames(1);
             return true;
         }
 
@@ -37,6 +53,18 @@ namespace Host
                 case "wait":
                     Engine.RunSeconds(Number(parts, 1, 1f));
                     break;
+                case "press":
+                    if (parts.Length > 1 && Rewired.ReInput.Simulate.Press(parts[1], 1)) Engine.RunFrames(2);
+                    else _out.WriteLine("unknown action: " + (parts.Length > 1 ? parts[1] : ""));
+                    break;
+                case "hold":
+                    {
+                        float seconds = Number(parts, 2, 1f);
+                        int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameTime));
+                        if (parts.Length > 1 && Rewired.ReInput.Simulate.Hold(parts[1], Number(parts, 3, 1f), frames)) Engine.RunFrames(frames + 1);
+                        else _out.WriteLine("unknown action: " + (parts.Length > 1 ? parts[1] : ""));
+                        break;
+                    }
                 case "key":
                     if (parts.Length > 1 && Enum.TryParse<KeyCode>(parts[1], true, out var key))
                     {

@@ -39,10 +39,16 @@ namespace UnityEngine
 
         internal Transform ReplaceTransformWithRect()
         {
+            var old = _transform;
             var rt = new RectTransform();
             components[0] = rt;
             rt.AttachTo(this);
-            _transform.DestroyNowSilently();
+            rt.CopyLocal(old);
+            rt._parent = old._parent;
+            if (old._parent != null) old._parent.children[old._parent.children.IndexOf(old)] = rt;
+            rt.children.AddRange(old.children);
+            foreach (var child in old.children) child._parent = rt;
+            old.DestroyNowSilently();
             _transform = rt;
             return rt;
         }

@@ -255,7 +255,15 @@ namespace UnityEngine
                 case null: return null;
                 case Object o: return map.TryGetValue(o, out var m) ? m : o;
                 case string _: return value;
-                case Delegate _: return value;
+                case Delegate d:
+                    {
+                        // A listener on an object of the copied hierarchy calls the copy, as Unity's persistent listeners do.
+                        Delegate result = null;
+                        foreach (var one in d.GetInvocationList())
+                            result = Delegate.Combine(result, one.Target is Object target && map.TryGetValue(target, out var mt)
+                                ? Delegate.CreateDelegate(one.GetType(), mt, one.Method) : one);
+                        return result;
+                    }
                 case Array arr:
                     {
                         var et = arr.GetType().GetElementType();
