@@ -24,6 +24,17 @@ public sealed class TestGame : IDisposable
         LockManager.Clear();
     }
 
+    /// <summary>Boots the game through the host straight into the named snapshot (or to the menu) and waits until it has loaded.</summary>
+    public Host.GameHost Boot(string snapshot = null, float seconds = 15f)
+    {
+        var host = new Host.GameHost(TextWriter.Null);
+        Assert.True(host.Boot(snapshot));
+        if (snapshot == null) Engine.RunSeconds(seconds);
+        else Assert.True(Engine.RunUntil(() => MySceneManager.instance && MySceneManager.instance.isInitialized && !SnapshotManager.isWorking
+            && SnapshotManager.instance.currentSnapshot.name == snapshot, seconds));
+        return host;
+    }
+
     /// <summary>A PlayerPrefsManager with its file handler objects and the save icon, as the boot scene holds them.</summary>
     public static PlayerPrefsManager MakePrefsManager()
     {

@@ -1,12 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using static Host.SceneKit;
 
 namespace Host
 {
+    /// <summary>Marks a static method that gives snapshots of a chapter; parts are ordered by their order number.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class StoryPartAttribute : Attribute
+    {
+        public readonly string chapter;
+        public readonly int order;
+        public StoryPartAttribute(string chapter, int order) { this.chapter = chapter; this.order = order; }
+    }
+
     /// <summary>The snapshot timeline: one snapshot per story moment a job starts from (its scenes, location, player character, start node).</summary>
     public static class Story
     {
-        static Snapshot Snap(string name, System.Action<Snapshot> setup = null)
+        public static Snapshot Snap(string name, Action<Snapshot> setup = null)
             => Asset<Snapshot>(name, s =>
             {
                 s.transitionAudioEvents = new TransitionAudioEvents
@@ -20,7 +33,7 @@ namespace Host
                 setup?.Invoke(s);
             });
 
-        static SnapshotChapter Chapter(string name, params Snapshot[] snapshots)
+        static SnapshotChapter Chapter(string name, Snapshot[] snapshots)
             => Asset<SnapshotChapter>(name, c =>
             {
                 c.snapshots = snapshots;
@@ -29,18 +42,28 @@ namespace Host
                 c.currentSnapshotIndex = 0;
             });
 
+        /// <summary>The chapters in the order of their first part, each with its parts' snapshots in order.</summary>
         public static SnapshotChapter[] Chapters()
         {
-            return new[]
-            {
-                Chapter("Chapter 1",
-                    Snap("Prologue", s => s.startDialogueNode = "")),
-            };
+            var parts = typeof(Story).Assembly.GetTypes()
+                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .Select(m => (method: m, part: m.GetCustomAttribute<StoryPartAttribute>()))
+                .Where(p => p.part != null)
+                .OrderBy(p => p.part.order)
+                .ToList();
+            var chapters = new List<SnapshotChapter>();
+            foreach (var name in parts.Select(p => p.part.chapter).Distinct())
+                chapters.Add(Chapter(name, parts.Where(p => p.part.chapter == name)
+                    .SelectMany(p => (Snapshot[])p.method.Invoke(null, null)).ToArray()));
+            return chapters.ToArray();
         }
+
+        [StoryPart("Chapter 1", 0)]
+        static Snapshot[] Prologue() => new[] { Snap("Prologue") };
 
         public static SnapshotChapter FreeroamChapter()
         {
-            return Chapter("Freeroam", Snap("Freeroam"));
+            return Chapter("Freeroam", new[] { Snap("Freeroam") });
         }
     }
 }

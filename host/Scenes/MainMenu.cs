@@ -10,6 +10,7 @@ namespace Host
     /// <summary>The title screen: the main menu and its sub-menus (save files, chapters, settings).</summary>
     public static class MainMenuScene
     {
+        [Scene("Main Menu")]
         public static void Build()
         {
             var root = Canvas("MainMenu", null, 40);

@@ -11,6 +11,7 @@ namespace Host
     /// <summary>The scene that stays loaded for the whole game: the managers, the dialogue system, transitions and pause.</summary>
     public static class Persistence
     {
+        [Scene("Persistence")]
         public static void Build()
         {
             Add<StartManager>("StartManager", null, s => s.loadingTransition = HostAssets.LoadingTransition);

@@ -7,6 +7,7 @@ namespace Host
     /// <summary>The scene that boots the game: save data, input data, stats, splash screens, then the rest.</summary>
     public static class PreScene
     {
+        [Scene("PreScene")]
         public static void Build()
         {
             Add<Audio>("Audio");

@@ -1,16 +1,28 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace Host
 {
+    /// <summary>Marks a static method that builds the named scene's objects.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class SceneAttribute : Attribute
+    {
+        public readonly string name;
+        public SceneAttribute(string name) { this.name = name; }
+    }
+
     /// <summary>Every scene the code loads or a snapshot names, by name, with its builder.</summary>
     public static class Scenes
     {
         public static void Register()
         {
-            SceneManager.RegisterBuilder("PreScene", PreScene.Build);
-            SceneManager.RegisterBuilder("Persistence", Persistence.Build);
-            SceneManager.RegisterBuilder("Main Menu", MainMenuScene.Build);
-            SceneManager.RegisterBuilder("ExplorationBase", ExplorationBase.Build);
+            foreach (var method in typeof(Scenes).Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
+            {
+                var scene = method.GetCustomAttribute<SceneAttribute>();
+                if (scene != null) SceneManager.RegisterBuilder(scene.name, () => method.Invoke(null, null));
+            }
         }
     }
 }
