@@ -74,7 +74,7 @@ namespace TMPro
 
         public bool havePropertiesChanged { get; set; } = true;
 
-        void Changed() { m_dirty = true; havePropertiesChanged = true; SetVerticesDirty(); }
+        void Changed() { m_dirty = true; havePropertiesChanged = true; SetVerticesDirty(); SetLayoutDirty(); }
 
         // A copy lays its own text out again (the text info names its component).
         internal override void OnCloned(Component source) { m_dirty = true; m_textInfo = null; }

@@ -243,7 +243,9 @@ namespace UnityEngine
                     if (f.IsInitOnly && f.FieldType.IsValueType) continue;
                     var value = f.GetValue(target);
                     var mapped = RemapValue(value, map, depth);
-                    if (!ReferenceEquals(mapped, value)) f.SetValue(target, mapped);
+                    // A struct comes back as the same box with its fields remapped, so it is written back too.
+                    if (!ReferenceEquals(mapped, value) || (value != null && value.GetType().IsValueType && !value.GetType().IsPrimitive && !value.GetType().IsEnum))
+                        f.SetValue(target, mapped);
                 }
             }
         }

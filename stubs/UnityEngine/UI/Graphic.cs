@@ -8,8 +8,8 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     /// <summary>
-    /// The UI's per-frame work: cross-fades step after Update (onUpdate); layouts are rebuilt and dirty meshes rebuilt
-    /// after LateUpdate (onLateUpdate), where Unity does it before drawing. Cleared on Engine.Reset.
+    /// The UI's per-frame work: cross-fades step after Update (onUpdate); dirty layouts and meshes are rebuilt after
+    /// LateUpdate (onLateUpdate), where Unity does it before drawing. Cleared on Engine.Reset.
     /// </summary>
     internal static class UIRuntime
     {
@@ -17,7 +17,6 @@ namespace UnityEngine.UI
 
         static readonly List<Fade> fades = new List<Fade>();
         static readonly List<Graphic> dirtyGraphics = new List<Graphic>();
-        internal static readonly List<Component> layoutControllers = new List<Component>();
 
         static UIRuntime()
         {
@@ -30,7 +29,8 @@ namespace UnityEngine.UI
 
         static void Clear()
         {
-            fades.Clear(); dirtyGraphics.Clear(); layoutControllers.Clear();
+            fades.Clear(); dirtyGraphics.Clear();
+            LayoutRebuilder.Clear();
             Selectable.ClearAll();
         }
 
@@ -61,7 +61,7 @@ namespace UnityEngine.UI
 
         static void LateStep()
         {
-            LayoutRebuilder.RebuildAllRoots();
+            LayoutRebuilder.RebuildDirty();
             var list = dirtyGraphics.ToArray();
             dirtyGraphics.Clear();
             foreach (var g in list)
@@ -136,9 +136,12 @@ namespace UnityEngine.UI
         protected override void OnDisable()
         {
             UIRuntime.StopFade(this);
+            LayoutRebuilder.MarkLayoutForRebuild(rectTransform);
         }
 
-        public virtual void SetAllDirty() { SetVerticesDirty(); SetMaterialDirty(); }
+        public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
+        /// <summary>Marks the layout this graphic is in (its size inputs changed).</summary>
+        public virtual void SetLayoutDirty() { if (IsActive()) LayoutRebuilder.MarkLayoutForRebuild(rectTransform); }
         public virtual void SetVerticesDirty() { m_VertsDirty = true; UIRuntime.MarkDirty(this); }
         public virtual void SetMaterialDirty() { m_MaterialDirty = true; UIRuntime.MarkDirty(this); }
 
@@ -266,7 +269,7 @@ namespace UnityEngine.UI
             if (rt == null) return;
             var r = rt.rect;
             var size = SpriteSize;
-            if (m_PreserveAspect && size.x > 0 && size.y > 0)
+            if (m_PreserveAspect && size.x > 0 && size.y > 0 && r.width > 0 && r.height > 0)
             {
                 float aspect = size.x / size.y;
                 if (r.width / r.height > aspect) { float w = r.height * aspect; r = new Rect(r.x + (r.width - w) * rt.pivot.x, r.y, w, r.height); }
@@ -304,11 +307,11 @@ namespace UnityEngine.UI
         [SerializeField] bool m_RichText = true;
         [SerializeField] float m_LineSpacing = 1f;
 
-        public virtual string text { get => m_Text; set { value ??= ""; if (m_Text == value) return; m_Text = value; SetVerticesDirty(); } }
-        public int fontSize { get => m_FontSize; set { m_FontSize = value; SetVerticesDirty(); } }
+        public virtual string text { get => m_Text; set { value ??= ""; if (m_Text == value) return; m_Text = value; SetVerticesDirty(); SetLayoutDirty(); } }
+        public int fontSize { get => m_FontSize; set { m_FontSize = value; SetVerticesDirty(); SetLayoutDirty(); } }
         public TextAnchor alignment { get => m_Alignment; set { m_Alignment = value; SetVerticesDirty(); } }
-        public bool supportRichText { get => m_RichText; set { m_RichText = value; SetVerticesDirty(); } }
-        public float lineSpacing { get => m_LineSpacing; set { m_LineSpacing = value; SetVerticesDirty(); } }
+        public bool supportRichText { get => m_RichText; set { m_RichText = value; SetVerticesDirty(); SetLayoutDirty(); } }
+        public float lineSpacing { get => m_LineSpacing; set { m_LineSpacing = value; SetVerticesDirty(); SetLayoutDirty(); } }
 
         static readonly Regex richTags = new Regex(@"</?(b|i|size|color|material|quad)(=[^>]*)?>", RegexOptions.IgnoreCase);
 

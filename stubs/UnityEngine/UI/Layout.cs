@@ -1,4 +1,4 @@
-// Stand-in for Unity UI (uGUI): layout (LayoutElement, horizontal/vertical LayoutGroups that size and place their children in a row or column, ContentSizeFitter), rebuilt each frame and on ForceRebuildLayoutImmediate.
+// Stand-in for Unity UI (uGUI): layout (LayoutElement, horizontal/vertical LayoutGroups that size and place their children in a row or column, ContentSizeFitter), rebuilt when marked or changed (end of frame) and on ForceRebuildLayoutImmediate.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.EventSystems;
@@ -68,14 +68,19 @@ namespace UnityEngine.UI
         [SerializeField] float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1, m_FlexibleWidth = -1, m_FlexibleHeight = -1;
         [SerializeField] int m_LayoutPriority = 1;
 
-        public virtual bool ignoreLayout { get => m_IgnoreLayout; set => m_IgnoreLayout = value; }
-        public virtual float minWidth { get => m_MinWidth; set => m_MinWidth = value; }
-        public virtual float minHeight { get => m_MinHeight; set => m_MinHeight = value; }
-        public virtual float preferredWidth { get => m_PreferredWidth; set => m_PreferredWidth = value; }
-        public virtual float preferredHeight { get => m_PreferredHeight; set => m_PreferredHeight = value; }
-        public virtual float flexibleWidth { get => m_FlexibleWidth; set => m_FlexibleWidth = value; }
-        public virtual float flexibleHeight { get => m_FlexibleHeight; set => m_FlexibleHeight = value; }
-        public virtual int layoutPriority { get => m_LayoutPriority; set => m_LayoutPriority = value; }
+        void Set<T>(ref T field, T value) { field = value; SetDirty(); }
+        public virtual bool ignoreLayout { get => m_IgnoreLayout; set => Set(ref m_IgnoreLayout, value); }
+        public virtual float minWidth { get => m_MinWidth; set => Set(ref m_MinWidth, value); }
+        public virtual float minHeight { get => m_MinHeight; set => Set(ref m_MinHeight, value); }
+        public virtual float preferredWidth { get => m_PreferredWidth; set => Set(ref m_PreferredWidth, value); }
+        public virtual float preferredHeight { get => m_PreferredHeight; set => Set(ref m_PreferredHeight, value); }
+        public virtual float flexibleWidth { get => m_FlexibleWidth; set => Set(ref m_FlexibleWidth, value); }
+        public virtual float flexibleHeight { get => m_FlexibleHeight; set => Set(ref m_FlexibleHeight, value); }
+        public virtual int layoutPriority { get => m_LayoutPriority; set => Set(ref m_LayoutPriority, value); }
+
+        protected override void OnEnable() => SetDirty();
+        protected override void OnDisable() => SetDirty();
+        protected void SetDirty() { if (gameObject != null) LayoutRebuilder.MarkLayoutForRebuild(transform as RectTransform); }
         public virtual void CalculateLayoutInputHorizontal() { }
         public virtual void CalculateLayoutInputVertical() { }
     }
@@ -88,8 +93,9 @@ namespace UnityEngine.UI
         readonly List<RectTransform> m_RectChildren = new List<RectTransform>();
         Vector2 m_TotalMin, m_TotalPreferred, m_TotalFlexible;
 
-        public RectOffset padding { get => m_Padding; set => m_Padding = value ?? new RectOffset(); }
-        public TextAnchor childAlignment { get => m_ChildAlignment; set => m_ChildAlignment = value; }
+        public RectOffset padding { get => m_Padding; set { m_Padding = value ?? new RectOffset(); SetDirty(); } }
+        public TextAnchor childAlignment { get => m_ChildAlignment; set { m_ChildAlignment = value; SetDirty(); } }
+        internal int layoutSignature;
 
         protected RectTransform rectTransform => transform as RectTransform;
         protected List<RectTransform> rectChildren => m_RectChildren;
@@ -109,8 +115,9 @@ namespace UnityEngine.UI
             m_Padding = new RectOffset(p.left, p.right, p.top, p.bottom);
         }
 
-        protected override void OnEnable() { UIRuntime.Ensure(); if (!UIRuntime.layoutControllers.Contains(this)) UIRuntime.layoutControllers.Add(this); }
-        protected override void OnDisable() => UIRuntime.layoutControllers.Remove(this);
+        protected override void OnEnable() { LayoutRebuilder.Register(this); SetDirty(); }
+        protected override void OnDisable() { LayoutRebuilder.Unregister(this); SetDirty(); }
+        protected void SetDirty() { if (gameObject != null) LayoutRebuilder.MarkLayoutForRebuild(rectTransform); }
 
         public virtual void CalculateLayoutInputHorizontal()
         {
@@ -170,11 +177,11 @@ namespace UnityEngine.UI
         [SerializeField] protected bool m_ChildForceExpandWidth = true, m_ChildForceExpandHeight = true;
         [SerializeField] protected bool m_ChildControlWidth = true, m_ChildControlHeight = true;
 
-        public float spacing { get => m_Spacing; set => m_Spacing = value; }
-        public bool childForceExpandWidth { get => m_ChildForceExpandWidth; set => m_ChildForceExpandWidth = value; }
-        public bool childForceExpandHeight { get => m_ChildForceExpandHeight; set => m_ChildForceExpandHeight = value; }
-        public bool childControlWidth { get => m_ChildControlWidth; set => m_ChildControlWidth = value; }
-        public bool childControlHeight { get => m_ChildControlHeight; set => m_ChildControlHeight = value; }
+        public float spacing { get => m_Spacing; set { m_Spacing = value; SetDirty(); } }
+        public bool childForceExpandWidth { get => m_ChildForceExpandWidth; set { m_ChildForceExpandWidth = value; SetDirty(); } }
+        public bool childForceExpandHeight { get => m_ChildForceExpandHeight; set { m_ChildForceExpandHeight = value; SetDirty(); } }
+        public bool childControlWidth { get => m_ChildControlWidth; set { m_ChildControlWidth = value; SetDirty(); } }
+        public bool childControlHeight { get => m_ChildControlHeight; set { m_ChildControlHeight = value; SetDirty(); } }
 
         bool Controls(int axis) => axis == 0 ? m_ChildControlWidth : m_ChildControlHeight;
         bool Expands(int axis) => axis == 0 ? m_ChildForceExpandWidth : m_ChildForceExpandHeight;
@@ -268,11 +275,13 @@ namespace UnityEngine.UI
         [SerializeField] protected FitMode m_HorizontalFit = FitMode.Unconstrained;
         [SerializeField] protected FitMode m_VerticalFit = FitMode.Unconstrained;
 
-        public FitMode horizontalFit { get => m_HorizontalFit; set => m_HorizontalFit = value; }
-        public FitMode verticalFit { get => m_VerticalFit; set => m_VerticalFit = value; }
+        public FitMode horizontalFit { get => m_HorizontalFit; set { m_HorizontalFit = value; SetDirty(); } }
+        public FitMode verticalFit { get => m_VerticalFit; set { m_VerticalFit = value; SetDirty(); } }
+        internal int layoutSignature;
 
-        protected override void OnEnable() { UIRuntime.Ensure(); if (!UIRuntime.layoutControllers.Contains(this)) UIRuntime.layoutControllers.Add(this); }
-        protected override void OnDisable() => UIRuntime.layoutControllers.Remove(this);
+        protected override void OnEnable() { LayoutRebuilder.Register(this); SetDirty(); }
+        protected override void OnDisable() { LayoutRebuilder.Unregister(this); SetDirty(); }
+        void SetDirty() { if (gameObject != null) LayoutRebuilder.MarkLayoutForRebuild(transform as RectTransform); }
 
         void Fit(int axis, FitMode mode)
         {
@@ -287,10 +296,19 @@ namespace UnityEngine.UI
 
     /// <summary>
     /// Rebuilds a layout: for width then height, the layout inputs are computed from the leaves up, then the controllers
-    /// (fitters before groups) set sizes and positions from the root down. Every active layout root is rebuilt at the end of each frame.
+    /// (fitters before groups) set sizes and positions from the root down. At the end of each frame the marked layouts are
+    /// rebuilt, and so is any layout whose own size or direct children (which are active, their sizes) changed since its last
+    /// rebuild; a child moved by code keeps its place until then, as in Unity.
     /// </summary>
     public class LayoutRebuilder
     {
+        static readonly List<Component> controllers = new List<Component>();
+        static readonly List<RectTransform> marked = new List<RectTransform>();
+
+        internal static void Register(Component c) { UIRuntime.Ensure(); if (!controllers.Contains(c)) controllers.Add(c); }
+        internal static void Unregister(Component c) => controllers.Remove(c);
+        internal static void Clear() { controllers.Clear(); marked.Clear(); }
+
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
             if (layoutRoot == null) return;
@@ -299,6 +317,21 @@ namespace UnityEngine.UI
                 CalculateInputs(layoutRoot, axis);
                 SetLayouts(layoutRoot, axis);
             }
+        }
+
+        static bool Enabled(object c) => !(c is Behaviour b) || b.isActiveAndEnabled;
+        static bool HasLayoutGroup(RectTransform rt) => rt != null && rt.GetComponents<LayoutGroup>().Any(Enabled);
+        static bool HasController(RectTransform rt) => rt != null && rt.GetComponents<ILayoutController>().Any(Enabled);
+
+        /// <summary>Marks the layout that rect belongs to (up through the parents that are layout groups) for the end of the frame.</summary>
+        public static void MarkLayoutForRebuild(RectTransform rect)
+        {
+            if (rect == null) return;
+            var root = rect;
+            for (var p = rect.parent as RectTransform; HasLayoutGroup(p); p = p.parent as RectTransform) root = p;
+            if (root == rect && !HasController(root)) return;
+            UIRuntime.Ensure();
+            if (!marked.Contains(root)) marked.Add(root);
         }
 
         static IEnumerable<RectTransform> ActiveRectChildren(RectTransform rt)
@@ -312,35 +345,49 @@ namespace UnityEngine.UI
             foreach (var child in ActiveRectChildren(rt)) CalculateInputs(child, axis);
             foreach (var e in rt.GetComponents<ILayoutElement>())
             {
-                if (e is Behaviour b && !b.isActiveAndEnabled) continue;
+                if (!Enabled(e)) continue;
                 if (axis == 0) e.CalculateLayoutInputHorizontal(); else e.CalculateLayoutInputVertical();
             }
         }
 
         static void SetLayouts(RectTransform rt, int axis)
         {
-            var controllers = rt.GetComponents<ILayoutController>().Where(c => !(c is Behaviour b) || b.isActiveAndEnabled)
-                .OrderBy(c => c is LayoutGroup ? 1 : 0).ToList();
-            foreach (var c in controllers)
+            var list = rt.GetComponents<ILayoutController>().Where(Enabled).OrderBy(c => c is LayoutGroup ? 1 : 0).ToList();
+            foreach (var c in list)
                 if (axis == 0) c.SetLayoutHorizontal(); else c.SetLayoutVertical();
             foreach (var child in ActiveRectChildren(rt)) SetLayouts(child, axis);
         }
 
-        static bool HasActiveController(Transform t)
-            => t.GetComponents<ILayoutController>().Any(c => !(c is Behaviour b) || b.isActiveAndEnabled);
-
-        internal static void RebuildAllRoots()
+        static int Signature(RectTransform rt)
         {
-            var roots = new List<RectTransform>();
-            foreach (var c in UIRuntime.layoutControllers.ToArray())
+            var h = new System.HashCode();
+            h.Add(rt.sizeDelta);
+            foreach (Transform child in rt)
             {
-                if (!c || !(c is Behaviour b) || !b.isActiveAndEnabled || !(c.transform is RectTransform rt)) continue;
-                var root = rt;
-                for (var t = rt.parent; t != null; t = t.parent)
-                    if (t is RectTransform prt && HasActiveController(t)) root = prt;
-                if (!roots.Contains(root)) roots.Add(root);
+                h.Add(child.GetInstanceID());
+                h.Add(child.gameObject.activeInHierarchy);
+                if (child is RectTransform c) h.Add(c.sizeDelta);
             }
-            foreach (var root in roots) ForceRebuildLayoutImmediate(root);
+            return h.ToHashCode();
+        }
+
+        static ref int StoredSignature(Component c)
+        {
+            if (c is LayoutGroup g) return ref g.layoutSignature;
+            return ref ((ContentSizeFitter)c).layoutSignature;
+        }
+
+        internal static void RebuildDirty()
+        {
+            var active = controllers.Where(c => c && Enabled(c) && c.transform is RectTransform).ToList();
+            foreach (var c in active)
+                if (Signature((RectTransform)c.transform) != StoredSignature(c)) MarkLayoutForRebuild((RectTransform)c.transform);
+            if (marked.Count == 0) return;
+            var roots = marked.ToArray();
+            marked.Clear();
+            foreach (var root in roots)
+                if (root && root.gameObject.activeInHierarchy) ForceRebuildLayoutImmediate(root);
+            foreach (var c in active) StoredSignature(c) = Signature((RectTransform)c.transform);
         }
     }
 }

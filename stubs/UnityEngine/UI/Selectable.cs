@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     [Serializable]
-    public struct Navigation : IEquatable<Navigation>
+    public struct Navigation
     {
         [Flags] public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
 
@@ -24,14 +24,10 @@ namespace UnityEngine.UI
         public Selectable selectOnRight { get => m_SelectOnRight; set => m_SelectOnRight = value; }
 
         public static Navigation defaultNavigation => new Navigation { m_Mode = Mode.Automatic };
-
-        public bool Equals(Navigation other) => m_Mode == other.m_Mode && m_WrapAround == other.m_WrapAround
-            && m_SelectOnUp == other.m_SelectOnUp && m_SelectOnDown == other.m_SelectOnDown
-            && m_SelectOnLeft == other.m_SelectOnLeft && m_SelectOnRight == other.m_SelectOnRight;
     }
 
     [Serializable]
-    public struct ColorBlock : IEquatable<ColorBlock>
+    public struct ColorBlock
     {
         public Color normalColor { get; set; }
         public Color highlightedColor { get; set; }
@@ -51,9 +47,6 @@ namespace UnityEngine.UI
             colorMultiplier = 1f,
             fadeDuration = 0.1f,
         };
-
-        public bool Equals(ColorBlock o) => normalColor == o.normalColor && highlightedColor == o.highlightedColor && pressedColor == o.pressedColor
-            && selectedColor == o.selectedColor && disabledColor == o.disabledColor && colorMultiplier == o.colorMultiplier && fadeDuration == o.fadeDuration;
     }
 
     /// <summary>
@@ -90,7 +83,6 @@ namespace UnityEngine.UI
         public Transition transition { get => m_Transition; set { m_Transition = value; OnSetProperty(); } }
         public ColorBlock colors { get => m_Colors; set { m_Colors = value; OnSetProperty(); } }
         public Graphic targetGraphic { get => m_TargetGraphic; set { m_TargetGraphic = value; OnSetProperty(); } }
-        public Image image { get => m_TargetGraphic as Image; set => targetGraphic = value; }
 
         /// <summary>Turning it off while selected clears the EventSystem's selection, as in Unity.</summary>
         public bool interactable
