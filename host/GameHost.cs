@@ -66,12 +66,20 @@ namespace Host
                         break;
                     }
                 case "key":
-                    if (parts.Length > 1 && Enum.TryParse<KeyCode>(parts[1], true, out var key))
                     {
-                        Input.HoldKey(key, 1);
-                        Engine.RunFrames(2);
+                        // `key LeftAlt+R [S]`: the keys held together (from the same frame) for S seconds, or one frame.
+                        var names = parts.Length > 1 ? parts[1].Split('+') : new[] { "" };
+                        var keys = names.Select(n => Enum.TryParse<KeyCode>(n, true, out var k) ? k : KeyCode.None).ToArray();
+                        if (keys.Contains(KeyCode.None)) { _out.WriteLine("unknown key: " + (parts.Length > 1 ? parts[1] : "")); break; }
+                        int frames = parts.Length > 2 ? Math.Max(1, (int)Math.Round(Number(parts, 2, 0f) / Engine.FrameTime)) : 1;
+                        foreach (var k in keys) Input.HoldKey(k, frames);
+                        Engine.RunFrames(frames + 1);
+                        break;
                     }
-                    else _out.WriteLine("unknown key: " + (parts.Length > 1 ? parts[1] : ""));
+                case "pad":
+                    if (parts.Length > 1 && Rewired.ReInput.Simulate.ConnectJoystick(parts[1]))
+                        _out.WriteLine("pad: " + Rewired.ReInput.controllers.Joysticks[0].name + " connected");
+                    else _out.WriteLine("unknown pad: " + (parts.Length > 1 ? parts[1] : ""));
                     break;
                 case "cue":
                     if (parts.Length > 1) AkSoundEngine.TriggerCue(parts[1]);

@@ -27,8 +27,11 @@ namespace Host
                 var brain = cam.GetComponent<Cinemachine.CinemachineBrain>();
                 var live = brain != null ? brain.ActiveVirtualCamera : null;
                 yield return "camera " + cam.name + (live != null ? " live " + live.VirtualCameraGameObject.name : "")
-                    + " at " + cam.transform.position;
+                    + " at " + cam.transform.position + (cam.orthographic ? " size " + cam.orthographicSize.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) : "");
             }
+            var module = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentInputModule : null;
+            yield return "cursor " + (Cursor.visible ? "shown" : "hidden") + " " + Cursor.lockState
+                + (module != null ? ", UI input " + (module.enabled ? "on" : "off") : "");
         }
 
         static bool Visible(Component c, float alpha)

@@ -18,8 +18,8 @@ public class ControlsManager : MonoBehaviour
     public ControllerType currentControlType { get; private set; }
     public Controller lastActiveController { get; private set; }
 
-    ControllerMapLayoutManager.RuleSet layoutManager_joysticks_switch;
-    ControllerMapLayoutManager.RuleSet layoutManager_joysticks_default;
+    [SerializeField] ControllerMapLayoutManager.RuleSet layoutManager_joysticks_switch;
+    [SerializeField] ControllerMapLayoutManager.RuleSet layoutManager_joysticks_default;
 
     //public
     public ControllerSO[] controllers;

@@ -32,6 +32,8 @@ namespace Host
             Resources.Register("PersonalSettings", PersonalSettings);
             PersonalSettings.loadType = ElkLoadType.menu;
             PersonalSettings.debugSnapshot = null;
+            // A development build unless the environment variable GAME_BUILD is "release".
+            BuildParameter.emulateDevelopmentBuild = System.Environment.GetEnvironmentVariable("GAME_BUILD") != "release";
         }
 
         static void Create()

@@ -30,10 +30,10 @@ namespace Host
                 r.stepsStat = HostAssets.StepsStat;
                 r.interactStat = HostAssets.InteractStat;
             });
-            Add<DebugControls>("DebugControls");
+            Add<DebugControls>("DebugControls", null, d => d.testState = HostAssets.FindSnapshot("ControlsRoom"));
             Add<ControlsManager>("ControlsManager", null, c =>
             {
-                c.controllers = new ControllerSO[0];
+                ControlsAssets.SetUp(c);
                 c.keyboardKey = Sprite.Placeholder("keyboardKey");
                 c.keyboardKeyDisabled = Sprite.Placeholder("keyboardKeyDisabled");
                 c.keyboardKeySmall = Sprite.Placeholder("keyboardKeySmall");

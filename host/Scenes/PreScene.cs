@@ -38,6 +38,7 @@ namespace Host
                 s.statSOs = new[] { HostAssets.ProgressStat, HostAssets.StepsStat, HostAssets.InteractStat });
 
             var dataStore = Add<UserDataStore_MyPlayerPrefs>("RewiredDataStore");
+            Add<CheatCodeManager>("CheatCodeManager");
             Add<SettingsManager>("SettingsManager", null, s => s.videoAudioMixerGroup = new UnityEngine.Audio.AudioMixer());
 
             Add<LoadTheRestOfTheGame>("LoadTheRestOfTheGame", null, l =>

@@ -76,9 +76,11 @@ namespace Rewired
     public sealed class Joystick : Controller
     {
         internal readonly Dictionary<int, float> values = new Dictionary<int, float>();
+        internal readonly Data.Mapping.HardwareJoystickMap hardware;
 
         internal Joystick(Data.Mapping.HardwareJoystickMap hardware)
         {
+            this.hardware = hardware;
             type = ControllerType.Joystick;
             name = hardwareName = hardware.controllerName;
             hardwareTypeGuid = hardware.hardwareGuid;
@@ -254,6 +256,19 @@ namespace Rewired.Data.Mapping
                 Button(16, "D-Pad Up"), Button(17, "D-Pad Right"), Button(18, "D-Pad Down"), Button(19, "D-Pad Left"),
             }
         };
+
+        /// <summary>A Switch Pro Controller (not a Rewired asset): the stand-in gamepad's elements under Nintendo's labels (the bottom face button is B, the right one A).</summary>
+        public static readonly HardwareJoystickMap SwitchProController = new HardwareJoystickMap
+        {
+            controllerName = "Switch Pro Controller",
+            hardwareGuid = new Guid("7bf3154b-9db8-4d52-950f-cd0eed8a5819"),
+            elementIdentifiers = StandInGamepad.elementIdentifiers.Select(e => new ControllerElementIdentifier(e.id,
+                e.id switch { 4 => "ZL", 5 => "ZR", 6 => "B", 7 => "A", 8 => "Y", 9 => "X", 10 => "L", 11 => "R", 12 => "-", 13 => "+", _ => e.name },
+                e.elementType)).ToArray(),
+        };
+
+        /// <summary>The hardware the host can plug in (ReInput.Simulate.ConnectJoystick).</summary>
+        public static readonly HardwareJoystickMap[] Known = { StandInGamepad, SwitchProController };
 
         static ControllerElementIdentifier Axis(int id, string name) => new ControllerElementIdentifier(id, name, ControllerElementType.Axis);
         static ControllerElementIdentifier Button(int id, string name) => new ControllerElementIdentifier(id, name, ControllerElementType.Button);

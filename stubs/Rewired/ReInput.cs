@@ -45,8 +45,20 @@ namespace Rewired
         /// </summary>
         public static class Simulate
         {
-            /// <summary>The gamepad's hardware GUID (ControllerSO.guid for its glyphs).</summary>
-            public static Guid joystickGuid => HardwareJoystickMap.StandInGamepad.hardwareGuid;
+            /// <summary>The connected gamepad's hardware GUID (ControllerSO.guid for its glyphs).</summary>
+            public static Guid joystickGuid => Core.joystick.hardwareTypeGuid;
+
+            /// <summary>
+            /// Unplugs the gamepad and plugs in another of the known hardware (HardwareJoystickMap.Known, by a word of its
+            /// name) with its own maps; its next input makes it the last active controller. False if no hardware matches.
+            /// </summary>
+            public static bool ConnectJoystick(string name)
+            {
+                var hardware = HardwareJoystickMap.Known.FirstOrDefault(h => h.controllerName.IndexOf(name ?? "-", StringComparison.OrdinalIgnoreCase) >= 0);
+                if (hardware == null) return false;
+                if (hardware.hardwareGuid != Core.joystick.hardwareTypeGuid) Core.Connect(new Joystick(hardware));
+                return true;
+            }
 
             /// <summary>Presses the action's button (an axis action: +1) for the next <paramref name="frames"/> frames.</summary>
             public static bool Press(string actionName, int frames = 1) => Hold(actionName, 1f, frames);
@@ -55,7 +67,7 @@ namespace Rewired
             public static bool Hold(string actionName, float value, int frames)
             {
                 var a = Core.FindAction(actionName);
-                var map = Core.player0.mapList.FirstOrDefault(m => m.controller == Core.joystick);
+                var map = Core.player0.mapList.FirstOrDefault(m => m.controller == Core.joystick && m.enabled);
                 var aems = a == null || map == null ? new List<ActionElementMap>() : map.maps.Where(m => m.actionId == a.id).ToList();
                 if (aems.Count == 0 || frames <= 0) return false;
                 bool negative = value < 0f;
@@ -101,7 +113,7 @@ namespace Rewired
 
             internal static readonly List<ActionInfo> actions = new List<ActionInfo>();
             internal static readonly Keyboard keyboard = new Keyboard();
-            internal static readonly Joystick joystick = new Joystick(HardwareJoystickMap.StandInGamepad);
+            internal static Joystick joystick = new Joystick(HardwareJoystickMap.StandInGamepad);
             internal static readonly Player player0 = new Player(0, "Player0");
             internal static readonly Player system = new Player(9999999, "System");
             internal static readonly List<Player> allPlayers = new List<Player> { system, player0 };
@@ -162,6 +174,8 @@ namespace Rewired
                 RebuildMaps();
             }
 
+            internal static string ActionName(int id) => actions.FirstOrDefault(a => a.id == id)?.name;
+
             internal static ActionInfo FindAction(string name)
             {
                 var a = actions.FirstOrDefault(x => x.name == name);
@@ -189,23 +203,51 @@ namespace Rewired
                     Add(keys, a.id, (int)d.key, Keyboard.KeyName(d.key), ControllerElementType.Button, d.pole, AxisRange.Full).keyCode = d.key;
                 }
 
-                joystick.elements = HardwareJoystickMap.StandInGamepad.elementIdentifiers.ToList();
-                var pad = NewMap(joystick);
-                foreach (var d in padDefaults)
+                BuildPadMaps();
+            }
+
+            /// <summary>
+            /// The gamepad's maps: layout 0 (default) on, and layout 2 (the game's joystick layout "Switch": the confirm
+            /// and cancel buttons swap places, as on Nintendo pads) off until a layout rule set names it.
+            /// </summary>
+            static void BuildPadMaps()
+            {
+                joystick.elements = joystick.hardware.elementIdentifiers.ToList();
+                foreach (int layout in new[] { 0, 2 })
                 {
-                    var a = actions.FirstOrDefault(x => x.name == d.action);
-                    if (a == null) continue;
-                    var e = joystick.elements.First(x => x.id == d.element);
-                    Add(pad, a.id, e.id, e.name, e.elementType, d.pole, d.range);
+                    var pad = NewMap(joystick);
+                    pad.layoutId = layout;
+                    pad.enabled = layout == 0;
+                    bool swap = layout == 2;
+                    foreach (var d in padDefaults)
+                    {
+                        var a = actions.FirstOrDefault(x => x.name == d.action);
+                        if (a == null) continue;
+                        int id = swap && d.element == 6 ? 7 : swap && d.element == 7 ? 6 : d.element;
+                        var e = joystick.elements.First(x => x.id == id);
+                        Add(pad, a.id, e.id, e.name, e.elementType, d.pole, d.range);
+                    }
+                    int extra = 100;
+                    foreach (var a in actions.Where(a => pad.maps.All(m => m.actionId != a.id)).OrderBy(a => a.id))
+                    {
+                        var e = joystick.elements.FirstOrDefault(x => x.id == extra)
+                                ?? new ControllerElementIdentifier(extra, "Button " + extra, ControllerElementType.Button);
+                        extra++;
+                        if (!joystick.elements.Contains(e)) joystick.elements.Add(e);
+                        Add(pad, a.id, e.id, e.name, e.elementType, Pole.Positive, AxisRange.Full);
+                    }
                 }
-                int extra = 100;
-                foreach (var a in actions.Where(a => pad.maps.All(m => m.actionId != a.id)).OrderBy(a => a.id))
-                {
-                    var e = new ControllerElementIdentifier(extra, "Button " + extra, ControllerElementType.Button);
-                    extra++;
-                    joystick.elements.Add(e);
-                    Add(pad, a.id, e.id, e.name, e.elementType, Pole.Positive, AxisRange.Full);
-                }
+            }
+
+            /// <summary>Replaces the player's gamepad (and its maps) with another one.</summary>
+            internal static void Connect(Joystick next)
+            {
+                player0.mapList.RemoveAll(m => m.controller == joystick);
+                player0.controllerList[player0.controllerList.IndexOf(joystick)] = next;
+                wasActive.Remove(joystick);
+                padHolds.Clear();
+                joystick = next;
+                BuildPadMaps();
             }
 
             static ControllerMap NewMap(Controller c)
@@ -275,6 +317,7 @@ namespace Rewired
                 listeners.Clear();
                 warned.Clear();
                 userDataStore = null;
+                if (joystick.hardware != HardwareJoystickMap.StandInGamepad) Connect(new Joystick(HardwareJoystickMap.StandInGamepad));
                 RebuildMaps();
             }
         }
