@@ -11,7 +11,7 @@ namespace Host
         {
             foreach (var t in Object.FindObjectsOfType<TMPro.TMP_Text>())
                 if (Visible(t, t.color.a) && !string.IsNullOrWhiteSpace(t.text))
-                    yield return "text  " + Path(t) + ": " + t.text.Replace("\n", " / ");
+                    yield return "text  " + Path(t) + ": " + t.text.Replace("\n", " / ") + Scaled(t);
             foreach (var t in Object.FindObjectsOfType<UnityEngine.UI.Text>())
                 if (Visible(t, t.color.a) && !string.IsNullOrWhiteSpace(t.text))
                     yield return "text  " + Path(t) + ": " + t.text.Replace("\n", " / ");
@@ -21,6 +21,13 @@ namespace Host
             foreach (var s in Object.FindObjectsOfType<SpriteRenderer>())
                 if (s.enabled && s.gameObject.activeInHierarchy && s.color.a > 0 && s.sprite != null)
                     yield return "sprite " + Path(s) + ": " + s.sprite.name;
+            foreach (var s in Object.FindObjectsOfType<UnityEngine.UI.Slider>())
+                if (Visible(s, 1))
+                    yield return "slider " + Path(s) + ": " + s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+            var selected = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
+            if (selected != null)
+                yield return "selected " + Path(selected.transform) + LabelOf(selected) + " at " + selected.transform.position
+                    + string.Concat(Object.FindObjectsOfType<MenuHighlighter>().Where(h => h.isActiveAndEnabled).Select(h => ", highlight at " + h.transform.position));
             var cam = Camera.main;
             if (cam != null)
             {
@@ -29,6 +36,16 @@ namespace Host
                 yield return "camera " + cam.name + (live != null ? " live " + live.VirtualCameraGameObject.name : "")
                     + " at " + cam.transform.position;
             }
+        }
+
+        /// <summary>A text drawn at another size than its own (a UI scale setting), as " (x1.15)".</summary>
+        static string Scaled(Component c)
+            => Mathf.Approximately(c.transform.lossyScale.y, 1f) ? "" : " (x" + c.transform.lossyScale.y.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ")";
+
+        static string LabelOf(GameObject go)
+        {
+            var label = go.GetComponentInChildren<TMPro.TMP_Text>();
+            return label != null && !string.IsNullOrWhiteSpace(label.text) ? " \"" + label.text + "\"" : "";
         }
 
         static bool Visible(Component c, float alpha)

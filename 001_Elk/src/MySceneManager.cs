@@ -37,6 +37,7 @@ public class MySceneManager : MonoBehaviour
 
     IEnumerator StartUpMainMenuCr()
     {
+        isInitialized = false;
         yield return LoadScene("Main Menu", doTransition: false);
     }
 

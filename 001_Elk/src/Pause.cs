@@ -117,6 +117,7 @@ public class Pause : MonoBehaviour
 
     public void Lock()
 	{
+		isPaused = false;
 		Time.timeScale = 1;
 		this._canvas.enabled = false;
 	}

@@ -113,6 +113,8 @@ public class SnapshotManager : MonoBehaviour
         currentLoadType = loadType;
         Snapshot snapshot = currentSnapshot;
         SnapshotChapter chapter = currentSnapshotChapter;
+        // A boot or reload starts with a cleared runner, so the programs are added again.
+        if (loadType == LoadCondition.InitialLoad) _addedPrograms.Clear();
 
         if (DEBUG)
             Debug.Log("Loading snapshot " + snapshot.name + " of chapter " + chapter.name);
@@ -154,6 +156,13 @@ public class SnapshotManager : MonoBehaviour
         yield return null;
 
         LockManager.Unlock(this);
+        // The rest waits for the screen to clear on its own: a reload keeps the screen covered until the start-up
+        // that waits on this load is done.
+        StartCoroutine(FinishSnapshotCr(snapshot, doTransition));
+    }
+
+    IEnumerator FinishSnapshotCr(Snapshot snapshot, bool doTransition)
+    {
         if (doTransition)
             yield return new WaitUntil(() => TransitionCanvas.instance.isCompletelyTransparent);
 

@@ -32,22 +32,27 @@ namespace Host
                 g => { g.clearSaveFileNum = 0; g.hideOn = GenericButton.HideOn.fileNew; g.fileNewCheckNew = 0; });
             MenuButton("Back", filesArea, "Menu_Back", GenericButton.ButtonType.back);
 
-            var chapters = SubMenuCanvas("ChaptersMenu", root.transform, out var chaptersArea);
-            var list = Ui("Snapshots", chaptersArea);
+            // The chapter list is filled in its Start, so it stays active beside the sub-menu's first child (which the
+            // sub-menu switches off at once): its buttons are there, and the top ones, when the menu first opens.
+            var chaptersCanvas = Canvas("ChaptersMenu", root.transform);
+            Add<DialogueToText>(Text("Title", chaptersCanvas.transform, "Menu_Chapters").gameObject, d => d.toUppercase = true);
+            var list = Ui("Snapshots", chaptersCanvas.transform);
+            Add<VerticalLayoutGroup>(list, l => l.spacing = 10);
             Add<LinkChildSelectables>(list);
             Add<FillSnapshotButtons>(list, f =>
             {
                 f.chapterNum = 0;
                 f.buttonPrefab = Engine.BuildAsset(() => MenuButton("SnapshotButton", null, null, GenericButton.ButtonType.startFromSpecificSnapshot).gameObject);
             });
-            MenuButton("Back", chaptersArea, "Menu_Back", GenericButton.ButtonType.back);
+            MenuButton("Back", chaptersCanvas.transform, "Menu_Back", GenericButton.ButtonType.back);
+            var chapters = Add<SubMenu>(chaptersCanvas.gameObject);
 
             var settings = SubMenuCanvas("SettingsMenu", root.transform, out var settingsArea);
             SettingSlider("MusicSlider", settingsArea, "Menu_Music", SettingsManager.Setting.masterVolume, 0, 1, false);
             SettingSlider("EffectsSlider", settingsArea, "Menu_Effects", SettingsManager.Setting.sfxVolume, 0, 1, false);
             SettingSlider("UiScaleSlider", settingsArea, "Menu_UiScale", SettingsManager.Setting.uiScale, 0, 4, true);
-            MenuButton("English", settingsArea, "Menu_Language", GenericButton.ButtonType.language, g => g.language = Language.en);
-            MenuButton("Dansk", settingsArea, "Menu_Language", GenericButton.ButtonType.language, g => g.language = Language.da);
+            MenuButton("English", settingsArea, "Menu_English", GenericButton.ButtonType.language, g => g.language = Language.en);
+            MenuButton("Dansk", settingsArea, "Menu_Dansk", GenericButton.ButtonType.language, g => g.language = Language.da);
             MenuButton("Back", settingsArea, "Menu_Back", GenericButton.ButtonType.back, g => g.doSave = true);
 
             var main = SubMenuCanvas("MainSubMenu", root.transform, out var mainArea);

@@ -40,6 +40,9 @@ namespace Host
                 c.keyboardKeyHighlight = Sprite.Placeholder("keyboardKeyHighlight");
             });
 
+            Add<PlayerCharacterManager>("PlayerCharacterManager");
+            BuildCameras();
+
             var eventSystem = Go("EventSystem");
             eventSystem.AddComponent<EventSystem>();
             eventSystem.AddComponent<RewiredStandaloneInputModule>();
@@ -48,6 +51,33 @@ namespace Host
             BuildDialogue();
             BuildNarrator();
             BuildPause();
+        }
+
+        /// <summary>
+        /// The exploration cameras and the dialogue camera's target group: every reload ends the dialogue, which
+        /// turns the dialogue camera off and empties its targets, also from the main menu.
+        /// </summary>
+        static void BuildCameras()
+        {
+            var rig = Go("ExplorationCameras");
+            Cinemachine.CinemachineVirtualCamera Cam(string name, int priority) => Add<Cinemachine.CinemachineVirtualCamera>(name, rig.transform, v =>
+            {
+                v.Priority = priority;
+                v.enabled = false;
+            });
+            var dialogue = Cam("CamDialogue", 20);
+            Add<ExplorationCameraManager>(rig, m =>
+            {
+                m.camDialogue = dialogue;
+                m.camOutdoor = Cam("CamOutdoor", 10);
+                m.camIndoor = Cam("CamIndoor", 10);
+            });
+            Add<DialogueCamera>("DialogueCamera", rig.transform, d =>
+            {
+                d.targetGroup = Add<Cinemachine.CinemachineTargetGroup>("TargetGroup", d.transform);
+                d.virtualCamera = dialogue;
+                dialogue.Follow = d.targetGroup.transform;
+            });
         }
 
         static void BuildTransitionCanvas()
@@ -145,6 +175,7 @@ namespace Host
         {
             var canvas = Canvas("NarratorCanvas", null, 110);
             var text = Text("NarratorText", canvas.transform, "");
+            Add<UiScaler>(text.gameObject);
             Add<Narrator>(canvas.gameObject, n =>
             {
                 n.canvas = canvas;
@@ -157,8 +188,10 @@ namespace Host
             var canvas = Canvas("PauseCanvas", null, 90);
             var content = Ui("Content", canvas.transform);
             var menuArea = Ui("MenuArea", content.transform);
+            Add<VerticalLayoutGroup>(menuArea, l => l.spacing = 10);
             Add<LinkChildSelectables>(menuArea);
             var resume = MenuButton("Resume", menuArea.transform, "Menu_Resume", GenericButton.ButtonType.resume);
+            MenuButton("Restart", menuArea.transform, "Menu_Restart", GenericButton.ButtonType.restart);
             MenuButton("ExitToTitle", menuArea.transform, "Menu_ExitToTitle", GenericButton.ButtonType.exitToTitle);
             Add<SubMenu>(canvas.gameObject);
             Add<Pause>(canvas.gameObject, p =>

@@ -75,7 +75,7 @@ namespace Yarn.Unity
 
         public bool isDialogueRunning { get; private set; }
 
-        /// <summary>True once programs are loaded (after Start or an Add; false again after Clear).</summary>
+        /// <summary>True once programs are loaded (after Start or an Add; false again after a Clear that loads no program again).</summary>
         public bool isReady { get; private set; }
 
         public Dialogue dialogue
@@ -100,8 +100,11 @@ namespace Yarn.Unity
             }
         }
 
+        bool _started;
+
         void Start()
         {
+            _started = true;
             if (yarnScripts != null)
                 foreach (var program in yarnScripts)
                     if (program != null) Add(program);
@@ -123,11 +126,14 @@ namespace Yarn.Unity
 
         public bool NodeExists(string nodeName) => dialogue.NodeExists(nodeName);
 
-        /// <summary>Unloads every node and string.</summary>
+        /// <summary>Unloads every node and string, then loads the runner's own programs (yarnScripts) again, as in Start, if it has started.</summary>
         public void Clear()
         {
             dialogue.UnloadAll();
             isReady = false;
+            if (_started && yarnScripts != null)
+                foreach (var program in yarnScripts)
+                    if (program != null) Add(program);
         }
 
         public void RegisterFunction(string name, int parameterCount, ReturningFunction implementation)
