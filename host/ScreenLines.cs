@@ -29,6 +29,8 @@ namespace Host
                 yield return "camera " + cam.name + (live != null ? " live " + live.VirtualCameraGameObject.name : "")
                     + " at " + cam.transform.position;
             }
+            var player = PlayerCharacterManager.instance ? PlayerCharacterManager.instance.currentPlayerCharacter : null;
+            if (player != null) yield return "player " + player.name + " at " + (Vector2)player.transform.position + " facing " + player.direction;
         }
 
         static bool Visible(Component c, float alpha)

@@ -24,8 +24,8 @@ public class CharacterMove3D : MonoBehaviour
 			return;
 		}
 
-		Vector3 moveDirection = new Vector3(ReInput.players.GetPlayer(0).GetAxisRaw("Horizontal"), 0,
-			ReInput.players.GetPlayer(0).GetAxisRaw("Vertical"));
+		Vector3 moveDirection = new Vector3(ReInput.players.GetPlayer(0).GetAxisRaw("HorizontalL"), 0,
+			ReInput.players.GetPlayer(0).GetAxisRaw("VerticalL"));
 
 		// Caps diagonal input so it is no faster than straight input; e.g. (1,0,1) becomes length
 		// 1.

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator keeps its parameters and a current state (the last state played or trigger set, 1 s long); there are no state machines or clips.
+// Stand-in for the Unity engine: Animator keeps its parameters and a current state (the last state played or trigger set, 1 s long); there are no state machines or clips, only the animation events the host gives a looping clip.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -77,6 +77,7 @@ namespace UnityEngine
         void LateUpdate()
         {
             _stateTime += Time.deltaTime * speed;
+            foreach (var e in _events) e.Step(this, Time.deltaTime * speed);
             if (_triggers.Count == 0) return;
             foreach (var t in _triggers) _bools[t] = false;
             _triggers.Clear();
@@ -88,6 +89,34 @@ namespace UnityEngine
             _floats = new Dictionary<string, float>(_floats);
             _ints = new Dictionary<string, int>(_ints);
             _triggers = new HashSet<string>(_triggers);
+            _events = _events.ConvertAll(e => e.Clone());
+        }
+
+        List<ClipEvent> _events = new List<ClipEvent>();
+
+        /// <summary>
+        /// Not Unity's (the host stands for a clip's data): while the bool parameter is on, a clip of the length
+        /// loops and at the time in each loop the function is sent to the scripts on this object, as an animation event.
+        /// </summary>
+        public void AddClipEvent(string whileBool, float clipLength, float time, string function)
+            => _events.Add(new ClipEvent { whileBool = whileBool, length = clipLength, time = time, function = function });
+
+        class ClipEvent
+        {
+            public string whileBool, function;
+            public float length, time, clock;
+
+            public ClipEvent Clone() => (ClipEvent)MemberwiseClone();
+
+            public void Step(Animator animator, float dt)
+            {
+                if (!animator.GetBool(whileBool)) { clock = 0; return; }
+                float before = clock;
+                clock += dt;
+                if (before < time && clock >= time)
+                    foreach (var mb in animator.GetComponents<MonoBehaviour>()) Messages.Invoke(mb, function);
+                if (clock >= length) clock -= length;
+            }
         }
     }
 }
