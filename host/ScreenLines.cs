@@ -39,6 +39,8 @@ namespace Host
             var module = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentInputModule : null;
             yield return "cursor " + (Cursor.visible ? "shown" : "hidden") + " " + Cursor.lockState
                 + (module != null ? ", UI input " + (module.enabled ? "on" : "off") : "");
+            var player = PlayerCharacterManager.instance ? PlayerCharacterManager.instance.currentPlayerCharacter : null;
+            if (player != null) yield return "player " + player.name + " at " + (Vector2)player.transform.position + " facing " + player.direction;
         }
 
         /// <summary>A text drawn at another size than its own (a UI scale setting), as " (x1.15)".</summary>

@@ -1,3 +1,4 @@
+using Cinemachine;
 using System.Collections.Generic;
 using Rewired.Integration.UnityUI;
 using UnityEngine;
@@ -54,29 +55,56 @@ namespace Host
         }
 
         /// <summary>
-        /// The exploration cameras and the dialogue camera's target group: every reload ends the dialogue, which
-        /// turns the dialogue camera off and empties its targets, also from the main menu.
+        /// The main camera with its brain, the outdoor, indoor and dialogue virtual cameras and the dialogue camera's target
+        /// group: every reload ends the dialogue, which turns the dialogue camera off and empties its targets, also from the menu.
         /// </summary>
         static void BuildCameras()
         {
-            var rig = Go("ExplorationCameras");
-            Cinemachine.CinemachineVirtualCamera Cam(string name, int priority) => Add<Cinemachine.CinemachineVirtualCamera>(name, rig.transform, v =>
+            var main = Go("Main Camera");
+            main.tag = "MainCamera";
+            main.transform.position = new Vector3(0, 0, -10);
+            main.AddComponent<Camera>().orthographicSize = 5f;
+            Add<CinemachineBrain>(main, b => b.m_DefaultBlend = new CinemachineBlendDefinition(CinemachineBlendDefinition.Style.EaseInOut, 0.5f));
+            Add<CameraManager>(main, c =>
             {
-                v.Priority = priority;
-                v.enabled = false;
+                c.gameAspectRatio = 16f / 9f;
+                c.speedThreshold = 0.5f;
+                c.zoomSpeedThreshold = 0.01f;
+                c.distanceThreshold = 0.2f;
+                c.noiseProfile = Asset<NoiseSettings>("Shake");
             });
-            var dialogue = Cam("CamDialogue", 20);
-            Add<ExplorationCameraManager>(rig, m =>
+
+            var cameras = Go("ExplorationCameras");
+            var outdoor = VirtualCamera("CM Outdoor", cameras.transform, 6f, 10);
+            var indoor = VirtualCamera("CM Indoor", cameras.transform, 4f, 10);
+            var dialogue = VirtualCamera("CM Dialogue", cameras.transform, 3.5f, 20);
+            var group = Add<CinemachineTargetGroup>("DialogueTargetGroup", cameras.transform);
+            dialogue.Follow = group.transform;
+            Add<DialogueCamera>(cameras, d =>
             {
-                m.camDialogue = dialogue;
-                m.camOutdoor = Cam("CamOutdoor", 10);
-                m.camIndoor = Cam("CamIndoor", 10);
-            });
-            Add<DialogueCamera>("DialogueCamera", rig.transform, d =>
-            {
-                d.targetGroup = Add<Cinemachine.CinemachineTargetGroup>("TargetGroup", d.transform);
+                d.objectRadii = 1.5f;
+                d.targetGroup = group;
                 d.virtualCamera = dialogue;
-                dialogue.Follow = d.targetGroup.transform;
+            });
+            Add<ExplorationCameraManager>(cameras, m =>
+            {
+                m.camOutdoor = outdoor;
+                m.camIndoor = indoor;
+                m.camDialogue = dialogue;
+            });
+        }
+
+        /// <summary>A virtual camera that keeps its follow target centred; off until the code turns it on.</summary>
+        static CinemachineVirtualCamera VirtualCamera(string name, Transform parent, float size, int priority)
+        {
+            var go = Go(name, parent);
+            go.transform.position = new Vector3(0, 0, -10);
+            go.AddComponent<CinemachineFramingTransposer>();
+            return Add<CinemachineVirtualCamera>(go, v =>
+            {
+                v.m_Lens = new LensSettings(40f, size, 0.1f, 5000f);
+                v.m_Priority = priority;
+                v.enabled = false;
             });
         }
 
