@@ -27,6 +27,8 @@ namespace Host
             HostAssets.Register();
             Scenes.Register();
             Rewired.ReInput.RegisterActionsFrom(typeof(RewiredConsts.Action));
+            StatsManager.onStatUpdated -= PrintStat;
+            StatsManager.onStatUpdated += PrintStat;
             if (snapshotName != null)
             {
                 var snapshot = HostAssets.FindSnapshot(snapshotName);
@@ -101,6 +103,9 @@ namespace Host
                 _out.WriteLine(line);
             _out.WriteLine("---");
         }
+
+        /// <summary>The stats backend is missing (the placeholder interface stands for it): each stat update is printed.</summary>
+        static void PrintStat(Stat stat) => Console.Out.WriteLine("[stats] " + stat.id + " = " + stat.value);
 
         public static string[] Screen() => ScreenLines.Collect().ToArray();
     }

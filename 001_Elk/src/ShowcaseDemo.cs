@@ -39,7 +39,7 @@ public class ShowcaseDemo : MonoBehaviour
         }
 
         if (ReInput.players.GetPlayer(0).GetAnyButton()
-            || ReInput.players.GetPlayer(0).GetAxis("HorizontalL") + ReInput.players.GetPlayer(0).GetAxis("VerticalL") >
+            || Mathf.Abs(ReInput.players.GetPlayer(0).GetAxis("HorizontalL")) + Mathf.Abs(ReInput.players.GetPlayer(0).GetAxis("VerticalL")) >
             0.01f)
         {
             _timeOfLastInput = Time.time;

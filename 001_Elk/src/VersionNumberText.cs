@@ -9,9 +9,8 @@ public class VersionNumberText : MonoBehaviour
         RuntimeBuildConfig buildConfig = RuntimeBuildConfig.GetInstance();
         if (!buildConfig.ShowWatermark)
         {
-            // Destroy is deferred until the end of the frame, so the text below is still written
-            // this frame.
             Destroy(this);
+            return;
         }
 
         TextMeshProUGUI text = GetComponent<TextMeshProUGUI>();

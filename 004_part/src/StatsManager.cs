@@ -54,6 +54,7 @@ public class StatsManager : MonoBehaviour
         statStat.value = value;
 
         _statInterface.UpdateStat(statStat);
+        onStatUpdated?.Invoke(statStat);
     }
 
 
@@ -66,6 +67,7 @@ public class StatsManager : MonoBehaviour
         stat.value += amount;
 
         _statInterface.UpdateStat(stat);
+        onStatUpdated?.Invoke(stat);
     }
 
     private Stat GetStat(StatSO statSO) {

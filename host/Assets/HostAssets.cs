@@ -36,7 +36,12 @@ namespace Host
 
         static void Create()
         {
-            BuildParameter = Asset<ElkBuildParameter>("ElkBuildParameter", p => p.emulateDevelopmentBuild = true);
+            // GAME_SHOWCASE=1 stands for the showcase build profile (the kiosk's automatic reset).
+            BuildParameter = Asset<ElkBuildParameter>("ElkBuildParameter", p =>
+            {
+                p.emulateDevelopmentBuild = true;
+                p.automaticGameReset = System.Environment.GetEnvironmentVariable("GAME_SHOWCASE") == "1";
+            });
             BuildConfig = Asset<RuntimeBuildConfig>("RuntimeBuildConfig", c =>
             {
                 c.ProjectName = "Elk";

@@ -48,6 +48,7 @@ namespace Host
             BuildDialogue();
             BuildNarrator();
             BuildPause();
+            Showcase.Build();
         }
 
         static void BuildTransitionCanvas()
