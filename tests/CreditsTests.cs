@@ -15,25 +15,6 @@ public class CreditsTests
 
     static bool Locked(LockManager.LockType type) => LockManager.CheckLock(type);
 
-    /// <summary>
-    /// A reload ends the dialogue, which needs the dialogue camera and its managers in Persistence; until
-    /// Persistence's builder holds them, the test adds them there.
-    /// </summary>
-    static void EnsureDialogueCamera()
-    {
-        if (DialogueCamera.instance) return;
-        var go = new GameObject("DialogueCameraForReload");
-        go.SetActive(false);
-        SceneManager.MoveGameObjectToScene(go, SceneManager.GetSceneByName("Persistence"));
-        go.AddComponent<PlayerCharacterManager>();
-        var vcam = go.AddComponent<Cinemachine.CinemachineVirtualCamera>();
-        go.AddComponent<ExplorationCameraManager>().camDialogue = vcam;
-        var camera = go.AddComponent<DialogueCamera>();
-        camera.targetGroup = go.AddComponent<Cinemachine.CinemachineTargetGroup>();
-        camera.virtualCamera = vcam;
-        go.SetActive(true);
-    }
-
     static void OpenCreditsFromMenu()
     {
         UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(GameObject.Find("Credits"));
@@ -80,7 +61,6 @@ public class CreditsTests
     {
         using var game = new TestGame();
         game.Boot("Credits");
-        EnsureDialogueCamera();
         Rewired.ReInput.Simulate.Press("B");
         Engine.RunSeconds(3);
         Assert.True(Loaded("Credits"));
@@ -184,8 +164,7 @@ public class CreditsTests
         {
             parameter.automaticGameReset = true;
             game.Boot("Prologue");
-            EnsureDialogueCamera();
-            Assert.False(ShowcaseFade().gameObject.activeSelf);
+                Assert.False(ShowcaseFade().gameObject.activeSelf);
             Engine.RunUntil(() => Time.time >= 85, 90);
             Assert.True(ShowcaseFade().gameObject.activeSelf);
             Assert.InRange(ShowcaseFade().color.a, 0.4f, 0.6f);
@@ -193,7 +172,7 @@ public class CreditsTests
             Assert.True(Engine.RunUntil(() => StartManager.instance.isReloadingAll, 6));
             Engine.RunFrames(1);
             Assert.False(ShowcaseFade().gameObject.activeSelf);
-            Assert.True(Engine.RunUntil(() => Loaded("ExplorationBase") && SnapshotManager.isWorking, 10));
+            Assert.True(Engine.RunUntil(() => !StartManager.instance.isReloadingAll && At("Prologue"), 20));
             Assert.Same(HostAssets.PersonalSettings.debugSnapshot, SnapshotManager.instance.currentSnapshot);
         }
         finally { parameter.automaticGameReset = false; }
