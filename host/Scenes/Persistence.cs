@@ -52,6 +52,7 @@ namespace Host
             BuildDialogue();
             BuildNarrator();
             BuildPause();
+            Showcase.Build();
         }
 
         /// <summary>
