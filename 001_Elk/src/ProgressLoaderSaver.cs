@@ -73,7 +73,7 @@ public class ProgressLoaderSaver : MonoBehaviour
     /// </summary>
     public void LoadSaveFileProgress()
     {
-        currentSaveFile = Mathf.Clamp(PlayerPrefsManager.GetInt(SaveFileKey, 0), 0, ProgressKeys.Length - 1);
+        currentSaveFile = ReadCurrentSaveFile();
         for (int i = 0; i < ProgressKeys.Length; i++)
         {
             progresses[i] = JsonUtility.FromJson<Progress>(PlayerPrefsManager.GetString(ProgressKeys[i], "")) ?? new Progress();
@@ -96,6 +96,9 @@ public class ProgressLoaderSaver : MonoBehaviour
     public void SetSavePoint()
     {
         var timeline = SnapshotManager.instance.snapshotTimeline;
+        // The slot in use is the stored one, also when the game was started without reading the save files.
+        currentSaveFile = ReadCurrentSaveFile();
+        progress = progresses[currentSaveFile];
         progress.isNew = false;
         progress.chapterNum = timeline.currentChapterIndex;
         progress.snapshotNum = timeline.currentChapter.currentSnapshotIndex;
@@ -114,6 +117,11 @@ public class ProgressLoaderSaver : MonoBehaviour
         isNewGame = false;
         PlayerPrefsManager.SetString(ProgressKeys[currentSaveFile], JsonUtility.ToJson(progress));
         PlayerPrefsManager.Save();
+    }
+
+    private static int ReadCurrentSaveFile()
+    {
+        return Mathf.Clamp(PlayerPrefsManager.GetInt(SaveFileKey, 0), 0, ProgressKeys.Length - 1);
     }
 
     public void ResetAllProgress()
