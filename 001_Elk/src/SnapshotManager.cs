@@ -129,9 +129,10 @@ public class SnapshotManager : MonoBehaviour
         if (doTransition)
             yield return new WaitUntil(() => TransitionCanvas.instance.isCompletelyOpaque);
 
-        yield return LoadScenesCr(chapter, snapshot);
+        // The programs come first: a scene's Start may start its nodes.
         AddPrograms(chapter.textAssets);
         AddPrograms(snapshot.textAssets);
+        yield return LoadScenesCr(chapter, snapshot);
         LoadSoundBanks(snapshot.soundbanksToLoad);
 
         yield return null;
