@@ -112,6 +112,16 @@ public class SquirrelTests
     }
 
     [Fact]
+    public void ALauncherUnderTheDropThrowsTheBallsBackUp()
+    {
+        using var game = new TestGame();
+        game.Boot("SquirrelTrap");
+        Carry(MakerAt("Launcher"), new Vector2(-4, 2.5f));
+        Assert.True(Engine.RunUntil(() => Count("sq_game_spring_out") > 0, 5));
+        Assert.Contains(Object.FindObjectsOfType<SquirrelBall>(), b => b.GetComponent<Rigidbody2D>().velocity.y > 5);
+    }
+
+    [Fact]
     public void BClearsEveryBall()
     {
         using var game = new TestGame();

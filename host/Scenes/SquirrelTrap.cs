@@ -85,13 +85,14 @@ namespace Host
             return go;
         });
 
-        /// <summary>The mill's wheel: a dynamic body hinged to a kinematic target that turns; the wheel's motor follows it.</summary>
+        /// <summary>The mill's wheel: a dynamic body hinged at its centre to a kinematic target that turns; the wheel's motor follows it.</summary>
         static void Mill(GameObject go)
         {
-            var target = Add<Rigidbody2D>("WheelTarget", go.transform, r => r.bodyType = RigidbodyType2D.Kinematic);
-            Add<SquirrelWheelTarget>(target.gameObject);
             var wheel = Go("Wheel", go.transform);
             wheel.transform.localPosition = new Vector3(0, 0.8f, 0);
+            var target = Add<Rigidbody2D>("WheelTarget", go.transform, r => r.bodyType = RigidbodyType2D.Kinematic);
+            target.transform.localPosition = wheel.transform.localPosition;
+            Add<SquirrelWheelTarget>(target.gameObject);
             Sprite2D("Sprite", wheel.transform, "squirrel_wheel");
             Add<CircleCollider2D>(wheel, c => c.radius = 0.6f);
             var body = Add<Rigidbody2D>(wheel, r => r.mass = 10);
