@@ -266,15 +266,18 @@ public static class AkSoundEngine
 
     public static AKRESULT SetRTPCValue(string in_pszRtpcName, float in_value)
     {
+        // Printed only when the value changes (some code sets an RTPC every frame).
+        bool changed = !rtpcs.TryGetValue(in_pszRtpcName, out var old) || old != in_value;
         rtpcs[in_pszRtpcName] = in_value;
-        Print($"rtpc {in_pszRtpcName} = {in_value.ToString(CultureInfo.InvariantCulture)}");
+        if (changed) Print($"rtpc {in_pszRtpcName} = {in_value.ToString(CultureInfo.InvariantCulture)}");
         return AKRESULT.AK_Success;
     }
 
     public static AKRESULT SetRTPCValue(string in_pszRtpcName, float in_value, GameObject in_gameObjectID)
     {
+        bool changed = !rtpcs.TryGetValue(in_pszRtpcName, out var old) || old != in_value;
         rtpcs[in_pszRtpcName] = in_value;
-        Print($"rtpc {in_pszRtpcName} = {in_value.ToString(CultureInfo.InvariantCulture)} on {(in_gameObjectID ? in_gameObjectID.name : "null")}");
+        if (changed) Print($"rtpc {in_pszRtpcName} = {in_value.ToString(CultureInfo.InvariantCulture)} on {(in_gameObjectID ? in_gameObjectID.name : "null")}");
         return AKRESULT.AK_Success;
     }
 
