@@ -60,7 +60,8 @@ namespace UnityEngine.Video
         void Update()
         {
             if (!isPlaying) return;
-            time += Time.deltaTime * playbackSpeed;
+            // The video runs on the audio clock (as a player's default DSP time), so a paused game time does not stop it.
+            time += Time.unscaledDeltaTime * playbackSpeed;
             if (time < length) return;
             if (isLooping) time = length > 0 ? time % length : 0;
             else { time = length; isPlaying = false; }
