@@ -33,6 +33,15 @@ public class BeerTests
     {
         using var game = new TestGame();
         FirstGlass(game);
+        // While A is held the tap's handle is down and its stream lands on the glass.
+        var tap = Object.FindObjectOfType<Tap>();
+        Hold("A", 1, 30);
+        Engine.RunFrames(20);
+        Assert.Equal("beer_handle_down", tap.handleRenderer.sprite.name);
+        Assert.True(tap.pourRenderer.enabled);
+        Assert.Equal(Cup.transform.position.y + 0.05f, tap.pourTransform2.position.y, 2);
+        Engine.RunFrames(30);
+        Assert.Equal("beer_handle_up", tap.handleRenderer.sprite.name);
         for (int order = 1; order <= 4; order++)
         {
             PourTilted(8);

@@ -71,7 +71,7 @@ namespace Host
                 c.padding = 0.05f;
                 // Upright the tap gives mostly foam, tilted mostly beer.
                 c.foamToBeerRatio = Curve(0, 0.1f, 1, 0.8f);
-                c.deliverTime = 0.5f;
+                c.deliverTime = 1;
             });
             Add<LiquidPosition>(liquidGo, l => l.cup = cup);
 
