@@ -41,6 +41,10 @@ namespace Host
                 + (module != null ? ", UI input " + (module.enabled ? "on" : "off") : "");
             var player = PlayerCharacterManager.instance ? PlayerCharacterManager.instance.currentPlayerCharacter : null;
             if (player != null) yield return "player " + player.name + " at " + (Vector2)player.transform.position + " facing " + player.direction;
+            foreach (var h in Object.FindObjectsOfType<MiniGames.BottleGame.Hand>())
+                if (h.isActiveAndEnabled) yield return "hand at " + (Vector2)h.transform.localPosition;
+            foreach (var p in Object.FindObjectsOfType<MiniGames.BottleGame.ParchmentSystem>())
+                if (p.isActive) yield return "parchment scrolled " + ((RectTransform)p.parchment).anchoredPosition.y.ToString("0", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>A text drawn at another size than its own (a UI scale setting), as " (x1.15)".</summary>
@@ -55,7 +59,7 @@ namespace Host
 
         static bool Visible(Component c, float alpha)
         {
-            if (alpha <= 0.001f) return false;
+            if (alpha <= 0.001f || Mathf.Abs(c.transform.lossyScale.x * c.transform.lossyScale.y) < 1e-6f) return false;
             if (c is Behaviour b && !b.isActiveAndEnabled) return false;
             for (var t = c.transform; t != null; t = t.parent)
             {
