@@ -45,6 +45,11 @@ namespace Host
                 if (h.isActiveAndEnabled) yield return "hand at " + (Vector2)h.transform.localPosition;
             foreach (var p in Object.FindObjectsOfType<MiniGames.BottleGame.ParchmentSystem>())
                 if (p.isActive) yield return "parchment scrolled " + ((RectTransform)p.parchment).anchoredPosition.y.ToString("0", System.Globalization.CultureInfo.InvariantCulture);
+            foreach (var n in Object.FindObjectsOfType<MiniGames.Stitch.StitchNeedle>())
+                if (n.isActiveAndEnabled) yield return "needle " + n.state + " at " + (Vector2)n.transform.position;
+            foreach (var l in Object.FindObjectsOfType<LineRenderer>())
+                if (l.enabled && l.gameObject.activeInHierarchy && l.positionCount > 1)
+                    yield return "line " + Path(l) + ": " + (Vector2)l.GetPosition(0) + " to " + (Vector2)l.GetPosition(l.positionCount - 1);
         }
 
         /// <summary>A text drawn at another size than its own (a UI scale setting), as " (x1.15)".</summary>
