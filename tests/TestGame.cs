@@ -22,6 +22,11 @@ public sealed class TestGame : IDisposable
         Engine.Reset();
         HostAssets.Register();
         LockManager.Clear();
+        // The game's statics that a new process starts without.
+        ProgressLoaderSaver.progress = new ProgressLoaderSaver.Progress();
+        ProgressLoaderSaver.progresses = new[] { new ProgressLoaderSaver.Progress(), new ProgressLoaderSaver.Progress(), new ProgressLoaderSaver.Progress() };
+        ProgressLoaderSaver.isNewGame = true;
+        ProgressLoaderSaver.currentSaveFile = 0;
     }
 
     /// <summary>Boots the game through the host straight into the named snapshot (or to the menu) and waits until it has loaded.</summary>
