@@ -6,8 +6,9 @@ namespace Host
 {
     /// <summary>
     /// The block-building game (M18), loaded over the party and set apart from it (at x = 100): the build area
-    /// (layer 22) with its ground, the palette left of it (a block, a slanted block, the bulldozer button), the bell
-    /// right of it (all on layer 14), and the hand with the block placer that the stick and A drive.
+    /// (layer 22, 10 x 9 units) with its ground, the hand with the block placer that the stick and A drive, and in the
+    /// corners the hand stops at (all on layer 14): the block (top left), the slanted block (bottom left), the bell
+    /// (top right) and the bulldozer button (bottom right).
     /// </summary>
     public static class AfterlivesScene
     {
@@ -22,14 +23,14 @@ namespace Host
 
             var area = Go("buildArea", root.transform);
             area.layer = BuildArea;
-            Add<BoxCollider2D>(area, c => { c.isTrigger = true; c.size = new Vector2(10, 8); });
+            Add<BoxCollider2D>(area, c => { c.isTrigger = true; c.size = new Vector2(10, 9); });
             var ground = Block("Ground", area.transform, new Vector3(0, -4), RigidbodyType2D.Static, new Vector2(10, 1));
             ground.staticBlock = ground.blockStuck = true;
 
             var palette = Go("Palette", root.transform);
-            var block = Block("Block", palette.transform, new Vector3(-7, 2), RigidbodyType2D.Dynamic, new Vector2(0.9f, 0.9f));
+            var block = Block("Block", palette.transform, new Vector3(-8, 4), RigidbodyType2D.Dynamic, new Vector2(0.9f, 0.9f));
             // The slanted block: solid below, its slope a trigger (on the default layer) above.
-            var slanted = Block("SlantedBlock", palette.transform, new Vector3(-7, 0), RigidbodyType2D.Dynamic, new Vector2(0.9f, 0.45f));
+            var slanted = Block("SlantedBlock", palette.transform, new Vector3(-8, -4), RigidbodyType2D.Dynamic, new Vector2(0.9f, 0.45f));
             slanted.GetComponent<BoxCollider2D>().offset = new Vector2(0, -0.225f);
             slanted.slanted = slanted.mixedCollider = true;
             slanted.slant = Go("Slant", slanted.transform);
@@ -43,8 +44,8 @@ namespace Host
                 b.cameraTransform = Camera.main.transform;
             }
 
-            var bulldozer = Button("Bulldozer", root.transform, new Vector3(-7, -2), "afterlives_bulldozer");
-            var bellRenderer = Button("Bell", root.transform, new Vector3(7, 0), "afterlives_seal");
+            var bulldozer = Button("Bulldozer", root.transform, new Vector3(8, -4), "afterlives_bulldozer");
+            var bellRenderer = Button("Bell", root.transform, new Vector3(8, 4), "afterlives_seal");
             var bell = Add<AfterBell>(bellRenderer.gameObject, b =>
             {
                 b.afterlives = game;
