@@ -178,7 +178,7 @@ public class PartyTests
     static AfterBlock[] Placed => UnityEngine.Object.FindObjectsOfType<AfterBlock>()
         .Where(b => !b.staticBlock && b.transform.parent != null && b.transform.parent.name != "Palette").ToArray();
 
-    /// <summary>Puts the hand at a spot of the board (the build area spans x -5..5; the palette and buttons are at its corners) and presses A.</summary>
+    /// <summary>Puts the hand at a spot of the board (the build area spans x -5.5..5.5; the palette and buttons are at its corners) and presses A.</summary>
     static void ClickAt(float x, float y)
     {
         Hand.transform.localPosition = new Vector3(x, y);

@@ -6,7 +6,7 @@ namespace Host
 {
     /// <summary>
     /// The block-building game (M18), loaded over the party and set apart from it (at x = 100): the build area
-    /// (layer 22, 10 x 9 units) with its ground, the hand with the block placer that the stick and A drive, and in the
+    /// (layer 22, 11 x 9 units) with its ground, the hand with the block placer that the stick and A drive, and in the
     /// corners the hand stops at (all on layer 14): the block (top left), the slanted block (bottom left), the bell
     /// (top right) and the bulldozer button (bottom right).
     /// </summary>
@@ -23,8 +23,8 @@ namespace Host
 
             var area = Go("buildArea", root.transform);
             area.layer = BuildArea;
-            Add<BoxCollider2D>(area, c => { c.isTrigger = true; c.size = new Vector2(10, 9); });
-            var ground = Block("Ground", area.transform, new Vector3(0, -4), RigidbodyType2D.Static, new Vector2(10, 1));
+            Add<BoxCollider2D>(area, c => { c.isTrigger = true; c.size = new Vector2(11, 9); });
+            var ground = Block("Ground", area.transform, new Vector3(0, -4), RigidbodyType2D.Static, new Vector2(11, 1));
             ground.staticBlock = ground.blockStuck = true;
 
             var palette = Go("Palette", root.transform);
