@@ -25,7 +25,7 @@ namespace Host
             {
                 d.cardUtility = utility;
                 d.cardMover = mover;
-                d.ones = 8; d.twos = 8; d.threes = 6; d.fours = 4; d.minusCards = 4; d.skips = 3; d.skipAdds = 3;
+                d.ones = 10; d.twos = 10; d.threes = 8; d.fours = 6; d.minusCards = 6; d.skips = 4; d.skipAdds = 4;
                 d.cardShiftedFactor = new Vector3(0.01f, 0.02f);
             });
             deck.transform.position = new Vector3(3, -1);
