@@ -24,6 +24,9 @@ namespace Host
             foreach (var s in Object.FindObjectsOfType<UnityEngine.UI.Slider>())
                 if (Visible(s, 1))
                     yield return "slider " + Path(s) + ": " + s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+            foreach (var m in Object.FindObjectsOfType<WorldMapFollowTarget>())
+                if (m.isActiveAndEnabled)
+                    yield return "marker " + m.name + " at " + ((RectTransform)m.transform).anchoredPosition;
             var selected = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
             if (selected != null)
                 yield return "selected " + Path(selected.transform) + LabelOf(selected) + " at " + selected.transform.position

@@ -99,12 +99,12 @@ public class LocationManager : MonoBehaviour
 
         _lastSetLocationTime = Time.time;
 
-        const string unlockName = "lock for switching to location ";
+        string unlockName = "lock for switching to location " + location;
         if (doTransition)
         {
             // Setting a transition lock is what makes TransitionCanvas start its fade; the lock
             // name carries the location so separate switches hold separate locks.
-            LockManager.SetLock(unlockName + location, LockManager.LockType.transition);
+            LockManager.SetLock(unlockName, LockManager.LockType.transition);
             yield return new WaitUntil(() => TransitionCanvas.instance.isCompletelyOpaque);
         }
 
@@ -124,7 +124,7 @@ public class LocationManager : MonoBehaviour
         {
             // Releasing the lock lets the canvas move on from its opaque wait to narration and
             // fade-out.
-            LockManager.Unlock(unlockName + location);
+            LockManager.Unlock(unlockName);
             yield return new WaitUntil(() => TransitionCanvas.instance.isCompletelyTransparent);
         }
 
@@ -160,7 +160,7 @@ public class LocationManager : MonoBehaviour
     {
         return CompareLocations(location, "Village") ||
                 CompareLocations(location, "Outside") ||
-                location.Contains("Exterior") ||
+                location != null && location.Contains("Exterior") ||
                 CompareLocations(location, "Shore");
     }
 }

@@ -45,9 +45,9 @@ public class MissionManager : MonoBehaviour
     {
         for (int i = 0; i < _missions.Length; i++)
         {
-            // Compares the asset name; the first match wins, so later duplicates are never
+            // Compares the mission id; the first match wins, so later duplicates are never
             // reached.
-            if (_missions[i].missionSO.name == id)
+            if (_missions[i].missionSO.id == id)
             {
                 if (_missions[i].Complete())
                 {

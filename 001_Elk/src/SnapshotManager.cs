@@ -6,9 +6,9 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Moves the story along the snapshot timeline and applies each snapshot behind a transition: its
-/// chapter's and its own scenes, Yarn programs and sound banks, then location, player character,
-/// goto, time capsule and mission, the snapshot-dependent objects, and the start node once the
-/// screen clears. Raises OnEarlyChangeSnapshot before, OnChangeSnapshot while covered and
+/// chapter's and its own scenes, Yarn programs and sound banks, the snapshot-dependent objects, then
+/// location, player character, goto, time capsule and mission, and the start node once the screen
+/// clears. Raises OnEarlyChangeSnapshot before, OnChangeSnapshot while covered and
 /// OnChangeSnapshotLate after.
 /// </summary>
 public class SnapshotManager : MonoBehaviour
@@ -136,6 +136,11 @@ public class SnapshotManager : MonoBehaviour
 
         yield return null;
 
+        CheckSnapshotDependents();
+        // Raised before the location is applied, so what starts on the new location (a song) is not stopped by
+        // what ends with the old snapshot.
+        OnChangeSnapshot?.Invoke(snapshot);
+
         if (!string.IsNullOrEmpty(snapshot.location) && LocationManager.instance)
             yield return LocationManager.instance.SetLocation(snapshot.location, false);
         if (!string.IsNullOrEmpty(snapshot.playerCharacter) && PlayerCharacterManager.instance)
@@ -146,9 +151,6 @@ public class SnapshotManager : MonoBehaviour
             TimeCapsuleManager.instance.Load(snapshot.timecapsuleLink, defer: false);
         if (snapshot.mission && MissionManager.instance)
             MissionManager.instance.CompleteMission(snapshot.mission);
-
-        CheckSnapshotDependents();
-        OnChangeSnapshot?.Invoke(snapshot);
 
         if (loadType == LoadCondition.onFreshLoad && snapshotTimeline == storyTimeline && ProgressLoaderSaver.instance)
             ProgressLoaderSaver.instance.SetSavePoint();

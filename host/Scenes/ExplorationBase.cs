@@ -29,8 +29,8 @@ namespace Host
             BuildMissionToast();
         }
 
-        /// <summary>The missions MissionManager knows; each asset is named by its id, as the manager finds them.</summary>
-        public static MissionSO[] Missions => _missions ??= new[] { Mission("Find_Pinball") };
+        /// <summary>The missions MissionManager knows (found by their id).</summary>
+        public static MissionSO[] Missions => _missions ??= new[] { Mission("Find_Pinball"), Mission("Find_Signpost"), Mission("Find_Boat"), Mission("Reach_Shore") };
 
         static MissionSO[] _missions;
 

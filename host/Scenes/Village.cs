@@ -163,7 +163,7 @@ namespace Host
         }
 
         /// <summary>A location's objects: shown only while it is the current location.</summary>
-        static Transform Location(string location, Transform parent)
+        public static Transform Location(string location, Transform parent)
         {
             var go = Go(location, parent);
             Add<ObjectLocation>(go, o => Set(o, "_myLocation", location));
@@ -171,7 +171,7 @@ namespace Host
         }
 
         /// <summary>A static wall on the Default layer (what the player's collision check and the physics stop at).</summary>
-        static void Wall(string name, Transform parent, Vector2 position, Vector2 size)
+        public static void Wall(string name, Transform parent, Vector2 position, Vector2 size)
         {
             var wall = Sprite2D(name, parent, name, position);
             wall.gameObject.AddComponent<BoxCollider2D>().size = size;
@@ -190,7 +190,7 @@ namespace Host
         /// An interactable standing just north of the path at x, its sprite and LookAt, with the trigger on the yarn
         /// layer that the player's interact query finds (2.4 units wide, over the path).
         /// </summary>
-        static T Interactable<T>(string name, Transform parent, Vector2 onPath) where T : MonoBehaviour
+        public static T Interactable<T>(string name, Transform parent, Vector2 onPath) where T : MonoBehaviour
         {
             var go = Go(name, parent);
             go.layer = Characters.YarnLayer;
@@ -202,7 +202,7 @@ namespace Host
         }
 
         /// <summary>Sets a SimpleI's modules (strings empty, as the inspector leaves them).</summary>
-        static void Configure(SimpleI simple, System.Action<SimpleI> setup)
+        public static void Configure(SimpleI simple, System.Action<SimpleI> setup)
         {
             simple.eventOnEnable = simple.eventOnDisable = simple.eventShowPoster = simple.eventHidePoster = simple.sceneName = "";
             simple.reactors = new Reactor[0];
@@ -219,7 +219,7 @@ namespace Host
             return (canvas, underlay);
         }
 
-        static TeleportationTarget Target(string name, string location, string behaviour)
+        public static TeleportationTarget Target(string name, string location, string behaviour)
             => Asset<TeleportationTarget>(name, t =>
             {
                 t.intoScene = "";
