@@ -64,6 +64,8 @@ public class StoryJobsTests
         FinishDialogue();
         Assert.True(Find("NightSky").activeSelf);
         Assert.True(Find("Snowfall").activeSelf);
+        Assert.True(Find("Sled").activeSelf);
+        Assert.False(Find("Breakfast").activeSelf);
         var events = new List<string>();
         SnapshotManager.OnEarlyChangeSnapshot += s => events.Add("early " + s.name);
         SnapshotManager.OnChangeSnapshot += s => events.Add("change " + s.name);
@@ -76,7 +78,7 @@ public class StoryJobsTests
 
         Assert.Equal(new[] { "early Shore Night", "change Shore Night", "late Shore Night" }, events);
         Assert.False(SceneManager.GetSceneByName("Farm").IsValid());
-        Assert.True(Loaded("Shore"));
+        Assert.True(Loaded("Shore") && Loaded("Shore Water"));
         Assert.Equal("Shore", LocationManager.instance.currentLocation);
         Assert.Equal("Beth", Player.name);
         Assert.Equal(FarmStory.ShoreGoto, GotoManager.instance.currentGoto);
@@ -195,6 +197,7 @@ public class StoryJobsTests
         Assert.True(Engine.RunUntil(() => Vector2.Distance(goose.position, Player.transform.position) > 2f, 3));
         Assert.True(Vector2.Distance(goose.position, new Vector2(-4.5f, -1.5f)) > 0.5f);
 
+        Assert.False(Find("Sled").activeSelf || Find("Snowfall").activeSelf || Find("NightSky").activeSelf);
         var pile = Find("PukePile").GetComponent<SpriteRenderer>();
         Assert.Equal("Puke_1", pile.sprite.name);
         Walk(5);

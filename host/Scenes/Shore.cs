@@ -5,7 +5,8 @@ namespace Host
 {
     /// <summary>
     /// Chapter 2's shore at night: Beth as the player (her lantern comes out in the dark), MrBo singing to the music cues,
-    /// the Ynglet swimming in the water, and the world map.
+    /// the world map, and the water with the Ynglet swimming
+    /// in it, a subscene.
     /// </summary>
     public static class Shore
     {
@@ -13,7 +14,8 @@ namespace Host
         public static void Build()
         {
             var root = Go("ShoreScene");
-            Add<SceneObjects>(root, s => { s.isExplorationScene = true; s.initTimeCapsuleLink = ""; });
+            var subscenes = Add<LoadSubscenes>(root, l => l.subscenes = new[] { "Shore Water" });
+            Add<SceneObjects>(root, s => { s.isExplorationScene = true; s.initTimeCapsuleLink = ""; s.loadSubscenes = subscenes; });
             Add<ExplorationScene>(root);
 
             Farm.Lantern(Characters.Npc("Beth", root.transform, Vector3.zero, true));
@@ -28,7 +30,16 @@ namespace Host
                 m.ahFaces = new[] { "singUp", "singRight" };
             });
 
-            var water = Go("Water", shore);
+            Farm.WorldMap(root.transform);
+        }
+
+        /// <summary>The water by the shore with the Ynglet swimming in it: a subscene the shore's SceneObjects loads.</summary>
+        [Scene("Shore Water")]
+        public static void BuildWater()
+        {
+            var root = Go("ShoreWaterScene");
+            Add<SceneObjects>(root);
+            var water = Go("Water", Village.Location("Shore", root.transform));
             water.transform.localPosition = new Vector3(-4, -4);
             var ynglet = Go("Ynglet", water.transform);
             Add<Rigidbody2D>(ynglet, r => { r.gravityScale = 0; r.drag = 2; r.angularDrag = 2; });
@@ -45,8 +56,6 @@ namespace Host
                 y.transformMins = new Vector2(-0.5f, -0.5f);
                 y.transformMaxs = new Vector2(0.5f, 0.5f);
             });
-
-            Farm.WorldMap(root.transform);
         }
     }
 }
