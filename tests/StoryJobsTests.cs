@@ -83,6 +83,7 @@ public class StoryJobsTests
         Assert.Equal("Beth", Player.name);
         Assert.Equal(FarmStory.ShoreGoto, GotoManager.instance.currentGoto);
         Assert.Equal(new[] { "Shore" }, AkSoundEngine.banks.Intersect(new[] { "Farm", "Shore" }));
+        Assert.Equal(1, PlayerPrefsManager.GetInt("Find_Boat", -1));
         Assert.Equal(1, PlayerPrefsManager.GetInt("Reach_Shore", -1));
         var progress = ProgressLoaderSaver.progress;
         int chapter = Array.FindIndex(HostAssets.Timeline.chapters, c => c.name == "Chapter 2");
