@@ -652,8 +652,15 @@ namespace UnityEngine
         public float Evaluate(float t)
         {
             if (keys == null || keys.Length == 0) return 0f;
-            if (t <= keys[0].time) return keys[0].value;
             var last = keys[keys.Length - 1];
+            float start = keys[0].time, length = last.time - start;
+            var wrap = t > last.time ? postWrapMode : t < start ? preWrapMode : WrapMode.Once;
+            if (length > 0 && (wrap == WrapMode.Loop || wrap == WrapMode.PingPong))
+            {
+                float u = Mathf.Repeat(t - start, wrap == WrapMode.Loop ? length : 2 * length);
+                t = start + (u > length ? 2 * length - u : u);
+            }
+            if (t <= keys[0].time) return keys[0].value;
             if (t >= last.time) return last.value;
             for (int i = 0; i < keys.Length - 1; i++)
             {
