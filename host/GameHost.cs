@@ -63,7 +63,8 @@ namespace Host
                     {
                         float seconds = Number(parts, 2, 1f);
                         int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameTime));
-                        if (parts.Length > 1 && Rewired.ReInput.Simulate.Hold(parts[1], Number(parts, 3, 1f), frames)) Engine.RunFrames(frames + 1);
+                        // `hold HorizontalL+A 1 0.5`: the actions held together (a stick aimed while a button is held).
+                        if (parts.Length > 1 && parts[1].Split('+').All(a => Rewired.ReInput.Simulate.Hold(a, Number(parts, 3, 1f), frames))) Engine.RunFrames(frames + 1);
                         else _out.WriteLine("unknown action: " + (parts.Length > 1 ? parts[1] : ""));
                         break;
                     }

@@ -266,8 +266,10 @@ public static class AkSoundEngine
 
     public static AKRESULT SetRTPCValue(string in_pszRtpcName, float in_value)
     {
+        // Some values are set every frame: one set again unchanged is not printed again.
+        bool changed = !rtpcs.TryGetValue(in_pszRtpcName, out float old) || old != in_value;
         rtpcs[in_pszRtpcName] = in_value;
-        Print($"rtpc {in_pszRtpcName} = {in_value.ToString(CultureInfo.InvariantCulture)}");
+        if (changed) Print($"rtpc {in_pszRtpcName} = {in_value.ToString(CultureInfo.InvariantCulture)}");
         return AKRESULT.AK_Success;
     }
 
