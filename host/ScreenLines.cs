@@ -36,11 +36,27 @@ namespace Host
                 yield return "camera " + cam.name + (live != null ? " live " + live.VirtualCameraGameObject.name : "")
                     + " at " + cam.transform.position + (cam.orthographic ? " size " + cam.orthographicSize.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) : "");
             }
+            foreach (var line in DialogueLines()) yield return line;
             var module = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentInputModule : null;
             yield return "cursor " + (Cursor.visible ? "shown" : "hidden") + " " + Cursor.lockState
                 + (module != null ? ", UI input " + (module.enabled ? "on" : "off") : "");
             var player = PlayerCharacterManager.instance ? PlayerCharacterManager.instance.currentPlayerCharacter : null;
             if (player != null) yield return "player " + player.name + " at " + (Vector2)player.transform.position + " facing " + player.direction;
+        }
+
+        /// <summary>The other characters (place and facing) and, while it shows, the speech bubble: whose it is and where, with the speaker's anchor on screen or the head camera's face.</summary>
+        static IEnumerable<string> DialogueLines()
+        {
+            var player = PlayerCharacterManager.instance ? PlayerCharacterManager.instance.currentPlayerCharacter : null;
+            foreach (var c in Object.FindObjectsOfType<NpcCharacter>())
+                if (c != player) yield return "npc " + c.name + " at " + (Vector2)c.transform.position + " facing " + c.direction;
+            var bubbles = SpeechBubbleManager.instance;
+            var speaker = DialogueAgent.currentSpeaker;
+            if (bubbles == null || !bubbles.isVisible || speaker == null) yield break;
+            var rect = (bubbles.currentType == SpeechBubbleType.offScreen ? (SpeechBubble)bubbles.offScreenBubble : bubbles.normalBubble).GetComponent<RectTransform>();
+            yield return "bubble " + bubbles.currentType + " of " + speaker.name + " at " + rect.anchoredPosition + (bubbles.currentType == SpeechBubbleType.offScreen
+                ? (HeadCamera.instance ? ", head camera at " + (Vector2)HeadCamera.instance.transform.position : "")
+                : speaker.speechBubbleAnchor ? ", anchor on screen at " + RectTransformUtility.WorldToScreenPoint(Camera.main, speaker.speechBubbleAnchor.transform.position) : "");
         }
 
         /// <summary>A text drawn at another size than its own (a UI scale setting), as " (x1.15)".</summary>

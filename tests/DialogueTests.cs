@@ -1,0 +1,227 @@
+using System;
+using Host;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs W4, W5, W10-W13 in the Village Talk snapshot (the village square: Ylva at x = -3, Bo at -7, the closet at -11,
+/// Sigrid at -14, north of the path the player walks west along), and the rules they rest on.
+/// </summary>
+public class DialogueTests
+{
+    static NpcCharacter Player => PlayerCharacterManager.instance.currentPlayerCharacter;
+    static bool Talking => DialogueElk.instance.dialogueRunner.isDialogueRunning;
+    static string Bubble => SpeechBubbleManager.instance.normalBubble.GetComponentInChildren<TMPro.TMP_Text>().text;
+
+    static void Hold(string action, float value, float seconds)
+    {
+        int frames = (int)Math.Round(seconds / Engine.FrameTime);
+        Assert.True(Rewired.ReInput.Simulate.Hold(action, value, frames));
+        Engine.RunFrames(frames + 1);
+    }
+
+    static void Press(string action, float thenSeconds = 0)
+    {
+        Assert.True(Rewired.ReInput.Simulate.Press(action));
+        Engine.RunFrames(2);
+        Engine.RunSeconds(thenSeconds);
+    }
+
+    /// <summary>
+    /// Boots into the square, as a new process does (no progress read, no node visited), walks west and presses A.
+    /// </summary>
+    static TestGame TalkTo(float x)
+    {
+        var game = new TestGame();
+        NodeVisitedTracker.Clear();
+        ProgressLoaderSaver.progress = new ProgressLoaderSaver.Progress();
+        game.Boot("Village Talk");
+        Hold("HorizontalL", -1, -x / Player.runSpeed);
+        Press("A");
+        Assert.True(Engine.RunUntil(() => Talking, 3));
+        return game;
+    }
+
+    static bool LineShown => DialogueUIElk.instance.continuePrompt.activeSelf;
+
+    /// <summary>Lets each line be typed out and presses A to go on, until the bubble shows the text.</summary>
+    static void AdvanceTo(string text)
+    {
+        for (int i = 0; i < 20; i++)
+        {
+            Engine.RunUntil(() => LineShown, 5);
+            if (Bubble == text && SpeechBubbleManager.instance.isVisible) return;
+            Press("A");
+        }
+        Assert.Equal(text, Bubble);
+    }
+
+    static void Finish()
+    {
+        for (int i = 0; i < 20 && Talking; i++) Press("A", 0.5f);
+        Assert.False(Talking);
+    }
+
+    static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+    static string Mouth(string character) => Find<NpcCharacter>(character).face.GetComponent<SpriteRenderer>().sprite.name;
+
+    [Fact]
+    public void W4_TalkToYlva()
+    {
+        using var game = TalkTo(-3);
+        var ylva = Find<NpcCharacter>("Ylva");
+        AdvanceTo("Oh! Hello there, Frigg!");
+        Assert.Equal("Ylva_mouth_veryHappy_closed", Mouth("Ylva"));
+        var anchor = RectTransformUtility.WorldToScreenPoint(Camera.main, ylva.dialogueAgent.speechBubbleAnchor.transform.position);
+        Assert.Equal(anchor, SpeechBubbleManager.instance.normalBubble.GetComponent<RectTransform>().anchoredPosition);
+
+        AdvanceTo("Hi Ylva. What are you doing out here?");
+        Assert.True(Player.direction.x < 0 && ylva.direction.x > 0);
+        AdvanceTo("Do you think the boat comes today?");
+        Press("A");
+        Assert.Contains(GameHost.Screen(), l => l.EndsWith("Option2/Text: Not before Sunday."));
+        Press("Fire2");
+        AdvanceTo("Not before Sunday.");
+        Assert.Equal("Frigg_mouth_notImpressed_closed", Mouth("Frigg"));
+        Assert.False(GameObject.Find("Option1"));
+
+        AdvanceTo("You are no fun.");
+        Assert.Equal("Ylva_mouth_angry_closed", Mouth("Ylva"));
+        Press("A");
+        Engine.RunUntil(() => LineShown, 5);
+        Assert.Equal(SpeechBubbleType.offScreen, SpeechBubbleManager.instance.currentType);
+        Assert.Contains(GameHost.Screen(), l => l.EndsWith("SpeechBubbleOffScreen/Text: Ylva! Dinner is ready!"));
+        Assert.Equal(-30f, HeadCamera.instance.transform.position.x, 2);
+
+        Finish();
+        Assert.True(Engine.RunUntil(() => SnapshotManager.instance.currentSnapshot.name == "Village Evening" && !SnapshotManager.isWorking, 5));
+        float x = Player.transform.position.x;
+        Hold("HorizontalL", 1, 0.5f);
+        Assert.True(Player.transform.position.x > x + 1);
+    }
+
+    [Fact]
+    public void W5_BoIsStagedAndTheDialogueWaitsForHim()
+    {
+        using var game = TalkTo(-6.5f);
+        var bo = Find<NpcCharacter>("Bo");
+        AdvanceTo("The old closet talks at night.");
+        Assert.Equal(GameObject.Find("Closet").GetComponentInChildren<LookAt>().transform.position, bo.armR.transform.position);
+
+        Press("A", 0.3f);
+        Assert.True(bo.isWalkingToTarget);
+        Assert.Equal("The old closet talks at night.", Bubble);
+        Assert.True(Engine.RunUntil(() => Bubble == "Let us sit down.", 3));
+        Engine.RunUntil(() => LineShown, 3);
+        Assert.Equal(new Vector3(-8.5f, -1.5f), bo.transform.position);
+        Assert.Equal("Bo_mouth_veryHappy_closed", Mouth("Bo"));
+
+        AdvanceTo("Ah. A good bench.");
+        Assert.Equal(new Vector3(-9f, 2.3f), bo.transform.position);
+        Assert.True(bo.dollAnimator.GetBool("sit_fr"));
+        AdvanceTo("It is getting dark.");
+        Assert.Equal(0.6f, Find<SpriteRenderer>("Darkness").color.a, 2);
+        Assert.True(Find<SpriteRenderer>("Lantern").enabled);
+        AdvanceTo("I am coming with you.");
+        Assert.Equal(1, PlayerPrefsManager.GetInt("Find_Pinball", -1));
+
+        Finish();
+        Hold("HorizontalL", 1, 1.5f);
+        Assert.InRange(Vector2.Distance(bo.transform.position, Player.transform.position), 0.6f, 2.5f);
+    }
+
+    [Fact]
+    public void W10_NarrationFillsTheScreenUntilA()
+    {
+        using var game = TalkTo(-3);
+        AdvanceTo("Do you think the boat comes today?");
+        Press("A");
+        Press("Fire1");
+        var narrator = Narrator.instance.canvas;
+        for (int i = 0; i < 10 && Narrator.instance.text.text == ""; i++) Press("A", 0.5f);
+        Assert.True(narrator.enabled);
+
+        Assert.Equal("The sun sinks behind the hills.", Narrator.instance.text.text);
+        Assert.False(SpeechBubbleManager.instance.isVisible);
+        Engine.RunSeconds(3);
+        Assert.True(narrator.enabled);
+        Press("A");
+        Assert.False(narrator.enabled);
+    }
+
+    [Fact]
+    public void W11_TheSignNamesANodeAndTheBetIsSavedAndLoaded()
+    {
+        using (var game = TalkTo(-3))
+        {
+            Assert.Equal("VILLAGE SQUARE - THE BOAT COMES ON SUNDAYS", Find<TMPro.TMP_Text>("Label").text);
+            AdvanceTo("Do you think the boat comes today?");
+            Press("A");
+            Press("Fire1");
+            Finish();
+            Assert.True(Engine.RunUntil(() => SnapshotManager.instance.currentSnapshot.name == "Village Evening" && !SnapshotManager.isWorking, 5));
+
+            // Once the save icon has turned and the file is written: the next boot, to the menu, and Continue.
+            Engine.RunSeconds(3);
+            NodeVisitedTracker.Clear();
+            game.Boot();
+            Press("AUI");
+            Assert.True(Engine.RunUntil(() => SnapshotManager.instance.currentSnapshot.name == "Village Evening" && MySceneManager.instance.isInitialized, 15));
+            Assert.Equal("today", VariableStorageElk.instance.GetValue("$boat_bet").AsString);
+
+            Hold("HorizontalL", -1, 0.75f);
+            Press("A", 2);
+            AdvanceTo("You said the boat comes today.");
+            Finish();
+            Hold("HorizontalL", -1, 0.2f);
+            Press("A");
+            AdvanceTo("Back again, Frigg?");
+        }
+    }
+
+    [Fact]
+    public void W12_TheClosetsVoicesAreSubtitledInTime()
+    {
+        using var game = TalkTo(-11);
+        var subtitle = Find<TMPro.TMP_Text>("Subtitle");
+        AdvanceTo("Voices... from the closet?");
+        Press("A");
+        Assert.Contains("closet_talk_discussion_on_elk", AkSoundEngine.posted);
+        Assert.Equal("", subtitle.text);
+        Engine.RunSeconds(0.6f);
+        Assert.Equal("Did you hear? The elk is back.", subtitle.text);
+        Engine.RunSeconds(2.6f);
+        Assert.Equal("Hush! Someone is listening.", subtitle.text);
+        Engine.RunSeconds(2.5f);
+        Assert.Equal("", subtitle.text);
+    }
+
+    [Fact]
+    public void W13_SigridsTricksWorkTheProps()
+    {
+        using var game = TalkTo(-14);
+        var mom = Find<SpriteRenderer>("CaveDrawing_mom");
+        var face = Sprite.Placeholder("MomsFace");
+        CreationsManager.instance.Add("mom", face);
+
+        AdvanceTo("Whoa, the bottle!");
+        Assert.Null(GameObject.Find("Bottle"));
+        Assert.Equal(20, UnityEngine.Object.FindObjectsOfType<SmashBottleShard>().Length);
+        AdvanceTo("And now the phone is gone.");
+        Assert.False(Find<SpriteRenderer>("Phone").enabled);
+        AdvanceTo("The lights show your drawings on the cave wall.");
+        Assert.Same(face, mom.sprite);
+        Assert.Equal(Color.white, mom.color);
+        Assert.Equal("CaveDrawingBlank", Find<SpriteRenderer>("CaveDrawing_dad").sprite.name);
+        AdvanceTo("The squirrel jumps when I whistle.");
+        Assert.InRange(Vector3.Distance(GameObject.Find("Branch").transform.position, GameObject.Find("Squirrel").transform.position), 0, 0.1f);
+        AdvanceTo("Now dance!");
+        Assert.Equal("play", Find<Animator>("Jukebox").currentState);
+        Assert.Contains("jukebox_play", AkSoundEngine.posted);
+        var prompt = Find<Canvas>("ControlsPrompt");
+        Assert.True(prompt.enabled);
+        Finish();
+        Engine.RunSeconds(0.5f);
+        Assert.False(prompt.enabled);
+    }
+}
