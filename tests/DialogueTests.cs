@@ -119,6 +119,7 @@ public class DialogueTests
         AdvanceTo("Ah. A good bench.");
         Assert.Equal(new Vector3(-9f, 2.3f), bo.transform.position);
         Assert.True(bo.dollAnimator.GetBool("sit_fr"));
+        Assert.Equal(2, bo.dollAnimator.GetInteger("legs"));
         AdvanceTo("It is getting dark.");
         Assert.Equal(0.6f, Find<SpriteRenderer>("Darkness").color.a, 2);
         Assert.True(Find<SpriteRenderer>("Lantern").enabled);
@@ -223,5 +224,23 @@ public class DialogueTests
         Finish();
         Engine.RunSeconds(0.5f);
         Assert.False(prompt.enabled);
+    }
+
+    [Fact]
+    public void BShowsTheNextLineAtOnce()
+    {
+        using var game = TalkTo(-3);
+        AdvanceTo("Oh! Hello there, Frigg!");
+        Press("B");
+        Assert.Equal("Hi Ylva. What are you doing out here?", Bubble);
+        Assert.Equal(int.MaxValue, SpeechBubbleManager.instance.normalBubble.GetComponentInChildren<TMPro.TMP_Text>().maxVisibleCharacters);
+    }
+
+    [Fact]
+    public void AnNpcThatASimpleIControlsIsToggledOncePerTalk()
+    {
+        using var game = TalkTo(-14);
+        Assert.NotNull(GameObject.Find("Spotlight"));
+        Assert.Equal(new[] { "spotlight_on" }, AkSoundEngine.posted.FindAll(e => e.StartsWith("spotlight")));
     }
 }

@@ -160,7 +160,6 @@ public class NpcDialogueAgent : HumanDialogueAgent
         // Movement stays locked through the back-away, until dialogue starts.
         LockManager.SetLock(this, LockManager.LockType.playerMovement);
 
-        dialogueAgent.Interact(this);
         yield return _npcCharacter.BackAway(dialogueAgent.transform);
         if (character)
         {

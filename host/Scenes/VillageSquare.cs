@@ -20,11 +20,13 @@ namespace Host
             Add<ExplorationScene>(root);
 
             Characters.Npc("Frigg", root.transform, Vector3.zero, true);
+            NpcCharacter sigrid = null;
             foreach (var (name, x) in new[] { ("Ylva", -3f), ("Bo", -7f), ("Sigrid", -14f), ("Mom", -30f) })
             {
                 var npc = Characters.Npc(name, root.transform, new Vector3(x, 0.6f), false, "Village");
                 // The head is what the head camera frames when the character speaks off screen.
                 npc.headTurnSprite.gameObject.AddComponent<FaceCamTarget>();
+                if (name == "Sigrid") sigrid = npc;
             }
 
             var village = Go("Village", root.transform);
@@ -56,7 +58,7 @@ namespace Host
             Add<Darkness>(darkness.gameObject, d => d.darknessColor = new Color(0, 0, 0.2f, 0));
 
             BuildCloset(v);
-            BuildSigridsProps(v);
+            BuildSigridsProps(v, sigrid);
             BuildOffScreenBubble(root.transform);
         }
 
@@ -91,9 +93,28 @@ namespace Host
             Add<ClosetSubtitles>(closet, c => c.subtitleDisplayer = displayer);
         }
 
-        /// <summary>What Sigrid's tricks use: the bottle and its shards, the phone, the cave lights and drawings, the squirrel, the jukebox and the controls prompt.</summary>
-        static void BuildSigridsProps(Transform parent)
+        /// <summary>
+        /// What Sigrid's tricks use: her stage (talking to her switches its spotlight on or off: she is controlled by its
+        /// SimpleI), the bottle and its shards, the phone, the cave lights and drawings, the squirrel, the jukebox and the
+        /// controls prompt.
+        /// </summary>
+        static void BuildSigridsProps(Transform parent, NpcCharacter sigrid)
         {
+            var spotlight = Sprite2D("Spotlight", parent, "Spotlight", new Vector2(-14, 1.5f)).gameObject;
+            spotlight.SetActive(false);
+            var stage = Add<SimpleI>("Stage", parent, s =>
+            {
+                s.eventOnEnable = s.eventOnDisable = s.eventShowPoster = s.eventHidePoster = s.sceneName = "";
+                s.reactors = new Reactor[0];
+                s.enablerModule = true;
+                s.toEnable = spotlight;
+                s.audioEventModule = true;
+                s.eventOnEnable = "spotlight_on";
+                s.eventOnDisable = "spotlight_off";
+            });
+            stage.transform.localPosition = new Vector3(-14, 0.6f);
+            sigrid.GetComponent<NpcDialogueAgent>().controlledBySimpleI = stage;
+
             var bottle = Sprite2D("Bottle", parent, "Bottle", new Vector2(-15, 1.6f));
             Add<SmashBottle>(bottle.gameObject, b => { b.glasShard = ShardPrefab(); b.shardForceMin = 1f; b.shardForceMax = 3f; });
 
