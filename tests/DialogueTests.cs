@@ -35,6 +35,7 @@ public class DialogueTests
         var game = new TestGame();
         NodeVisitedTracker.Clear();
         ProgressLoaderSaver.progress = new ProgressLoaderSaver.Progress();
+        ProgressLoaderSaver.currentSaveFile = 0;
         game.Boot("Village Talk");
         Hold("HorizontalL", -1, -x / Player.runSpeed);
         Press("A");
