@@ -108,6 +108,7 @@ public class DialogueTests
         var bo = Find<NpcCharacter>("Bo");
         AdvanceTo("The old closet talks at night.");
         Assert.Equal(GameObject.Find("Closet").GetComponentInChildren<LookAt>().transform.position, bo.armR.transform.position);
+        Assert.True(bo.face.eyes.pupils.transform.position.x < bo.face.eyes.transform.position.x);
 
         Press("A", 0.3f);
         Assert.True(bo.isWalkingToTarget);
@@ -124,6 +125,7 @@ public class DialogueTests
         AdvanceTo("It is getting dark.");
         Assert.Equal(0.6f, Find<SpriteRenderer>("Darkness").color.a, 2);
         Assert.True(Find<SpriteRenderer>("Lantern").enabled);
+        Assert.InRange(Vector2.Distance(new Vector2(3.25f, -0.2f).normalized, bo.direction), 0, 0.01f); // to Frigg's LookAt, from the bench
         AdvanceTo("I am coming with you.");
         Assert.Equal(1, PlayerPrefsManager.GetInt("Find_Pinball", -1));
 
