@@ -14,6 +14,7 @@ namespace Host
         public static void Build()
         {
             Add<SceneObjects>("SceneObjects");
+            Persistence.BuildExplorationCameras();
             Add<LocationManager>("LocationManager", null, l => l.locationChangeCooldown = 0.5f);
             Add<NearestLookAt>("NearestLookAt");
             Add<GotoManager>("GotoManager");

@@ -14,6 +14,7 @@ namespace Host
         public static void Build()
         {
             var root = Canvas("MainMenu", null, 40);
+            Persistence.BuildExplorationCameras();
 
             var files = SubMenuCanvas("FilesMenu", root.transform, out var filesArea);
             for (int i = 0; i < 3; i++)

@@ -56,8 +56,7 @@ namespace Host
         }
 
         /// <summary>
-        /// The main camera with its brain, the outdoor, indoor and dialogue virtual cameras and the dialogue camera's target
-        /// group: every reload ends the dialogue, which turns the dialogue camera off and empties its targets, also from the menu.
+        /// The main camera with its brain, which shows the live virtual camera of whichever scene holds it.
         /// </summary>
         static void BuildCameras()
         {
@@ -75,6 +74,15 @@ namespace Host
                 c.noiseProfile = Asset<NoiseSettings>("Shake");
             });
 
+        }
+
+        /// <summary>
+        /// The exploration cameras (outdoor, indoor, dialogue) with their manager and the dialogue camera's target group.
+        /// The exploration base holds them, so each boot's manager listens to the new locations; the main menu holds a
+        /// set too, as a reload from the menu ends the dialogue, which turns the dialogue camera off.
+        /// </summary>
+        public static void BuildExplorationCameras()
+        {
             var cameras = Go("ExplorationCameras");
             var outdoor = VirtualCamera("CM Outdoor", cameras.transform, 6f, 10);
             var indoor = VirtualCamera("CM Indoor", cameras.transform, 4f, 10);
