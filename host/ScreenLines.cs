@@ -41,6 +41,9 @@ namespace Host
                 + (module != null ? ", UI input " + (module.enabled ? "on" : "off") : "");
             var player = PlayerCharacterManager.instance ? PlayerCharacterManager.instance.currentPlayerCharacter : null;
             if (player != null) yield return "player " + player.name + " at " + (Vector2)player.transform.position + " facing " + player.direction;
+            var hook = MiniGames.Fishing.FishingHook.instance;
+            if (hook != null) yield return "hook " + hook.state + " at " + (Vector2)hook.transform.position + (hook.isWater ? " in water" : "")
+                + string.Concat(Object.FindObjectsOfType<MiniGames.Fishing.FishingHookable>().Where(h => h.isHooked).Select(h => ", holds " + h.name));
         }
 
         /// <summary>A text drawn at another size than its own (a UI scale setting), as " (x1.15)".</summary>

@@ -64,6 +64,8 @@ namespace UnityEngine
         static Dictionary<(int, int), Contact> contacts = new Dictionary<(int, int), Contact>();
         /// <summary>Velocity of the higher-id collider's body minus the lower-id one's, when the pair first met this step.</summary>
         static readonly Dictionary<(int, int), Vector2> impacts = new Dictionary<(int, int), Vector2>();
+        /// <summary>Solid pairs pushed apart in this step: they touched, even if they have moved apart by its end.</summary>
+        static readonly Dictionary<(int, int), (Collider2D a, Collider2D b)> touched = new Dictionary<(int, int), (Collider2D, Collider2D)>();
 
         static Physics2D()
         {
@@ -84,7 +86,7 @@ namespace UnityEngine
 
         static void Clear()
         {
-            bodies.Clear(); colliders.Clear(); joints.Clear(); bodies3D.Clear(); contacts.Clear(); impacts.Clear();
+            bodies.Clear(); colliders.Clear(); joints.Clear(); bodies3D.Clear(); contacts.Clear(); impacts.Clear(); touched.Clear();
             gravity = new Vector2(0, -9.81f);
             queriesHitTriggers = true;
         }
@@ -363,6 +365,7 @@ namespace UnityEngine
             foreach (var e in entries) if (!e.col.destroyed) e.shape = e.col.GetShape();
             UpdateContacts(entries, unlinked);
             impacts.Clear();
+            touched.Clear();
         }
 
         static void Integrate(Rigidbody2D b, float dt)
@@ -415,6 +418,7 @@ namespace UnityEngine
                         var key = Key(m.col, o.col);
                         if (!impacts.ContainsKey(key))
                             impacts[key] = m.col.GetInstanceID() < o.col.GetInstanceID() ? vo - b.velocity : b.velocity - vo;
+                        touched[key] = (m.col, o.col);
 
                         float invA = 1f / b.mass, invB = otherDynamic ? 1f / other.mass : 0f, share = invA / (invA + invB);
                         Translate(b, n * (depth * share), byBody[b]);
@@ -470,6 +474,9 @@ namespace UnityEngine
                 }
             }
 
+            foreach (var t in touched)
+                if (!current.ContainsKey(t.Key) && t.Value.a.Live && t.Value.b.Live)
+                    current[t.Key] = new Contact { a = t.Value.a, b = t.Value.b, ra = t.Value.a.attachedRigidbody, rb = t.Value.b.attachedRigidbody };
             var previous = contacts;
             contacts = current;
             foreach (var pair in current.ToList())
