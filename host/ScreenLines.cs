@@ -45,7 +45,6 @@ namespace Host
                 + (module != null ? ", UI input " + (module.enabled ? "on" : "off") : "");
             var player = PlayerCharacterManager.instance ? PlayerCharacterManager.instance.currentPlayerCharacter : null;
             if (player != null) yield return "player " + player.name + " at " + (Vector2)player.transform.position + " facing " + player.direction;
-<<<<<<< HEAD
             foreach (var h in Object.FindObjectsOfType<MiniGames.BottleGame.Hand>())
                 if (h.isActiveAndEnabled) yield return "hand at " + (Vector2)h.transform.localPosition;
             foreach (var p in Object.FindObjectsOfType<MiniGames.BottleGame.ParchmentSystem>())
@@ -55,6 +54,9 @@ namespace Host
             foreach (var l in Object.FindObjectsOfType<LineRenderer>())
                 if (l.enabled && l.gameObject.activeInHierarchy && l.positionCount > 1)
                     yield return "line " + Path(l) + ": " + (Vector2)l.GetPosition(0) + " to " + (Vector2)l.GetPosition(l.positionCount - 1);
+            var hook = MiniGames.Fishing.FishingHook.instance;
+            if (hook != null) yield return "hook " + hook.state + " at " + (Vector2)hook.transform.position + (hook.isWater ? " in water" : "")
+                + string.Concat(Object.FindObjectsOfType<MiniGames.Fishing.FishingHookable>().Where(h => h.isHooked).Select(h => ", holds " + h.name));
         }
 
         /// <summary>The other characters (place and facing) and, while it shows, the speech bubble: whose it is and where, with the speaker's anchor on screen or the head camera's face.</summary>
@@ -70,11 +72,6 @@ namespace Host
             yield return "bubble " + bubbles.currentType + " of " + speaker.name + " at " + rect.anchoredPosition + (bubbles.currentType == SpeechBubbleType.offScreen
                 ? (HeadCamera.instance ? ", head camera at " + (Vector2)HeadCamera.instance.transform.position : "")
                 : speaker.speechBubbleAnchor ? ", anchor on screen at " + RectTransformUtility.WorldToScreenPoint(Camera.main, speaker.speechBubbleAnchor.transform.position) : "");
-=======
-            var hook = MiniGames.Fishing.FishingHook.instance;
-            if (hook != null) yield return "hook " + hook.state + " at " + (Vector2)hook.transform.position + (hook.isWater ? " in water" : "")
-                + string.Concat(Object.FindObjectsOfType<MiniGames.Fishing.FishingHookable>().Where(h => h.isHooked).Select(h => ", holds " + h.name));
->>>>>>> wt/fishing
         }
 
         /// <summary>A text drawn at another size than its own (a UI scale setting), as " (x1.15)".</summary>
