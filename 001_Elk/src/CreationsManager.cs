@@ -21,10 +21,11 @@ public class CreationsManager : MonoBehaviour
 
     /// <summary>
     /// A creation with the same name is replaced. The save is written by the next
-    /// PlayerPrefsManager.Save.
+    /// PlayerPrefsManager.Save. The sprite takes the creation's name, as one read back from the save does.
     /// </summary>
     public void Add(string name, Sprite sprite)
     {
+        sprite.name = name;
         _creations[name] = sprite;
         PlayerPrefsManager.SetSprite(KeyPrefix + name, sprite);
     }
