@@ -61,10 +61,17 @@ namespace Host
                     break;
                 case "hold":
                     {
+                        // `hold Fire1+Fire2+Fire4+Fire3 [S]`: each action pressed a frame after the one before, as fingers
+                        // join a chord, and held for S seconds from its press.
                         float seconds = Number(parts, 2, 1f);
                         int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameTime));
-                        if (parts.Length > 1 && Rewired.ReInput.Simulate.Hold(parts[1], Number(parts, 3, 1f), frames)) Engine.RunFrames(frames + 1);
-                        else _out.WriteLine("unknown action: " + (parts.Length > 1 ? parts[1] : ""));
+                        var actions = parts.Length > 1 ? parts[1].Split('+') : new[] { "" };
+                        foreach (var a in actions)
+                        {
+                            if (!Rewired.ReInput.Simulate.Hold(a, Number(parts, 3, 1f), frames)) { _out.WriteLine("unknown action: " + a); frames = -1; break; }
+                            Engine.RunFrames(1);
+                        }
+                        if (frames > 0) Engine.RunFrames(frames);
                         break;
                     }
                 case "key":

@@ -20,7 +20,7 @@ namespace Host
                     yield return "image " + Path(i) + ": " + i.sprite.name;
             foreach (var s in Object.FindObjectsOfType<SpriteRenderer>())
                 if (s.enabled && s.gameObject.activeInHierarchy && s.color.a > 0 && s.sprite != null)
-                    yield return "sprite " + Path(s) + ": " + s.sprite.name;
+                    yield return "sprite " + Path(s) + ": " + s.sprite.name + (s.color.r + s.color.g + s.color.b < 0.01f ? " (black)" : "");
             foreach (var s in Object.FindObjectsOfType<UnityEngine.UI.Slider>())
                 if (Visible(s, 1))
                     yield return "slider " + Path(s) + ": " + s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);

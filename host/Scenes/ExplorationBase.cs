@@ -30,7 +30,7 @@ namespace Host
         }
 
         /// <summary>The missions MissionManager knows (found by their id).</summary>
-        public static MissionSO[] Missions => _missions ??= new[] { Mission("Find_Pinball"), Mission("Find_Signpost"), Mission("Find_Boat"), Mission("Reach_Shore") };
+        public static MissionSO[] Missions => _missions ??= new[] { Mission("Find_Pinball"), Mission("Find_Signpost"), Mission("Find_Boat"), Mission("Reach_Shore"), Mission("Find_PukeButton") };
 
         static MissionSO[] _missions;
 
