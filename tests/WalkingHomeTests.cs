@@ -151,4 +151,19 @@ public class WalkingHomeTests
         Assert.False(MapShown);
         Assert.DoesNotContain(GameHost.Screen(), l => l.EndsWith("MapButtonY"));
     }
+
+    [Fact]
+    public void TheJudgementEndsSoberWhenItsCharactersLeaveFirst()
+    {
+        using var game = new TestGame();
+        game.Boot("Judgement");
+        string errors = "";
+        Application.LogCallback onLog = (message, stack, type) => { if (type == LogType.Exception) errors += message; };
+        Application.logMessageReceived += onLog;
+        UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync("Judgement");
+        Engine.RunSeconds(1);
+        Application.logMessageReceived -= onLog;
+        Assert.Equal("", errors);
+        Assert.Equal(0f, InputModifier.drunknessAmount);
+    }
 }

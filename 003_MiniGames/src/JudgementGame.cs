@@ -43,7 +43,7 @@ public class JudgementGame : SceneRunner
 
         foreach (string character in greyscaledCharacters)
         {
-            if (!DialogueAgent.activeDialogueAgents[character])
+            if (!DialogueAgent.activeDialogueAgents.ContainsKey(character) || !DialogueAgent.activeDialogueAgents[character])
                 continue;
 
             SpriteColorGroup spriteColorGroup = DialogueAgent.activeDialogueAgents[character].GetComponentInChildren<SpriteColorGroup>();
