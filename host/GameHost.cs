@@ -61,11 +61,20 @@ namespace Host
                     break;
                 case "hold":
                     {
+                        // `hold Fire1+Fire2+Fire4+Fire3 [S]`: each action pressed a frame after the one before, as fingers
+                        // join a chord, and held for S seconds from its press.
                         float seconds = Number(parts, 2, 1f);
                         int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameTime));
-                        // `hold HorizontalL+A 1 0.5`: the actions held together (a stick aimed while a button is held).
-                        if (parts.Length > 1 && parts[1].Split('+').All(a => Rewired.ReInput.Simulate.Hold(a, Number(parts, 3, 1f), frames))) Engine.RunFrames(frames + 1);
-                        else _out.WriteLine("unknown action: " + (parts.Length > 1 ? parts[1] : ""));
+                        // `hold Fire4+Fire1+Fire3 0.1`: the actions go down one frame after another, in order, and are let go together.
+                        var actions = parts.Length > 1 ? parts[1].Split('+') : new[] { "" };
+                        bool known = true;
+                        for (int i = 0; i < actions.Length && known; i++)
+                        {
+                            known = Rewired.ReInput.Simulate.Hold(actions[i], Number(parts, 3, 1f), frames + actions.Length - 1 - i);
+                            if (!known) _out.WriteLine("unknown action: " + actions[i]);
+                            else if (i < actions.Length - 1) Engine.RunFrames(1);
+                        }
+                        if (known) Engine.RunFrames(frames + 1);
                         break;
                     }
                 case "key":
