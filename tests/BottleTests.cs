@@ -4,6 +4,7 @@ using Host;
 using MiniGames.BottleGame;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>Job M8: the bottle stories, reached from the Bottles snapshot's dialogue, and the rules of opening, closing and leaving.</summary>
 public class BottleTests
@@ -11,19 +12,6 @@ public class BottleTests
     static ParchmentSystem Parchment => ParchmentSystem.instance;
     static bool Loaded => UnityEngine.SceneManagement.SceneManager.GetSceneByName("BottleGame").isLoaded;
     static bool OnScreen(string line) => GameHost.Screen().Any(l => l.Contains(line));
-
-    static void Hold(string action, float value, float seconds)
-    {
-        int frames = (int)Math.Round(seconds / Engine.FrameTime);
-        Assert.True(Rewired.ReInput.Simulate.Hold(action, value, frames));
-        Engine.RunFrames(frames + 1);
-    }
-
-    static void Press(string action)
-    {
-        Assert.True(Rewired.ReInput.Simulate.Press(action));
-        Engine.RunFrames(2);
-    }
 
     /// <summary>Boots the snapshot, reads Frigg's line and waits until the bottle game is up, the hand under the middle bottle.</summary>
     static void StartBottles(TestGame game)

@@ -4,6 +4,7 @@ using Host;
 using MiniGames.DecorationGame;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>Job M15: decorating Frigg's home, from its snapshot, and the rules the spots and their overlays rest on.</summary>
 public class DecorationTests
@@ -11,19 +12,6 @@ public class DecorationTests
     static NpcCharacter Player => PlayerCharacterManager.instance.currentPlayerCharacter;
     static bool OnScreen(string line) => GameHost.Screen().Any(l => l.EndsWith(line));
     static float Variable(string name) => DialogueElk.instance.dialogueRunner.variableStorage.GetValue("$" + name).AsNumber;
-
-    static void Hold(string action, float value, float seconds)
-    {
-        int frames = (int)Math.Round(seconds / Engine.FrameTime);
-        Assert.True(Rewired.ReInput.Simulate.Hold(action, value, frames));
-        Engine.RunFrames(frames + 1);
-    }
-
-    static void Press(string action)
-    {
-        Assert.True(Rewired.ReInput.Simulate.Press(action));
-        Engine.RunFrames(2);
-    }
 
     /// <summary>Shows the line, then presses A until it is gone.</summary>
     static void Line(string text)

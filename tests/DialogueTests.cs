@@ -2,6 +2,7 @@ using System;
 using Host;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Jobs W4, W5, W10-W13 in the Village Talk snapshot (the village square: Ylva at x = -3, Bo at -7, the closet at -11,
@@ -12,13 +13,6 @@ public class DialogueTests
     static NpcCharacter Player => PlayerCharacterManager.instance.currentPlayerCharacter;
     static bool Talking => DialogueElk.instance.dialogueRunner.isDialogueRunning;
     static string Bubble => SpeechBubbleManager.instance.normalBubble.GetComponentInChildren<TMPro.TMP_Text>().text;
-
-    static void Hold(string action, float value, float seconds)
-    {
-        int frames = (int)Math.Round(seconds / Engine.FrameTime);
-        Assert.True(Rewired.ReInput.Simulate.Hold(action, value, frames));
-        Engine.RunFrames(frames + 1);
-    }
 
     static void Press(string action, float thenSeconds = 0)
     {

@@ -2,25 +2,13 @@ using System;
 using Host;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>Jobs W2 (walk the player) and W3 (interact with things) in the Village snapshot, and the rules they rest on.</summary>
 public class ExplorationTests
 {
     static NpcCharacter Player => PlayerCharacterManager.instance.currentPlayerCharacter;
     static bool Talking => DialogueElk.instance.dialogueRunner.isDialogueRunning;
-
-    static void Hold(string action, float value, float seconds)
-    {
-        int frames = (int)Math.Round(seconds / Engine.FrameTime);
-        Assert.True(Rewired.ReInput.Simulate.Hold(action, value, frames));
-        Engine.RunFrames(frames + 1);
-    }
-
-    static void Press(string action)
-    {
-        Assert.True(Rewired.ReInput.Simulate.Press(action));
-        Engine.RunFrames(2);
-    }
 
     /// <summary>Walks west along the path (the interactables stand every 3 units from x = -3).</summary>
     static void WalkWest(float units) => Hold("HorizontalL", -1, units / Player.runSpeed);

@@ -4,6 +4,7 @@ using Host;
 using MiniGames.Stitch;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>Job M13: the stitching, from its snapshot: passes make stitches, Sue talks, enough stitches and a pull up tighten and advance.</summary>
 public class StitchTests
@@ -11,13 +12,6 @@ public class StitchTests
     static StitchNeedle Needle => UnityEngine.Object.FindObjectOfType<StitchNeedle>();
     static int Lines => UnityEngine.Object.FindObjectsOfType<LineRenderer>().Length;
     static bool OnScreen(string text) => GameHost.Screen().Any(l => l.EndsWith("SpeechBubbleNormal/Text: " + text));
-
-    static void Hold(string action, float value, float seconds)
-    {
-        int frames = (int)Math.Round(seconds / Engine.FrameTime);
-        Assert.True(Rewired.ReInput.Simulate.Hold(action, value, frames));
-        Engine.RunFrames(frames + 1);
-    }
 
     /// <summary>Down below the skin, then up through both layers until the needle is out on top again.</summary>
     static void Stitch()

@@ -5,6 +5,7 @@ using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Chapter 2's exploration snapshots: story progression (W1), locations (W6), teleport (W7), world map and goto (W8),
@@ -15,19 +16,6 @@ public class StoryJobsTests
     static NpcCharacter Player => PlayerCharacterManager.instance.currentPlayerCharacter;
     static bool Talking => DialogueElk.instance.dialogueRunner.isDialogueRunning;
     static bool Clear => TransitionCanvas.instance.isCompletelyTransparent && !SnapshotManager.isWorking;
-
-    static void Hold(string action, float value, float seconds)
-    {
-        int frames = (int)Math.Round(seconds / Engine.FrameTime);
-        Assert.True(Rewired.ReInput.Simulate.Hold(action, value, frames));
-        Engine.RunFrames(frames + 1);
-    }
-
-    static void Press(string action)
-    {
-        Assert.True(Rewired.ReInput.Simulate.Press(action));
-        Engine.RunFrames(2);
-    }
 
     /// <summary>Walks along x (west is negative) at the run speed.</summary>
     static void Walk(float units) => Hold("HorizontalL", Math.Sign(units), Math.Abs(units) / Player.runSpeed);

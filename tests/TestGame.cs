@@ -40,6 +40,21 @@ public sealed class TestGame : IDisposable
         return host;
     }
 
+    /// <summary>Holds a Rewired action (a button, or an axis at the value) for the seconds, as the host's `hold` does.</summary>
+    public static void Hold(string action, float value, float seconds)
+    {
+        int frames = (int)Math.Round(seconds / Engine.FrameTime);
+        Assert.True(Rewired.ReInput.Simulate.Hold(action, value, frames));
+        Engine.RunFrames(frames + 1);
+    }
+
+    /// <summary>Presses a Rewired action for one frame, as the host's `press` does.</summary>
+    public static void Press(string action)
+    {
+        Assert.True(Rewired.ReInput.Simulate.Press(action));
+        Engine.RunFrames(2);
+    }
+
     /// <summary>A PlayerPrefsManager with its file handler objects and the save icon, as the boot scene holds them.</summary>
     public static PlayerPrefsManager MakePrefsManager()
     {

@@ -4,6 +4,7 @@ using Host;
 using MiniGames.WalkingHome;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>Jobs M14 (walking home: map and secret combo) and M10 (judgement), and the rules they rest on.</summary>
 public class WalkingHomeTests
@@ -12,12 +13,6 @@ public class WalkingHomeTests
     static WalkingHomeGame Game => UnityEngine.Object.FindObjectOfType<WalkingHomeGame>();
     static bool MapShown => Game.mapImage.gameObject.activeSelf;
     static bool PukeFound => PlayerPrefsManager.GetInt("Find_PukeButton", -1) == 1;
-
-    static void Press(string action)
-    {
-        Assert.True(Rewired.ReInput.Simulate.Press(action));
-        Engine.RunFrames(2);
-    }
 
     /// <summary>Boots the walk home and reads through its start node, which leaves the map open and enabled.</summary>
     static GameHost BootWalkingHome(TestGame game)
