@@ -56,7 +56,6 @@ namespace Host
                     d.virtualCamera = dialogue;
                 });
             }
-            Add<ScreenshotCamera>("ScreenshotCamera");
             Add<CinemachineVirtualCamera>("DebugCam", null, v =>
             {
                 v.transform.position = new Vector3(0, 0, -10);

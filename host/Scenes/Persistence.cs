@@ -32,6 +32,7 @@ namespace Host
                 r.interactStat = HostAssets.InteractStat;
             });
             Add<DebugControls>("DebugControls", null, d => d.testState = HostAssets.FindSnapshot("ControlsRoom"));
+            Add<ScreenshotCamera>("ScreenshotCamera");
             Add<ControlsManager>("ControlsManager", null, c =>
             {
                 ControlsAssets.SetUp(c);
