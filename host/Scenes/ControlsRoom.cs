@@ -33,29 +33,6 @@ namespace Host
             Text("Label", prompt.transform, "Map");
             Add<ControlsPrompt>(prompt.gameObject);
 
-            if (!Camera.main)
-            {
-                var cam = Go("Main Camera");
-                cam.tag = "MainCamera";
-                cam.transform.position = new Vector3(0, 0, -10);
-                cam.AddComponent<Camera>().orthographic = true;
-                cam.AddComponent<CinemachineBrain>();
-            }
-            // A dialogue turns the exploration cameras' dialogue camera on and off and frames the player character; a
-            // room loaded where no other scene holds them gets its own.
-            if (!PlayerCharacterManager.instance) Add<PlayerCharacterManager>("PlayerCharacterManager");
-            if (!ExplorationCameraManager.instance)
-            {
-                var rig = Go("ExplorationCameras");
-                CinemachineVirtualCamera Cam(string name) => Add<CinemachineVirtualCamera>(name, rig.transform, v => v.enabled = false);
-                var dialogue = Cam("CamDialogue");
-                Add<ExplorationCameraManager>(rig, m => { m.camDialogue = dialogue; m.camOutdoor = Cam("CamOutdoor"); m.camIndoor = Cam("CamIndoor"); });
-                Add<DialogueCamera>("DialogueCamera", rig.transform, d =>
-                {
-                    d.targetGroup = Add<CinemachineTargetGroup>("TargetGroup", d.transform);
-                    d.virtualCamera = dialogue;
-                });
-            }
             Add<CinemachineVirtualCamera>("DebugCam", null, v =>
             {
                 v.transform.position = new Vector3(0, 0, -10);

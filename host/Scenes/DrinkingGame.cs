@@ -17,8 +17,6 @@ namespace Host
         [Scene("DrinkingGame")]
         public static void Build()
         {
-            DialogueStage();
-
             var sue = Character("Sue", new Vector3(0, 1.5f, 0));
             Character("Frigg", new Vector3(0, -2.5f, 0));
             Character("Beth", new Vector3(-4, 0, 0));
@@ -175,32 +173,6 @@ namespace Host
                     e.eyeType = EyeType.normal;
                 })).ToArray();
         });
-
-        /// <summary>
-        /// What a dialogue line needs from the exploration base (a camera, the dialogue camera and its target group,
-        /// the exploration camera manager, the player character manager), made here only when nothing loaded has them.
-        /// </summary>
-        static void DialogueStage()
-        {
-            if (!Camera.main)
-            {
-                var cam = Add<Camera>("Main Camera");
-                cam.tag = "MainCamera";
-                cam.transform.position = new Vector3(0, 0, -10);
-            }
-            if (!ExplorationCameraManager.instance)
-            {
-                var vcam = Add<CinemachineVirtualCamera>("CM Dialogue", null, v => v.enabled = false);
-                Add<ExplorationCameraManager>("ExplorationCameraManager", null, m => m.camDialogue = vcam);
-            }
-            if (!DialogueCamera.instance)
-            {
-                var group = Add<CinemachineTargetGroup>("DialogueTargetGroup");
-                Add<DialogueCamera>("DialogueCamera", null, d => d.targetGroup = group);
-            }
-            if (!PlayerCharacterManager.instance)
-                Add<PlayerCharacterManager>("PlayerCharacterManager");
-        }
     }
 
     /// <summary>Stands in for the splash animation clip: the text shows while the animator's "splash" is on.</summary>
