@@ -112,8 +112,9 @@ public class ControlsTests
     public void RebindIsSavedAndLoadedOnTheNextBoot()
     {
         using var game = new TestGame();
-        var host = game.Boot("ControlsMenu");
-        host.Execute("press AUI"); // Controls
+        var host = game.Boot();
+        foreach (var command in new[] { "hold VerticalLUI 0.3 -1", "hold VerticalLUI 0.3 -1", "press AUI", "wait 0.5",
+            "hold VerticalLUI 0.3 1", "hold VerticalLUI 0.3 1", "hold VerticalLUI 0.3 1", "press AUI" }) host.Execute(command); // Settings, Controls
         var mapper = UnityEngine.Object.FindObjectOfType<ControlMapper>();
         Assert.True(mapper.isOpen);
         host.Execute("press AUI"); // the selected field: Interact on the keyboard
@@ -134,13 +135,18 @@ public class ControlsTests
         using var game = new TestGame();
         try
         {
-            var host = BootRelease(game, "ControlsMenu", wait: false);
+            var host = BootRelease(game, null, wait: false);
             Engine.RunSeconds(1);
             host.Execute("key G");
             Assert.False(CheatCodeManager.codeWasUsed); // Shift must be held with it
             host.Execute("key LeftShift+G");
             Assert.True(CheatCodeManager.codeWasUsed);
             Assert.True(Engine.RunUntil(() => Shows("DEBUG SNAPSHOT"), 15));
+            host.Execute("hold VerticalLUI 0.3 1");
+            host.Execute("hold VerticalLUI 0.3 1");
+            host.Execute("press AUI");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("ExplorationBase").isLoaded, 10));
+            Assert.Same(HostAssets.Timeline.chapters[0].snapshots[0], SnapshotManager.instance.currentSnapshot);
         }
         finally { EndRelease(); }
     }
@@ -151,9 +157,8 @@ public class ControlsTests
         using var game = new TestGame();
         try
         {
-            var host = BootRelease(game, "ControlsMenu");
-            Engine.RunFrames(2);
-            Assert.True(Shows("CONTROLS"));
+            var host = BootRelease(game, null);
+            Assert.True(Shows("NEW GAME"));
             Assert.False(Shows("DEBUG SNAPSHOT"));
             host.Execute("key LeftShift+G");
             Assert.False(CheatCodeManager.codeWasUsed);
@@ -174,8 +179,8 @@ public class ControlsTests
 
         host.Execute("key LeftAlt+S");
         host.Execute("key Alpha9");
-        Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("Controls Menu").isLoaded, 10));
-        Assert.Equal("ControlsMenu", SnapshotManager.instance.currentSnapshot.name);
+        Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("End Title Movable").isLoaded, 10));
+        Assert.Equal("End Title", SnapshotManager.instance.currentSnapshot.name);
         host.Execute("key LeftAlt+L");
         Assert.Equal("ControlsRoom", SnapshotManager.instance.currentSnapshot.name);
         host.Execute("key LeftAlt+R");

@@ -159,10 +159,9 @@ public class CreditsTests
     public void ShowcaseFadesToWhiteAndReloadsWhenIdle()
     {
         using var game = new TestGame();
-        var parameter = HostAssets.BuildParameter;
         try
         {
-            parameter.automaticGameReset = true;
+            Environment.SetEnvironmentVariable("GAME_SHOWCASE", "1");
             game.Boot("Prologue");
                 Assert.False(ShowcaseFade().gameObject.activeSelf);
             Engine.RunUntil(() => Time.time >= 85, 90);
@@ -175,7 +174,7 @@ public class CreditsTests
             Assert.True(Engine.RunUntil(() => !StartManager.instance.isReloadingAll && At("Prologue"), 20));
             Assert.Same(HostAssets.PersonalSettings.debugSnapshot, SnapshotManager.instance.currentSnapshot);
         }
-        finally { parameter.automaticGameReset = false; }
+        finally { Environment.SetEnvironmentVariable("GAME_SHOWCASE", null); }
     }
 
     // B10: walking left or down is input too: it keeps the showcase from fading.
@@ -183,10 +182,9 @@ public class CreditsTests
     public void ShowcaseCountsWalkingLeftAsInput()
     {
         using var game = new TestGame();
-        var parameter = HostAssets.BuildParameter;
         try
         {
-            parameter.automaticGameReset = true;
+            Environment.SetEnvironmentVariable("GAME_SHOWCASE", "1");
             game.Boot("Prologue");
             Engine.RunUntil(() => Time.time >= 40, 40);
             Rewired.ReInput.Simulate.Hold("HorizontalL", -1f, 60 * 50);
@@ -194,7 +192,7 @@ public class CreditsTests
             Assert.False(ShowcaseFade().gameObject.activeSelf);
             Assert.False(StartManager.instance.isReloadingAll);
         }
-        finally { parameter.automaticGameReset = false; }
+        finally { Environment.SetEnvironmentVariable("GAME_SHOWCASE", null); }
     }
 
     // B11: the booted game's StatsManager (placeholder interface) takes the progress from ElkStatsReporter when the

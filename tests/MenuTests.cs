@@ -56,7 +56,7 @@ public class MenuTests
         Assert.True(IsOn("MainSubMenu"));
         Assert.Equal("Chapters", Selected.name);
 
-        Run(host, "hold VerticalLUI 0.3 -1", "hold VerticalLUI 0.3 -1", "hold VerticalLUI 0.3 -1", "press AUI");
+        Run(host, "hold VerticalLUI 0.3 -1", "hold VerticalLUI 0.3 -1", "hold VerticalLUI 0.3 -1", "hold VerticalLUI 0.3 -1", "press AUI");
         Assert.True(Engine.quitRequested);
         Assert.True(host.quit);
     }
@@ -99,6 +99,19 @@ public class MenuTests
         Run(host, "hold VerticalLUI 0.3 -1", "hold VerticalLUI 0.3 -1", "hold VerticalLUI 0.3 -1");
         Assert.Equal("ClearFile1", Selected.name);
         Run(host, "press AUI", "wait 0.5");
+        Assert.Equal("FILE 1 (0%)", Label("File1"));
+        Assert.True(ProgressLoaderSaver.isNewGame);
+    }
+
+    [Fact]
+    public void B3_EraseAllDataInTheSettingsEmptiesTheFiles()
+    {
+        using var game = new TestGame();
+        var host = PlayToPrologueHome(game);
+        Run(host, "press Start", "hold VerticalLUI 0.3 -1", "press AUI", "wait 5", "hold VerticalLUI 0.3 -1", "hold VerticalLUI 0.3 -1",
+            "hold VerticalLUI 0.3 -1", "press AUI", "wait 0.5", "hold VerticalLUI 0.3 1", "hold VerticalLUI 0.3 1");
+        Assert.Equal("EraseAllData", Selected.name);
+        Run(host, "press AUI", "wait 0.5", "press BUI", "wait 2", "hold VerticalLUI 0.3 1", "hold VerticalLUI 0.3 1", "press AUI", "wait 0.5");
         Assert.Equal("FILE 1 (0%)", Label("File1"));
         Assert.True(ProgressLoaderSaver.isNewGame);
     }
@@ -184,7 +197,7 @@ public class MenuTests
     public void B6_RestartShowsInShowcaseBuildsAndReloadsTheSnapshot()
     {
         using var game = new TestGame();
-        HostAssets.BuildParameter.showcaseResetInMenu = true;
+        Environment.SetEnvironmentVariable("GAME_SHOWCASE", "1");
         try
         {
             var host = game.Boot("Prologue Road");
@@ -194,8 +207,12 @@ public class MenuTests
             Assert.Equal("Prologue Road", SnapshotManager.instance.currentSnapshot.name);
             Assert.Equal("The road home is long.", Narrator.instance.text.text); // its program is added again after the reload
             Assert.True(Narrator.instance.canvas.enabled);
+
+            Run(host, "press A", "wait 4", "press Start", "hold VerticalLUI 0.3 1", "press AUI", "wait 5"); // exit to title
+            Assert.True(SceneManager.GetSceneByName("Main Menu").isLoaded);
+            Assert.False(GameObject.Find("MainSubMenu").transform.Find("Content/Exit").gameObject.activeSelf);
         }
-        finally { HostAssets.BuildParameter.showcaseResetInMenu = false; }
+        finally { Environment.SetEnvironmentVariable("GAME_SHOWCASE", null); }
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 namespace Host
 {
-    /// <summary>The controls jobs' snapshots: a room with input prompts and the debug camera, and a controls menu.</summary>
+    /// <summary>The controls jobs' snapshot: a room with input prompts and the debug camera.</summary>
     public static class ControlsStory
     {
         [StoryPart("Chapter 8", 800)]
@@ -10,11 +10,6 @@ namespace Host
             {
                 s.scene = "ControlsRoom";
                 s.startDialogueNode = "ControlsRoom";
-                s.textAssets = new[] { HostAssets.Programs["Controls"] };
-            }),
-            Story.Snap("ControlsMenu", s =>
-            {
-                s.scene = "Controls Menu";
                 s.textAssets = new[] { HostAssets.Programs["Controls"] };
             }),
         };

@@ -31,19 +31,18 @@ namespace Host
             Resources.Register("EasyBuild/RuntimeBuildConfig", BuildConfig);
             Resources.Register("PersonalSettings", PersonalSettings);
             PersonalSettings.loadType = ElkLoadType.menu;
-            PersonalSettings.debugSnapshot = null;
+            PersonalSettings.debugSnapshot = Timeline.chapters[0].snapshots[0];
             // A development build unless the environment variable GAME_BUILD is "release".
             BuildParameter.emulateDevelopmentBuild = System.Environment.GetEnvironmentVariable("GAME_BUILD") != "release";
+            // GAME_SHOWCASE=1 stands for the showcase build profile: all its showcase features.
+            bool showcase = System.Environment.GetEnvironmentVariable("GAME_SHOWCASE") == "1";
+            BuildParameter.automaticGameReset = BuildParameter.showcaseDebugControls = BuildParameter.showcaseResetInMenu
+                = BuildParameter.removeExitInMenu = BuildParameter.resetVolumesOnBootUp = showcase;
         }
 
         static void Create()
         {
-            // GAME_SHOWCASE=1 stands for the showcase build profile (the kiosk's automatic reset).
-            BuildParameter = Asset<ElkBuildParameter>("ElkBuildParameter", p =>
-            {
-                p.emulateDevelopmentBuild = true;
-                p.automaticGameReset = System.Environment.GetEnvironmentVariable("GAME_SHOWCASE") == "1";
-            });
+            BuildParameter = Asset<ElkBuildParameter>("ElkBuildParameter");
             BuildConfig = Asset<RuntimeBuildConfig>("RuntimeBuildConfig", c =>
             {
                 c.ProjectName = "Elk";

@@ -4,14 +4,13 @@ using Rewired.UI.ControlMapper;
 using UnityEngine;
 using UnityEngine.UI;
 using static Host.SceneKit;
-using static Host.Persistence;
 using Action = RewiredConsts.Action;
 
 namespace Host
 {
     /// <summary>
-    /// The controls jobs' scenes: a room with input prompts (glyphs of the active controller), the developer's debug
-    /// camera and screenshots, and a controls menu whose sub-menu opens Rewired's control mapper.
+    /// The controls jobs' room: input prompts (glyphs of the active controller), the developer's debug camera and
+    /// screenshots; and the control mapper's fields for the main menu's controls sub-menu.
     /// </summary>
     public static class ControlsRoomScene
     {
@@ -42,34 +41,6 @@ namespace Host
             });
         }
 
-        [Scene("Controls Menu")]
-        public static void BuildMenu()
-        {
-            var root = Canvas("ControlsMenu", null, 40);
-
-            var controls = Canvas("ControlsSubMenu", root.transform);
-            var content = Ui("Content", controls.transform);
-            foreach (var (action, label) in new[] { (Action.A, "Interact"), (Action.B, "Back") })
-            {
-                Field(label + " Keyboard", content.transform, action, ControllerType.Keyboard);
-                Field(label + " Joystick", content.transform, action, ControllerType.Joystick);
-            }
-            MenuButton("Back", content.transform, "Menu_Back", GenericButton.ButtonType.back, g => g.doSave = true);
-            Add<LinkChildSelectables>(content);
-            Add<ControlMapper>(content);
-            var controlsMenu = Add<SubMenu>(controls.gameObject, s => s.controlControlMapper = true);
-
-            var main = Canvas("RootMenu", root.transform);
-            var buttons = Ui("Content", main.transform);
-            Add<LinkChildSelectables>(buttons);
-            MenuButton("Controls", buttons.transform, "Menu_Controls", GenericButton.ButtonType.openSubMenu, g => g.subMenuToOpen = controlsMenu);
-            MenuButton("DebugSnapshot", buttons.transform, "Menu_DebugSnapshot", GenericButton.ButtonType.startFromDebugSnapshot,
-                g => { g.removeInReleaseBuild = true; g.showAnywayIfCodeIsUsed = true; });
-            var mainMenu = Add<SubMenu>(main.gameObject);
-
-            Add<MainMenu>(root.gameObject, m => m.mainSubMenu = mainMenu);
-        }
-
         /// <summary>A prompt: a keycap (image, layout, the key's name) for the keyboard and an image for the pad's glyph.</summary>
         static ControlDependentSprite Glyph(string name, Transform parent, int action, Pole pole = Pole.Positive)
         {
@@ -89,7 +60,7 @@ namespace Host
         }
 
         /// <summary>One of the control mapper's input fields: a button with the binding's glyph (read from the field's info).</summary>
-        static void Field(string name, Transform parent, int action, ControllerType type)
+        public static void Field(string name, Transform parent, int action, ControllerType type)
         {
             var go = Ui(name, parent);
             Image("Background", go.transform, "InputFieldBackground");

@@ -54,6 +54,8 @@ namespace Host
             SettingSlider("UiScaleSlider", settingsArea, "Menu_UiScale", SettingsManager.Setting.uiScale, 0, 4, true);
             MenuButton("English", settingsArea, "Menu_English", GenericButton.ButtonType.language, g => g.language = Language.en);
             MenuButton("Dansk", settingsArea, "Menu_Dansk", GenericButton.ButtonType.language, g => g.language = Language.da);
+            MenuButton("Controls", settingsArea, "Menu_Controls", GenericButton.ButtonType.openSubMenu, g => g.subMenuToOpen = ControlsSubMenu(root.transform));
+            MenuButton("EraseAllData", settingsArea, "Menu_EraseAllData", GenericButton.ButtonType.eraseAllData);
             MenuButton("Back", settingsArea, "Menu_Back", GenericButton.ButtonType.back, g => g.doSave = true);
 
             var main = SubMenuCanvas("MainSubMenu", root.transform, out var mainArea);
@@ -62,6 +64,8 @@ namespace Host
             MenuButton("Chapters", mainArea, "Menu_Chapters", GenericButton.ButtonType.openSubMenu, g => g.subMenuToOpen = chapters);
             MenuButton("Settings", mainArea, "Menu_Settings", GenericButton.ButtonType.openSubMenu, g => g.subMenuToOpen = settings);
             MenuButton("Credits", mainArea, "Menu_Credits", GenericButton.ButtonType.scene, g => g.sceneName = "Credits");
+            MenuButton("DebugSnapshot", mainArea, "Menu_DebugSnapshot", GenericButton.ButtonType.startFromDebugSnapshot,
+                g => { g.removeInReleaseBuild = true; g.showAnywayIfCodeIsUsed = true; });
             MenuButton("Exit", mainArea, "Menu_Exit", GenericButton.ButtonType.exit);
 
             var highlighter = Image("MenuHighlighter", root.transform, "MenuHighlighter");
@@ -85,6 +89,22 @@ namespace Host
             Add<LinkChildSelectables>(content);
             area = content.transform;
             return Add<SubMenu>(canvas.gameObject);
+        }
+
+        /// <summary>The controls sub-menu: Rewired's control mapper over the rebindable fields.</summary>
+        static SubMenu ControlsSubMenu(Transform parent)
+        {
+            var controls = Canvas("ControlsSubMenu", parent);
+            var content = Ui("Content", controls.transform);
+            foreach (var (action, label) in new[] { (RewiredConsts.Action.A, "Interact"), (RewiredConsts.Action.B, "Back") })
+            {
+                ControlsRoomScene.Field(label + " Keyboard", content.transform, action, Rewired.ControllerType.Keyboard);
+                ControlsRoomScene.Field(label + " Joystick", content.transform, action, Rewired.ControllerType.Joystick);
+            }
+            MenuButton("Back", content.transform, "Menu_Back", GenericButton.ButtonType.back, g => g.doSave = true);
+            Add<LinkChildSelectables>(content);
+            Add<Rewired.UI.ControlMapper.ControlMapper>(content);
+            return Add<SubMenu>(controls.gameObject, s => s.controlControlMapper = true);
         }
 
         static void SettingSlider(string name, Transform parent, string labelNode, SettingsManager.Setting setting, float min, float max, bool whole)
