@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Host;
 using UnityEngine;
@@ -32,5 +33,42 @@ public class BootTests
         var output = new StringWriter();
         Assert.False(new GameHost(output).Boot("Nowhere"));
         Assert.Contains("Prologue", output.ToString());
+    }
+
+    // B12: GAME_LOAD=saveFile boots past the menu straight into the current save file's snapshot.
+    [Fact]
+    public void SaveFileLoadBootsIntoTheSavedSnapshot()
+    {
+        using var game = new TestGame();
+        var host = game.Boot();
+        foreach (var command in new[] { "press AUI", "wait 0.5", "press AUI", "wait 5", "key Alpha9", "wait 5", "key LeftAlt+S", "wait 3" })
+            host.Execute(command); // a new game in file 1, one step on, a save point
+        LockManager.Clear();
+        Environment.SetEnvironmentVariable("GAME_LOAD", "saveFile");
+        try
+        {
+            game.Boot();
+            Assert.Equal("Prologue Road", SnapshotManager.instance.currentSnapshot.name);
+            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Main Menu").isLoaded);
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_LOAD", null); }
+    }
+
+    // B12: GAME_LOAD=freeroam boots into the free-roam timeline's world, where the player walks.
+    [Fact]
+    public void FreeroamLoadBootsIntoTheVillageToWalk()
+    {
+        using var game = new TestGame();
+        Environment.SetEnvironmentVariable("GAME_LOAD", "freeroam");
+        try
+        {
+            game.Boot();
+            Assert.Equal("Freeroam", SnapshotManager.instance.currentSnapshot.name);
+            var player = PlayerCharacterManager.instance.currentPlayerCharacter.transform;
+            float x = player.position.x;
+            TestGame.Hold("HorizontalL", 1, 1);
+            Assert.True(player.position.x > x + 1);
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_LOAD", null); }
     }
 }

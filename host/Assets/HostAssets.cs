@@ -30,7 +30,8 @@ namespace Host
             if (BuildConfig == null) Create();
             Resources.Register("EasyBuild/RuntimeBuildConfig", BuildConfig);
             Resources.Register("PersonalSettings", PersonalSettings);
-            PersonalSettings.loadType = ElkLoadType.menu;
+            // GAME_LOAD (saveFile or freeroam) sets how the game boots when no snapshot is named; else to the menu.
+            PersonalSettings.loadType = System.Enum.TryParse<ElkLoadType>(System.Environment.GetEnvironmentVariable("GAME_LOAD"), out var load) ? load : ElkLoadType.menu;
             PersonalSettings.debugSnapshot = Timeline.chapters[0].snapshots[0];
             // A development build unless the environment variable GAME_BUILD is "release".
             BuildParameter.emulateDevelopmentBuild = System.Environment.GetEnvironmentVariable("GAME_BUILD") != "release";

@@ -63,7 +63,14 @@ namespace Host
 
         public static SnapshotChapter FreeroamChapter()
         {
-            return Chapter("Freeroam", new[] { Snap("Freeroam") });
+            // The free-roam world: the village, to walk and interact in, with no start node.
+            return Chapter("Freeroam", new[] { Snap("Freeroam", s =>
+            {
+                s.explorationScene = "Village";
+                s.location = "Village";
+                s.playerCharacter = "Frigg";
+                s.textAssets = new[] { HostAssets.Programs["Village"] };
+            }) });
         }
     }
 }
