@@ -13,7 +13,7 @@ public class KillTests
     /// <summary>$didKillKlumben, null while nothing has set it.</summary>
     static bool? DidKill => DialogueElk.instance.dialogueRunner.variableStorage.GetValue("$didKillKlumben") is Yarn.Value v
         && v.type == Yarn.Value.Type.Bool ? v.AsBool : (bool?)null;
-    static bool Says(string text) => GameHost.Screen().Any(l => l.Contains(": " + text));
+    static bool Says(string text) => GameHost.Screen().Any(l => l.EndsWith(": " + text));
 
     /// <summary>Boots into the snapshot, pages through the three comic pages with A and waits for the tool game.</summary>
     static void StartTheGame(TestGame game)
@@ -57,6 +57,8 @@ public class KillTests
         StartTheGame(game);
         Assert.Contains("kill_klumb_preloop_and_loop_freshload", AkSoundEngine.posted);
         Assert.Equal("Axe", Controls.currentTool.type);
+        var bubble = SpeechBubbleManager.instance.normalBubble.GetComponent<RectTransform>().anchoredPosition;
+        Assert.True(bubble.x > 0 && bubble.x < 1920 && bubble.y > 0 && bubble.y < 1080);
         HoldA(4);
         Assert.True(Controls.executing);
         Assert.Contains("kill_klumb_end", AkSoundEngine.posted);

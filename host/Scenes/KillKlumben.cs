@@ -69,7 +69,7 @@ namespace Host
             canvas.gameObject.SetActive(false);
             var conversation = Ui("Conversation", canvas.transform).GetComponent<RectTransform>();
             conversation.anchoredPosition = new Vector2(-600, 300);
-            var gameBubble = Speaker("GameBubble", conversation, Vector3.zero);
+            var gameBubble = Speaker("GameBubble", null, new Vector3(-5.5f, 2.5f, 0));
             var center = Ui("Center", canvas.transform).GetComponent<RectTransform>();
             var wheelGo = Ui("SelectionWheel", canvas.transform);
             var wheel = wheelGo.GetComponent<RectTransform>();
