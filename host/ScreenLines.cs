@@ -59,12 +59,12 @@ namespace Host
                 + string.Concat(Object.FindObjectsOfType<MiniGames.Fishing.FishingHookable>().Where(h => h.isHooked).Select(h => ", holds " + h.name));
         }
 
-        /// <summary>The other characters (place and facing) and, while it shows, the speech bubble: whose it is and where, with the speaker's anchor on screen or the head camera's face.</summary>
+        /// <summary>The other characters (place, facing and arms) and, while it shows, the speech bubble: whose it is and where, with the speaker's anchor on screen or the head camera's face.</summary>
         static IEnumerable<string> DialogueLines()
         {
             var player = PlayerCharacterManager.instance ? PlayerCharacterManager.instance.currentPlayerCharacter : null;
             foreach (var c in Object.FindObjectsOfType<NpcCharacter>())
-                if (c != player) yield return "npc " + c.name + " at " + (Vector2)c.transform.position + " facing " + c.direction;
+                if (c != player) yield return "npc " + c.name + " at " + (Vector2)c.transform.position + " facing " + c.direction + ", arms at " + string.Join(" and ", new[] { c.armL, c.armR }.Where(a => a).Select(a => (Vector2)a.transform.position));
             var bubbles = SpeechBubbleManager.instance;
             var speaker = DialogueAgent.currentSpeaker;
             if (bubbles == null || !bubbles.isVisible || speaker == null) yield break;

@@ -114,6 +114,7 @@ public class DialogueTests
 
         AdvanceTo("Ah. A good bench.");
         Assert.Equal(new Vector3(-9f, 2.3f), bo.transform.position);
+        Assert.InRange(Vector2.Distance(new Vector2(0.35f, 0.7f), bo.armR.transform.localPosition), 0, 0.01f); // back at his side after StopPoint
         Assert.True(bo.dollAnimator.GetBool("sit_fr"));
         Assert.Equal(2, bo.dollAnimator.GetInteger("legs"));
         AdvanceTo("It is getting dark.");

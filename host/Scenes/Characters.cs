@@ -69,6 +69,8 @@ namespace Host
             var face = BuildFace(name, head.transform);
             var armL = Arm("ArmL", doll.transform, name, new Vector3(-0.35f, 0.7f));
             var armR = Arm("ArmR", doll.transform, name, new Vector3(0.35f, 0.7f));
+            animator.AddRestPose(armL.transform);
+            animator.AddRestPose(armR.transform);
 
             var footL = Go("FootL", doll.transform);
             footL.transform.localPosition = new Vector3(-0.15f, 0);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator keeps its parameters and a current state (the last state played or trigger set, 1 s long); there are no state machines or clips, only the animation events the host gives a looping clip.
+// Stand-in for the Unity engine: Animator keeps its parameters and a current state (the last state played or trigger set, 1 s long); there are no state machines or clips, only the animation events the host gives a looping clip and the rest pose it gives an idle clip.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -72,6 +72,21 @@ namespace UnityEngine
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { name = _state, time = _stateTime };
+
+        /// <summary>
+        /// Not Unity's (the host stands for an idle clip's data): the part's local position now is its rest pose, which
+        /// the animator writes each frame before the scripts' LateUpdate, as an idle clip does.
+        /// </summary>
+        public void AddRestPose(Transform part) { _poseParts.Add(part); _pose.Add(part.localPosition); }
+
+        List<Transform> _poseParts = new List<Transform>();
+        List<Vector3> _pose = new List<Vector3>();
+
+        // The idle clip's pose, written in Update, before any LateUpdate.
+        void Update()
+        {
+            for (int i = 0; i < _poseParts.Count; i++) _poseParts[i].localPosition = _pose[i];
+        }
 
         // The animator's own step, after the scripts' Update (only while enabled and active, as Unity's).
         void LateUpdate()
