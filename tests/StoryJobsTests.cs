@@ -181,6 +181,7 @@ public class StoryJobsTests
         Assert.True(Engine.RunUntil(() => Find("Rabbit").GetComponent<SpriteRenderer>().sprite.name != "Rabbit_idle", 5));
 
         var goose = GameObject.Find("Goose").transform;
+        Assert.Equal(new Vector2(-4.5f, -1.5f), (Vector2)goose.position); // placed by the snapshot's time capsule
         Walk(-4.5f);
         Assert.Contains("goose_honk", AkSoundEngine.posted);
         Assert.True(Engine.RunUntil(() => Vector2.Distance(goose.position, Player.transform.position) > 2f, 3));
@@ -198,6 +199,7 @@ public class StoryJobsTests
         Assert.Null(Player.transform.Find("Doll/ArmL/HoldTarget/Lantern"));
 
         FinishDialogue();
+        Assert.True(goose.gameObject.activeInHierarchy && (Vector2)goose.position == new Vector2(-4.5f, -2f)); // the node's time capsule: indoors
         Walk(5.5f);
         Use();   // the way out: outdoors at night, with the lantern and the coat
         Assert.NotNull(Player.transform.Find("Doll/ArmL/HoldTarget/Lantern"));

@@ -60,6 +60,19 @@ namespace Host
             return new[] { Morning, Evening, ShoreNight };
         }
 
+        /// <summary>The goose's place: in the yard on the morning (C3WakeDay8), by the farmhouse fire on the snowy night (C3NightDay8, the FarmEvening node's).</summary>
+        public static TimeCapsuleManager.TimeCapsule[] TimeCapsules => new[]
+        {
+            Capsule("C3WakeDay8", "Farm Exterior", new Vector3(-4.5f, -1.5f)),
+            Capsule("C3NightDay8", "Farmhouse", new Vector3(-4.5f, -2f)),
+        };
+
+        static TimeCapsuleManager.TimeCapsule Capsule(string link, string location, Vector3 goose) => new TimeCapsuleManager.TimeCapsule
+        {
+            link = link,
+            objects = new[] { new TimeCapsuleManager.ObjectState { objectName = "Goose", location = location, position = goose } },
+        };
+
         static SoundBankLoad Bank(string name) => new SoundBankLoad { bank = new AK.Wwise.Bank(name) };
     }
 }

@@ -8,7 +8,7 @@ namespace Host
     /// <summary>
     /// Chapter 2's farm: the yard ("Farm Exterior") and the farmhouse, both drawn around the origin and shown one at a
     /// time by their ObjectLocation; Frigg (lantern at night, coat outdoors), Beth singing to the music cues, the goose
-    /// (runs and honks in C3WakeDay8), the rabbit, the puke pile, the sky and snow that follow the snapshot, the world
+    /// (placed by the time capsules; runs and honks in C3WakeDay8), the rabbit, the puke pile, the sky and snow that follow the snapshot, the world
     /// map, and the barn, a scene of its own that its door teleports into. Along the yard path (y = 0): the bench
     /// (x = 1.5), the signpost (-3), the barn door (-6), the farmhouse door (-9) and the boat (-12, usable only in the
     /// evening); in the farmhouse the bed (-3) and the way out (2).
@@ -47,7 +47,9 @@ namespace Host
                 b.ahFaces = new[] { "singUp", "singRight" };
             });
 
-            var goose = Characters.Npc("Goose", yard, new Vector3(-4.5f, -1.5f), false, "Farm Exterior");
+            // The goose stands where the time capsules put it (FarmStory.TimeCapsules), in the yard or the farmhouse.
+            var goose = Characters.Npc("Goose", root.transform, new Vector3(-13, -3), false, "Farm Exterior");
+            goose.GetComponent<ObjectLocation>().isAffectedByTimeCapsule = true;
             goose.gameObject.AddComponent<GooseRunAway>();
             Add<GooseHonk>(goose.headTurnSprite.gameObject, h =>
             {

@@ -24,7 +24,7 @@ namespace Host
             });
             Add<ProgressLoaderSaver>("ProgressLoaderSaver");
             Add<CreationsManager>("CreationsManager");
-            Add<TimeCapsuleManager>("TimeCapsuleManager");
+            Add<TimeCapsuleManager>("TimeCapsuleManager", null, t => t.timeCapsules = FarmStory.TimeCapsules);
             Add<ElkStatsReporter>("ElkStatsReporter", null, r =>
             {
                 r.progressStat = HostAssets.ProgressStat;
