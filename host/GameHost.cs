@@ -61,8 +61,6 @@ namespace Host
                     break;
                 case "hold":
                     {
-                        // `hold Fire1+Fire2+Fire4+Fire3 [S]`: each action pressed a frame after the one before, as fingers
-                        // join a chord, and held for S seconds from its press.
                         float seconds = Number(parts, 2, 1f);
                         int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameTime));
                         // `hold Fire4+Fire1+Fire3 0.1`: the actions go down one frame after another, in order, and are let go together.

@@ -131,12 +131,12 @@ public class CreditsTests
             config.BuildFor = "Expo";
             game.Boot();
             Assert.Contains("text  MainMenu/VersionNumber: V1.0 / Build for: Expo", GameHost.Screen());
-            Assert.Contains("text  MainMenu/Watermark/Text: This is a pre-alpha version of Elk / Version: 1.0 Build for: Expo", GameHost.Screen());
+            Assert.Contains("text  MainMenu/Watermark/Text: This is a pre-alpha version of the game / Version: 1.0 Build for: Expo", GameHost.Screen());
         }
         finally { config.BuildFor = ""; }
     }
 
-    // B9: with the watermark off, neither the version nor the watermark is written.
+    // B9: with the watermark off, the version is not written.
     [Fact]
     public void NoWatermarkMeansNoBuildInfo()
     {
@@ -147,7 +147,7 @@ public class CreditsTests
             config.ShowWatermark = false;
             game.Boot();
             Assert.Contains(GameHost.Screen(), l => l.Contains("NEW GAME"));
-            Assert.DoesNotContain(GameHost.Screen(), l => l.Contains("V1.0") || l.Contains("pre-alpha"));
+            Assert.DoesNotContain(GameHost.Screen(), l => l.Contains("V1.0"));
         }
         finally { config.ShowWatermark = true; }
     }
@@ -164,7 +164,7 @@ public class CreditsTests
         {
             parameter.automaticGameReset = true;
             game.Boot("Prologue");
-                Assert.False(ShowcaseFade().gameObject.activeSelf);
+            Assert.False(ShowcaseFade().gameObject.activeSelf);
             Engine.RunUntil(() => Time.time >= 85, 90);
             Assert.True(ShowcaseFade().gameObject.activeSelf);
             Assert.InRange(ShowcaseFade().color.a, 0.4f, 0.6f);

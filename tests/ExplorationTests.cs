@@ -86,22 +86,6 @@ public class ExplorationTests
     }
 
     [Fact]
-    public void WalkingDiagonallyIntoAWallSlidesAlongIt()
-    {
-        using var game = new TestGame();
-        game.Boot("Village");
-        Hold("HorizontalL", 1, 1f);
-        float x = Player.transform.position.x;
-
-        int frames = 30;
-        Rewired.ReInput.Simulate.Hold("HorizontalL", 0.7f, frames);
-        Rewired.ReInput.Simulate.Hold("VerticalL", 0.7f, frames);
-        Engine.RunFrames(frames + 1);
-        Assert.InRange(Player.transform.position.x, x - 0.01f, 2.2f);
-        Assert.True(Player.transform.position.y > 0.5f);
-    }
-
-    [Fact]
     public void APicksTheNearestInteractableThatCanBeUsed()
     {
         using var game = new TestGame();

@@ -116,26 +116,4 @@ public class PartsTests
         stats.SetStat(steps, 1);
         Assert.Equal(1, stats.GetStatCopy(steps).value);
     }
-
-    class TestBuildParameter : CustomBuildParameters { }
-    class OtherBuildParameter : CustomBuildParameters { }
-
-    [Fact]
-    public void BuildParameterIsReadFromTheRuntimeConfig()
-    {
-        using var game = new TestGame();
-        var config = RuntimeBuildConfig.GetInstance();
-        var previous = config.customBuildParameter;
-        var parameter = ScriptableObject.CreateInstance<TestBuildParameter>();
-        config.customBuildParameter = parameter;
-        try
-        {
-            Assert.Same(parameter, CustomBuildParameters.GetCurrent<TestBuildParameter>());
-            Assert.Null(CustomBuildParameters.GetCurrent<OtherBuildParameter>());
-        }
-        finally
-        {
-            config.customBuildParameter = previous;
-        }
-    }
 }

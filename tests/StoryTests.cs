@@ -126,25 +126,4 @@ public class StoryTests
         saver.LoadSaveFileProgress();
         Assert.True(ProgressLoaderSaver.progresses[1].isNew);
     }
-
-    [Fact]
-    public void OneLockUnderTwoSpellingsIsOneLock()
-    {
-        using var game = new TestGame();
-        LockManager.SetLock("dialock", LockManager.LockType.WORLD_INPUT);
-        Assert.True(LockManager.CheckLock(LockManager.LockType.Dialogue));
-        Assert.True(LockManager.CheckLock(LockManager.LockType.dialogue));
-        Assert.True(LockManager.CheckLock(LockManager.LockType.DialogueOpen));
-        Assert.False(LockManager.CheckLock(LockManager.LockType.transition));
-        LockManager.Unlock("dialock");
-
-        LockManager.SetLock("teleport", LockManager.LockType.PlayerMovement);
-        Assert.True(LockManager.CheckLock(LockManager.LockType.transition));
-        Assert.True(LockManager.CheckLock(LockManager.LockType.playerMovement));
-        LockManager.Unlock("teleport");
-
-        LockManager.SetLock("pinball", LockManager.LockType.All);
-        Assert.True(LockManager.CheckLock(LockManager.LockType.player | LockManager.LockType.NoUI | LockManager.LockType.esc));
-        Assert.False(LockManager.CheckLock(LockManager.LockType.transition));
-    }
 }

@@ -22,11 +22,8 @@ namespace EasyBuild
 				{
 					// Removes only this component, so the text object itself stays visible.
 					Destroy(this);
-					return;
 				}
 			}
-			// A player build never calls OnValidate, so the text is written here.
-			ForceValidate();
 		}
 		public string customPart = "This is a pre-alpha version of <theGame>";
 

@@ -46,7 +46,7 @@ namespace Host
             });
             BuildConfig = Asset<RuntimeBuildConfig>("RuntimeBuildConfig", c =>
             {
-                c.ProjectName = "Elk";
+                c.ProjectName = "the game";
                 c.Version = "1.0";
                 c.CompanyName = "";
                 c.ShowWatermark = true;

@@ -71,7 +71,7 @@ namespace Host
             Add<VersionNumberText>(version.gameObject);
             var watermark = Ui("Watermark", root.transform);
             Text("Text", watermark.transform, "");
-            Add<Watermark>(watermark);
+            Add<Watermark>(watermark, w => w.ForceValidate());
 
             Add<MainMenu>(root.gameObject, m => m.mainSubMenu = main);
         }
