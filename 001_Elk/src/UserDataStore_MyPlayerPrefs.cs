@@ -27,10 +27,6 @@ public class UserDataStore_MyPlayerPrefs : UserDataStore
             }
     }
 
-    protected override void OnInitialize()
-    {
-    }
-
     private static string GetKey(Player player, ControllerMap map)
     {
         return KeyPrefix + player.id + "_" + map.controllerType + "_" + map.controllerId + "_" + map.categoryId + "_" + map.layoutId;

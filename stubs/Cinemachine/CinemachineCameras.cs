@@ -7,12 +7,7 @@ namespace Cinemachine
 {
     public interface ICinemachineCamera
     {
-        string Name { get; }
-        int Priority { get; set; }
-        Transform LookAt { get; set; }
-        Transform Follow { get; set; }
         GameObject VirtualCameraGameObject { get; }
-        bool IsValid { get; }
     }
 
     [Serializable]
@@ -58,10 +53,7 @@ namespace Cinemachine
         public int m_Priority = 10;
 
         public int Priority { get => m_Priority; set => m_Priority = value; }
-        public string Name => name;
         public GameObject VirtualCameraGameObject => this == null ? null : gameObject;
-        public bool IsValid => this != null;
-        public abstract Transform LookAt { get; set; }
         public abstract Transform Follow { get; set; }
 
         internal CameraState State;
@@ -75,12 +67,9 @@ namespace Cinemachine
 
     public class CinemachineVirtualCamera : CinemachineVirtualCameraBase
     {
-        public Transform m_LookAt;
         public Transform m_Follow;
         public LensSettings m_Lens = LensSettings.Default;
 
-        /// <summary>Stored; nothing aims the camera (a 2D camera does not turn).</summary>
-        public override Transform LookAt { get => m_LookAt; set => m_LookAt = value; }
         public override Transform Follow { get => m_Follow; set => m_Follow = value; }
 
         // Its pipeline components sit on its own GameObject.
@@ -204,7 +193,6 @@ namespace Cinemachine
         public struct Waypoint
         {
             public Vector3 position;
-            public float roll;
         }
 
         public bool m_Looped;

@@ -77,13 +77,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            if (t == null || t.parent != null) return t;
-            t.delay = Math.Max(0f, delay);
-            return t;
-        }
-
         /// <summary>true: the tween runs on unscaled time (ignores Time.timeScale).</summary>
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         {
@@ -92,8 +85,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetAutoKill<T>(this T t) where T : Tween => SetAutoKill(t, true);
-
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween
         {
             if (t == null) return t;
@@ -101,19 +92,10 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStepComplete = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onKill = action; return t; }
 
         /// <summary>Adds the tween at the end of the sequence.</summary>
         public static Sequence Append(this Sequence s, Tween t) { s?.AddTween(s.end, t); return s; }
-        /// <summary>Adds the tween at the start time of the last thing added.</summary>
-        public static Sequence Join(this Sequence s, Tween t) { s?.AddTween(s.joinTime, t); return s; }
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t) { s?.AddTween(atPosition, t); return s; }
-        public static Sequence AppendInterval(this Sequence s, float interval) { s?.AddInterval(interval); return s; }
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { s?.AddCallback(s.end, callback); return s; }
     }
 
     public static class TweenExtensions
@@ -124,31 +106,13 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            if (t != null && t.active && t.parent == null) t.isPlaying = false;
-            return t;
-        }
-
         /// <summary>Back to the start values and plays again (with the delay again unless includeDelay is false).</summary>
         public static void Restart(this Tween t, bool includeDelay = true, float changeDelayTo = -1) => t?.DoRestart(includeDelay, changeDelayTo);
 
-        /// <summary>Back to the start values, paused.</summary>
-        public static void Rewind(this Tween t, bool includeDelay = true) => t?.DoRewind(includeDelay);
-
         /// <summary>To the end value, firing onComplete (no effect with infinite loops).</summary>
         public static void Complete(this Tween t) => t?.DoComplete();
-        public static void Complete(this Tween t, bool withCallbacks) => t?.DoComplete();
 
         public static void Kill(this Tween t, bool complete = false) => t?.DoKill(complete);
-
-        public static bool IsActive(this Tween t) => t != null && t.active;
-        public static bool IsPlaying(this Tween t) => t != null && t.active && t.isPlaying;
-        public static bool IsComplete(this Tween t) => t != null && t.active && t.isComplete;
-        public static float Duration(this Tween t, bool includeLoops = true)
-            => t == null ? 0f : includeLoops ? (float)t.loopsDuration : t.duration;
-        public static float Elapsed(this Tween t, bool includeLoops = true)
-            => t == null ? 0f : includeLoops ? (float)t.elapsed : (float)(t.elapsed - t.completedLoops * (double)t.duration);
 
         /// <summary>For a coroutine: waits until the tween completes or is killed.</summary>
         public static CustomYieldInstruction WaitForCompletion(this Tween t) => t == null ? null : new TweenWait(t, false);

@@ -13,7 +13,7 @@ namespace DG.Tweening
         public object id;
         public object target { get; internal set; }
         public float timeScale = 1f;
-        public TweenCallback onStart, onUpdate, onStepComplete, onComplete, onKill;
+        public TweenCallback onComplete;
 
         internal float duration, delay, delayElapsed;
         internal int loops = 1;
@@ -23,11 +23,10 @@ namespace DG.Tweening
         internal float easeOvershoot = 1.70158f, easePeriod;
         internal bool autoKill = DOTween.defaultAutoKill;
         internal bool isIndependentUpdate;
-        internal bool active = true, isPlaying = true, isComplete, startupDone, started;
+        internal bool active = true, isPlaying = true, isComplete, startupDone;
         internal Sequence parent;
         internal readonly int createdFrame;
         internal double elapsed;
-        internal int completedLoops;
 
         internal Tween()
         {
@@ -50,33 +49,28 @@ namespace DG.Tweening
             return EaseFunctions.Evaluate(e, easeCurve, u, easeOvershoot, easePeriod);
         }
 
-        /// <summary>Goes to a time within the loops (0..loopsDuration) and, with callbacks, fires update, step-complete and complete.</summary>
+        /// <summary>Goes to a time within the loops (0..loopsDuration) and, with callbacks, fires complete.</summary>
         internal void Render(double time, bool callbacks)
         {
             if (!startupDone) { startupDone = true; Startup(); }
-            if (callbacks && !started) { started = true; TweenManager.Fire(onStart); if (!active) return; }
             double full = loopsDuration;
             if (time < 0) time = 0;
             if (time > full) time = full;
             elapsed = time;
-            int prevLoops = completedLoops;
             bool wasComplete = isComplete;
             bool done = !infinite && time >= full - 1e-5;
             int loop; float u;
-            if (done) { loop = Math.Max(0, loops - 1); u = 1f; completedLoops = loops; }
-            else if (duration <= 0f) { loop = 0; u = 1f; completedLoops = 0; }
+            if (done) { loop = Math.Max(0, loops - 1); u = 1f; }
+            else if (duration <= 0f) { loop = 0; u = 1f; }
             else
             {
                 loop = (int)(time / duration);
                 u = (float)((time - loop * (double)duration) / duration);
-                completedLoops = loop;
             }
             isComplete = done;
             bool backwards = loopType == LoopType.Yoyo && (loop & 1) == 1;
             Apply(backwards ? 1f - u : u, loop, callbacks);
             if (!callbacks) return;
-            TweenManager.Fire(onUpdate);
-            if (completedLoops > prevLoops && active) TweenManager.Fire(onStepComplete);
             if (done && !wasComplete && active && isComplete)
             {
                 if (parent == null) isPlaying = false;
@@ -113,7 +107,6 @@ namespace DG.Tweening
             if (complete) { DoComplete(); if (!active) return; }
             active = false;
             isPlaying = false;
-            TweenManager.Fire(onKill);
             OnKilled();
         }
 
@@ -133,7 +126,6 @@ namespace DG.Tweening
             if (startupDone) Render(0, false);
             OnRewound();
             elapsed = 0;
-            completedLoops = 0;
             isComplete = false;
             isPlaying = false;
             if (includeDelay) delayElapsed = 0;
@@ -171,13 +163,12 @@ namespace DG.Tweening
             => render?.Invoke(rawPosition ? u : Eased(u), loopType == LoopType.Incremental ? loop : 0);
     }
 
-    /// <summary>Tweens, intervals and callbacks placed on one timeline that is played as one tween.</summary>
+    /// <summary>Tweens placed on one timeline that is played as one tween.</summary>
     public sealed class Sequence : Tween
     {
-        struct Item { public float start; public Tween tween; public TweenCallback callback; }
+        struct Item { public float start; public Tween tween; }
 
         readonly List<Item> items = new List<Item>();
-        float lastStart;
         double prevTime = -1;
         int prevLoop;
 
@@ -191,26 +182,8 @@ namespace DG.Tweening
             t.parent = this;
             if (t.infinite) t.loops = 1;
             items.Add(new Item { start = at, tween = t });
-            lastStart = at;
             duration = Math.Max(duration, at + (float)(t.delay + t.loopsDuration));
         }
-
-        internal void AddCallback(float at, TweenCallback callback)
-        {
-            if (startupDone) return;
-            items.Add(new Item { start = at, callback = callback });
-            lastStart = at;
-            duration = Math.Max(duration, at);
-        }
-
-        internal void AddInterval(float interval)
-        {
-            if (startupDone) return;
-            lastStart = duration;
-            duration += Math.Max(0f, interval);
-        }
-
-        internal float joinTime => lastStart;
 
         internal override void Startup() { }
 
@@ -232,12 +205,6 @@ namespace DG.Tweening
 
         void RenderItem(Item it, double p, bool callbacks)
         {
-            if (it.callback != null)
-            {
-                bool crossed = (prevTime < it.start && it.start <= p) || (p <= it.start && it.start < prevTime);
-                if (callbacks && crossed && active) TweenManager.Fire(it.callback);
-                return;
-            }
             var t = it.tween;
             if (!t.active || (t.target is UnityEngine.Object o && !o)) return;
             double local = p - it.start - t.delay;

@@ -25,8 +25,7 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class HorizontalGroupAttribute : Attribute
     {
-        public HorizontalGroupAttribute(string group, float width = 0, int marginLeft = 0, int marginRight = 0, float order = 0) { }
         public HorizontalGroupAttribute(float width = 0, int marginLeft = 0, int marginRight = 0, float order = 0) { }
     }
-    [AttributeUsage(AttributeTargets.Method)] public class ButtonAttribute : Attribute { public ButtonAttribute() { } public ButtonAttribute(string name) { } }
+    [AttributeUsage(AttributeTargets.Method)] public class ButtonAttribute : Attribute { public ButtonAttribute() { } }
 }

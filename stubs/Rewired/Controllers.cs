@@ -152,7 +152,6 @@ namespace Rewired
         public bool enabled { get; set; } = true;
         public ControllerType controllerType => controller.type;
         public int controllerId => controller.id;
-        public IList<ActionElementMap> AllMaps => maps.AsReadOnly();
 
         /// <summary>The binding with this ActionElementMap id, or null.</summary>
         public ActionElementMap GetElementMap(int actionElementMapId) => maps.FirstOrDefault(m => m.id == actionElementMapId);

@@ -16,24 +16,18 @@ namespace Rewired
 namespace Rewired.Data
 {
     /// <summary>
-    /// Base of a store that saves and loads input data. It becomes ReInput.userDataStore and is initialized in Awake
-    /// (a subclass that declares its own Awake must call base.Awake()).
+    /// Base of a store that saves and loads input data. It becomes ReInput.userDataStore in Awake (a subclass that
+    /// declares its own Awake must call base.Awake()).
     /// </summary>
     public abstract class UserDataStore : MonoBehaviour
     {
-        bool _initialized;
-
         protected virtual void Awake()
         {
             ReInput.Core.userDataStore = this;
-            if (_initialized) return;
-            _initialized = true;
-            OnInitialize();
         }
 
         public abstract void Save();
         public abstract void Load();
-        protected abstract void OnInitialize();
     }
 }
 

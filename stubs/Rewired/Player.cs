@@ -78,26 +78,16 @@ namespace Rewired
         static bool Held(ActionState s) => s != null && s.value > ButtonDeadZone;
         static bool Down(ActionState s) => s != null && s.value > ButtonDeadZone && !(s.prev > ButtonDeadZone);
         static bool Up(ActionState s) => s != null && !(s.value > ButtonDeadZone) && s.prev > ButtonDeadZone;
-        static bool NegHeld(ActionState s) => s != null && s.value < -ButtonDeadZone;
         static bool NegDown(ActionState s) => s != null && s.value < -ButtonDeadZone && !(s.prev < -ButtonDeadZone);
 
-        public bool GetButton(int actionId) => Held(State(actionId));
         public bool GetButton(string actionName) => Held(State(actionName));
-        public bool GetButtonDown(int actionId) => Down(State(actionId));
         public bool GetButtonDown(string actionName) => Down(State(actionName));
-        public bool GetButtonUp(int actionId) => Up(State(actionId));
         public bool GetButtonUp(string actionName) => Up(State(actionName));
-        public bool GetNegativeButton(int actionId) => NegHeld(State(actionId));
-        public bool GetNegativeButton(string actionName) => NegHeld(State(actionName));
-        public bool GetNegativeButtonDown(int actionId) => NegDown(State(actionId));
         public bool GetNegativeButtonDown(string actionName) => NegDown(State(actionName));
         public bool GetAnyButton() => states.Values.Any(Held);
         public bool GetAnyButtonDown() => states.Values.Any(Down);
 
-        /// <summary>The axis value; a button- or key-driven axis eases toward its value (digital axis simulation).</summary>
-        public float GetAxis(int actionId) => State(actionId)?.axis ?? 0f;
         public float GetAxis(string actionName) => State(actionName)?.axis ?? 0f;
-        public float GetAxisRaw(int actionId) => State(actionId)?.value ?? 0f;
         public float GetAxisRaw(string actionName) => State(actionName)?.value ?? 0f;
 
         public override string ToString() => name;

@@ -45,9 +45,6 @@ namespace Rewired
         /// </summary>
         public static class Simulate
         {
-            /// <summary>The connected gamepad's hardware GUID (ControllerSO.guid for its glyphs).</summary>
-            public static Guid joystickGuid => Core.joystick.hardwareTypeGuid;
-
             /// <summary>
             /// Unplugs the gamepad and plugs in another of the known hardware (HardwareJoystickMap.Known, by a word of its
             /// name) with its own maps; its next input makes it the last active controller. False if no hardware matches.
@@ -87,17 +84,13 @@ namespace Rewired
         public class PlayerHelper
         {
             public Player GetPlayer(int playerId) => Core.allPlayers.FirstOrDefault(p => p.id == playerId);
-            public Player GetSystemPlayer() => Core.system;
             /// <summary>Every player, the system player included.</summary>
             public IList<Player> AllPlayers => Core.allPlayers.AsReadOnly();
         }
 
         public class ControllerHelper
         {
-            public Keyboard Keyboard => Core.keyboard;
             public IList<Joystick> Joysticks => new List<Joystick> { Core.joystick }.AsReadOnly();
-            public int joystickCount => 1;
-            public Controller GetLastActiveController() => Core.lastActive;
 
             /// <summary>The delegate is called each time another controller becomes the last active one.</summary>
             public void AddLastActiveControllerChangedDelegate(ActiveControllerChangedDelegate callback)

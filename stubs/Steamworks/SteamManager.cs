@@ -5,6 +5,5 @@ namespace Steamworks
 {
     public class SteamManager : MonoBehaviour
     {
-        public static bool Initialized => false;
     }
 }

@@ -1,35 +1,17 @@
-// Stand-in for TextMeshPro: text components (text, colour, alpha, font size, visible characters) and the text info of the parsed text (rich-text tags stripped), laid out roughly (half the font size per character).
+// Stand-in for TextMeshPro: text components (text, colour, font size, visible characters) and the text info of the parsed text (rich-text tags stripped), laid out roughly (half the font size per character).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum TextAlignmentOptions
-    {
-        TopLeft = 257, Top = 258, TopRight = 260, TopJustified = 264,
-        Left = 513, Center = 514, Right = 516, Justified = 520,
-        BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, BottomJustified = 1032,
-        BaselineLeft = 2049, Baseline = 2050, BaselineRight = 2052,
-        MidlineLeft = 4097, Midline = 4098, MidlineRight = 4100,
-        CaplineLeft = 8193, Capline = 8194, CaplineRight = 8196,
-    }
-
-    public enum TextOverflowModes { Overflow = 0, Ellipsis = 1, Masking = 2, Truncate = 3, ScrollRect = 4, Page = 5, Linked = 6 }
-
-    /// <summary>A font asset (no glyphs here: text is measured at half the font size per character).</summary>
-    public class TMP_FontAsset : ScriptableObject { }
-
     public struct TMP_CharacterInfo
     {
         public char character;
         /// <summary>Index of the character in the source text (tags included).</summary>
         public int index;
-        public int lineNumber;
         public float pointSize;
         /// <summary>Has a glyph (not white space) and lies within firstVisibleCharacter..maxVisibleCharacters.</summary>
         public bool isVisible;
@@ -57,11 +39,8 @@ namespace TMPro
         public const float CharWidthFactor = 0.5f, LineHeightFactor = 1.2f;
 
         [SerializeField] protected string m_text = "";
-        [SerializeField] protected TMP_FontAsset m_fontAsset;
         [SerializeField] protected float m_fontSize = 36f;
-        [SerializeField] protected TextAlignmentOptions m_textAlignment = TextAlignmentOptions.TopLeft;
         [SerializeField] protected bool m_enableWordWrapping = true;
-        [SerializeField] protected TextOverflowModes m_overflowMode = TextOverflowModes.Overflow;
         [SerializeField] protected bool m_isRichText = true;
         [SerializeField] protected Vector4 m_margin;
         [SerializeField] protected int m_maxVisibleCharacters = 99999;
@@ -80,40 +59,14 @@ namespace TMPro
         internal override void OnCloned(Component source) { m_dirty = true; m_textInfo = null; }
 
         public virtual string text { get => m_text; set { value ??= ""; if (m_text == value) return; m_text = value; Changed(); } }
-        public TMP_FontAsset font { get => m_fontAsset; set { m_fontAsset = value; Changed(); } }
         public float fontSize { get => m_fontSize; set { if (m_fontSize == value) return; m_fontSize = value; Changed(); } }
-        public TextAlignmentOptions alignment { get => m_textAlignment; set { m_textAlignment = value; Changed(); } }
-        public bool enableWordWrapping { get => m_enableWordWrapping; set { m_enableWordWrapping = value; Changed(); } }
-        public TextOverflowModes overflowMode { get => m_overflowMode; set { m_overflowMode = value; Changed(); } }
-        public bool richText { get => m_isRichText; set { m_isRichText = value; Changed(); } }
-        /// <summary>Left, top, right, bottom.</summary>
-        public virtual Vector4 margin { get => m_margin; set { m_margin = value; Changed(); } }
         public int maxVisibleCharacters { get => m_maxVisibleCharacters; set { if (m_maxVisibleCharacters == value) return; m_maxVisibleCharacters = value; Changed(); } }
-        public int firstVisibleCharacter { get => m_firstVisibleCharacter; set { if (m_firstVisibleCharacter == value) return; m_firstVisibleCharacter = value; Changed(); } }
 
         public override Color color
         {
             get => base.color;
             set { if (base.color == value) return; base.color = value; havePropertiesChanged = true; }
         }
-
-        public float alpha { get => color.a; set { var c = color; c.a = value; color = c; } }
-
-        public void SetText(string sourceText) => text = sourceText;
-        public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
-        public void SetText(string sourceText, float arg0) => text = Format(sourceText, arg0);
-        public void SetText(string sourceText, float arg0, float arg1) => text = Format(sourceText, arg0, arg1);
-        public void SetText(string sourceText, float arg0, float arg1, float arg2) => text = Format(sourceText, arg0, arg1, arg2);
-
-        /// <summary>TMP's SetText format: {i} is argument i, {i:d} with d decimals.</summary>
-        static string Format(string format, params float[] args)
-            => Regex.Replace(format ?? "", @"\{(\d)(?::(\d+))?\}", m =>
-            {
-                int i = m.Groups[1].Value[0] - '0';
-                if (i >= args.Length) return m.Value;
-                int decimals = m.Groups[2].Success ? int.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture) : 0;
-                return args[i].ToString("F" + decimals, CultureInfo.InvariantCulture);
-            });
 
         // ---- parsing and layout --------------------------------------------------------------------
 
@@ -232,7 +185,7 @@ namespace TMPro
                 float left = origin.x + xs[i], top = origin.y - lines[i] * lh;
                 info.characterInfo[i] = new TMP_CharacterInfo
                 {
-                    character = parsed[i], index = sourceIndex[i], lineNumber = lines[i], pointSize = m_fontSize,
+                    character = parsed[i], index = sourceIndex[i], pointSize = m_fontSize,
                     isVisible = !char.IsWhiteSpace(parsed[i]) && i >= m_firstVisibleCharacter && i < m_maxVisibleCharacters,
                     bottomLeft = new Vector3(left, top - lh), topLeft = new Vector3(left, top),
                     topRight = new Vector3(left + cw, top), bottomRight = new Vector3(left + cw, top - lh),
@@ -254,8 +207,6 @@ namespace TMPro
 
         public TMP_TextInfo textInfo { get { EnsureCurrent(); return m_textInfo; } }
 
-        public string GetParsedText() { EnsureCurrent(); return m_parsedText; }
-
         /// <summary>Width of the longest line without wrapping, plus the margins.</summary>
         public float preferredWidth
         {
@@ -270,37 +221,6 @@ namespace TMPro
 
         /// <summary>Height of the lines at the current width, plus the margins.</summary>
         public float preferredHeight { get { EnsureCurrent(); return m_textInfo.lineCount * LineHeight + m_margin.y + m_margin.w; } }
-
-        /// <summary>Width and height of the visible characters.</summary>
-        public float renderedWidth
-        {
-            get
-            {
-                EnsureCurrent();
-                float min = float.MaxValue, max = float.MinValue;
-                foreach (var ci in m_textInfo.characterInfo)
-                    if (ci.isVisible) { min = Math.Min(min, ci.bottomLeft.x); max = Math.Max(max, ci.topRight.x); }
-                return max > min ? max - min : 0f;
-            }
-        }
-
-        public float renderedHeight
-        {
-            get
-            {
-                EnsureCurrent();
-                int first = int.MaxValue, last = -1;
-                foreach (var ci in m_textInfo.characterInfo)
-                    if (ci.isVisible) { first = Math.Min(first, ci.lineNumber); last = Math.Max(last, ci.lineNumber); }
-                return last >= 0 ? (last - first + 1) * LineHeight : 0f;
-            }
-        }
-
-        /// <summary>The lines are taller than the rect.</summary>
-        public bool isTextOverflowing
-        {
-            get { var rt = rectTransform; return rt != null && rt.rect.height > 0 && preferredHeight > rt.rect.height + 0.001f; }
-        }
 
         /// <summary>One quad per visible character.</summary>
         protected override void OnPopulateMesh(VertexHelper vh)

@@ -12,8 +12,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-
         static void Emit(LogType type, string message)
         {
             string prefix = type == LogType.Log ? "" : type == LogType.Warning ? "Warning: " : type == LogType.Exception ? "Exception: " : "Error: ";
@@ -30,21 +28,10 @@ namespace UnityEngine
         public static void LogFormat(Object context, string format, params object[] args) => Emit(LogType.Log, Fmt(format, args));
         public static void LogWarning(object message) => Emit(LogType.Warning, Str(message));
         public static void LogWarning(object message, Object context) => Emit(LogType.Warning, Str(message));
-        public static void LogWarningFormat(string format, params object[] args) => Emit(LogType.Warning, Fmt(format, args));
-        public static void LogWarningFormat(Object context, string format, params object[] args) => Emit(LogType.Warning, Fmt(format, args));
         public static void LogError(object message) => Emit(LogType.Error, Str(message));
         public static void LogError(object message, Object context) => Emit(LogType.Error, Str(message));
         public static void LogErrorFormat(string format, params object[] args) => Emit(LogType.Error, Fmt(format, args));
-        public static void LogErrorFormat(Object context, string format, params object[] args) => Emit(LogType.Error, Fmt(format, args));
         public static void LogException(Exception e) => Emit(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
-        public static void LogException(Exception e, Object context) => LogException(e);
-        public static void Assert(bool condition) { if (!condition) Emit(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Emit(LogType.Assert, Str(message)); }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 a, Vector3 d) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c, float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
     }
 
     public enum RuntimePlatform
@@ -81,24 +68,13 @@ namespace UnityEngine
 
         public static string dataPath => Path.Combine(Directory.GetCurrentDirectory(), "Data");
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static string temporaryCachePath => Path.GetTempPath();
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isFocused => true;
-        public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
         public static string version = "1.0";
-        public static string productName = "Game";
-        public static string companyName = "";
-        public static string unityVersion => "2020.3";
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static int targetFrameRate = -1;
-        public static bool runInBackground = true;
 
         /// <summary>Ends the host's loop (never a test's process).</summary>
         public static void Quit() { Debug.Log("Application.Quit"); Engine.quitRequested = true; }
-        public static void Quit(int exitCode) => Quit();
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
     }
 
@@ -140,20 +116,14 @@ namespace UnityEngine
 
         static void Set(string key, string value) { Values[key] = value; Save(); }
 
-        public static void SetInt(string key, int value) => Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s:" + value);
 
         public static int GetInt(string key, int defaultValue = 0)
             => Values.TryGetValue(key, out var v) && v.StartsWith("i:") ? int.Parse(v.Substring(2), CultureInfo.InvariantCulture) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f)
-            => Values.TryGetValue(key, out var v) && v.StartsWith("f:") ? float.Parse(v.Substring(2), CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "")
             => Values.TryGetValue(key, out var v) && v.StartsWith("s:") ? v.Substring(2) : defaultValue;
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void Save()
         {
@@ -170,10 +140,8 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 
         public static void Register(string path, Object asset) => assets[path] = asset;
-        public static void ClearRegistered() => assets.Clear();
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type type)
         {
@@ -181,35 +149,16 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-            => assets.Where(kv => kv.Key.StartsWith(path) && kv.Value is T && kv.Value).Select(kv => (T)kv.Value).ToArray();
-
         /// <summary>Every live object of the type: inactive ones and assets (prefabs, ScriptableObjects) included.</summary>
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
             => Object.live.Where(o => !o.destroyed && o is T).Cast<T>().ToArray();
-
-        public static Object[] FindObjectsOfTypeAll(Type type)
-            => Object.live.Where(o => !o.destroyed && type.IsInstanceOfType(o)).ToArray();
-
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-        public static void UnloadAsset(Object asset) { }
     }
-
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-
-    public struct Resolution { public int width, height, refreshRate; }
 
     public static class Screen
     {
         public static int width = 1920;
         public static int height = 1080;
         public static float dpi => 96f;
-        public static bool fullScreen = true;
-        public static FullScreenMode fullScreenMode = FullScreenMode.FullScreenWindow;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Resolution[] resolutions => new[] { currentResolution };
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
     }
 
     public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
@@ -223,9 +172,7 @@ namespace UnityEngine
     public static class JsonUtility
     {
         public static string ToJson(object obj) => Json.Write(obj, false);
-        public static string ToJson(object obj, bool prettyPrint) => Json.Write(obj, prettyPrint);
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => string.IsNullOrWhiteSpace(json) ? null : Json.Read(json, type);
-        public static void FromJsonOverwrite(string json, object target) { if (!string.IsNullOrWhiteSpace(json)) Json.Fill(json, target); }
     }
 }

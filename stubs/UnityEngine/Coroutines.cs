@@ -60,16 +60,12 @@ namespace UnityEngine
     {
         bool _done;
         public bool isDone => _done;
-        public float progress => _done ? 1f : allowSceneActivation ? 0f : 0.9f;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
 
         internal void Complete()
         {
             if (_done) return;
             _done = true;
-            completed?.Invoke(this);
         }
     }
 
@@ -78,8 +74,6 @@ namespace UnityEngine
         internal enum Wait { Frame, FixedUpdate, EndOfFrame }
 
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
-        internal string methodName;
         internal bool done;
         readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         object _waitingOn;
@@ -92,7 +86,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator root)
         {
             this.owner = owner;
-            this.root = root;
             _stack.Push(root);
         }
 
@@ -194,7 +187,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double timeD, unscaledD, realtimeD, fixedD, levelLoadD;
+        internal static double timeD, unscaledD, realtimeD, fixedD;
         static float _deltaTime, _unscaledDeltaTime;
         internal static bool inFixed;
         internal static int fixedSteps;
@@ -202,23 +195,13 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
         public static float maximumDeltaTime = 0.3333333f;
-        public static float maximumParticleDeltaTime = 0.03f;
-        public static int captureFramerate;
 
         public static float time => inFixed ? (float)fixedD : (float)timeD;
         public static float deltaTime => inFixed ? fixedDeltaTime : _deltaTime;
         public static float unscaledDeltaTime => _unscaledDeltaTime;
         public static float unscaledTime => (float)unscaledD;
-        public static float fixedTime => (float)fixedD;
-        public static float fixedUnscaledTime => (float)fixedD;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float smoothDeltaTime => _deltaTime;
-        public static float realtimeSinceStartup => (float)realtimeD;
         public static double realtimeSinceStartupAsDouble => realtimeD;
-        public static double timeAsDouble => timeD;
-        public static float timeSinceLevelLoad => (float)(timeD - levelLoadD);
         public static int frameCount { get; private set; }
-        public static bool inFixedTimeStep => inFixed;
 
         internal static void BeginFrame()
         {
@@ -236,11 +219,9 @@ namespace UnityEngine
             fixedD += fixedDeltaTime;
         }
 
-        internal static void MarkLevelLoad() => levelLoadD = timeD;
-
         internal static void ResetClock()
         {
-            timeD = unscaledD = realtimeD = fixedD = levelLoadD = 0;
+            timeD = unscaledD = realtimeD = fixedD = 0;
             _deltaTime = _unscaledDeltaTime = 0;
             timeScale = 1f; fixedDeltaTime = 0.02f;
             inFixed = false; fixedSteps = 0; frameCount = 0;

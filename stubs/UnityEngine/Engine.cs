@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the player loop (messages by name, lifecycle, coroutines, Invoke, destroys) and the entry the host and tests call.
+// Stand-in for the Unity engine: the player loop (messages by name, lifecycle, coroutines, destroys) and the entry the host and tests call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,8 +27,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static bool Has(object target, string name) => Find(target.GetType(), name) != null;
-
         /// <summary>Calls the message if the object has it; an exception is logged, as the engine does, and the loop goes on.</summary>
         public static bool Invoke(object target, string name, object arg = null)
         {
@@ -47,14 +45,6 @@ namespace UnityEngine
             }
             return true;
         }
-
-        internal static object Call(object target, string name, object arg)
-        {
-            var m = Find(target.GetType(), name);
-            if (m == null) return null;
-            var ps = m.GetParameters();
-            return m.Invoke(target, ps.Length == 0 ? null : new[] { arg });
-        }
     }
 
     /// <summary>
@@ -71,7 +61,6 @@ namespace UnityEngine
         static readonly List<Component> updaters = new List<Component>();
         static readonly List<Coroutine> running = new List<Coroutine>();
         static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
-        static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         internal static readonly HashSet<SceneData> building = new HashSet<SceneData>();
         internal static bool buildingAsset;
         static float fixedAccumulator;
@@ -89,14 +78,6 @@ namespace UnityEngine
         public static event Action onLateUpdate;
         /// <summary>Runs by Reset, so that each stand-in clears its own state.</summary>
         public static event Action onReset;
-
-        public class InvokeEntry
-        {
-            public MonoBehaviour target;
-            public string method;
-            public float time;
-            public float repeat;
-        }
 
         // ---- host entry -----------------------------------------------------------------
 
@@ -130,7 +111,7 @@ namespace UnityEngine
             foreach (var o in Object.live.ToArray())
                 if (!(o is ScriptableObject)) o.destroyed = true;
             Object.live.RemoveAll(o => o.destroyed);
-            states.Clear(); pendingStart.Clear(); updaters.Clear(); running.Clear(); destroyQueue.Clear(); invokes.Clear();
+            states.Clear(); pendingStart.Clear(); updaters.Clear(); running.Clear(); destroyQueue.Clear();
             building.Clear(); buildingAsset = false;
             fixedAccumulator = 0; quitRequested = false;
             Time.ResetClock();
@@ -180,7 +161,6 @@ namespace UnityEngine
             RunStarts();
             foreach (var c in updaters.ToArray()) if (Active(c)) Messages.Invoke(c, "Update");
             ResumeCoroutines(Coroutine.Wait.Frame);
-            RunInvokes();
             onUpdate?.Invoke();
             foreach (var c in updaters.ToArray()) if (Active(c)) Messages.Invoke(c, "LateUpdate");
             onLateUpdate?.Invoke();
@@ -298,7 +278,7 @@ namespace UnityEngine
         {
             if (c.destroyed) return;
             DisableComponent(c);
-            if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); mb.CancelInvoke(); }
+            if (c is MonoBehaviour mb) mb.StopAllCoroutines();
             if (states.TryGetValue(c, out var s) && s.awoken) Messages.Invoke(c, "OnDestroy");
             c.gameObject?.RemoveComponent(c);
             states.Remove(c);
@@ -313,7 +293,7 @@ namespace UnityEngine
             foreach (var child in go.transform.children.ToArray()) DestroyGameObject(child.gameObject);
             foreach (var c in go.components.ToArray())
             {
-                if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); mb.CancelInvoke(); }
+                if (c is MonoBehaviour mb) mb.StopAllCoroutines();
                 if (states.TryGetValue(c, out var s) && s.awoken) Messages.Invoke(c, "OnDestroy");
                 states.Remove(c);
                 updaters.Remove(c);
@@ -333,31 +313,6 @@ namespace UnityEngine
             destroyQueue.RemoveAll(d => d.time < 0 || d.time <= Time.time);
             foreach (var d in due)
                 if (d.obj) d.obj.DestroyNow();
-        }
-
-        // ---- Invoke -----------------------------------------------------------------------
-
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
-        {
-            var e = new InvokeEntry { target = target, method = method, time = Time.time + time, repeat = repeat };
-            (target.invokes ??= new List<InvokeEntry>()).Add(e);
-            invokes.Add(e);
-        }
-
-        static void RunInvokes()
-        {
-            foreach (var e in invokes.ToArray())
-            {
-                if (!e.target || e.target.invokes == null || !e.target.invokes.Contains(e)) { invokes.Remove(e); continue; }
-                if (Time.time < e.time) continue;
-                if (!e.target.isActiveAndEnabled && e.repeat < 0)
-                {
-                    // Invoke still fires on a disabled behaviour in Unity; only a destroyed one drops it.
-                }
-                if (e.repeat >= 0) e.time += Math.Max(e.repeat, 0.0001f);
-                else { invokes.Remove(e); e.target.invokes.Remove(e); }
-                Messages.Invoke(e.target, e.method);
-            }
         }
 
         // ---- coroutines -----------------------------------------------------------------
@@ -382,7 +337,5 @@ namespace UnityEngine
                 if (co.IsReady(phase)) co.Advance();
             }
         }
-
-        internal static IEnumerable<Coroutine> RunningCoroutines => running;
     }
 }

@@ -12,12 +12,7 @@ namespace UnityEngine.EventSystems
         protected virtual void Start() { }
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
-        protected virtual void OnValidate() { }
-        protected virtual void OnRectTransformDimensionsChange() { }
-        protected virtual void OnCanvasGroupChanged() { }
-        protected virtual void OnTransformParentChanged() { }
         public virtual bool IsActive() => isActiveAndEnabled;
-        public bool IsDestroyed() => this == null;
     }
 
     public enum MoveDirection { Left = 0, Up = 1, Right = 2, Down = 3, None = 4 }
@@ -26,15 +21,12 @@ namespace UnityEngine.EventSystems
     {
         protected bool m_Used;
         public virtual bool used => m_Used;
-        public virtual void Use() => m_Used = true;
-        public virtual void Reset() => m_Used = false;
     }
 
     public class BaseEventData : AbstractEventData
     {
         readonly EventSystem _eventSystem;
         public BaseEventData(EventSystem eventSystem) { _eventSystem = eventSystem; }
-        public BaseInputModule currentInputModule => _eventSystem != null ? _eventSystem.currentInputModule : null;
         public GameObject selectedObject
         {
             get => _eventSystem != null ? _eventSystem.currentSelectedGameObject : null;
@@ -51,14 +43,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public InputButton button { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public int clickCount { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -68,11 +53,8 @@ namespace UnityEngine.EventSystems
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
     public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 
     public static class ExecuteEvents
     {
@@ -90,9 +72,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
         public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
         public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } = (h, d) => h.OnUpdateSelected(d);
-        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
 
         static IEnumerable<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
             => target.GetComponents<Component>().Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>();
@@ -109,22 +88,6 @@ namespace UnityEngine.EventSystems
             }
             return handlers.Count > 0;
         }
-
-        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-        {
-            for (var t = root != null ? root.transform : null; t != null; t = t.parent)
-                if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
-            return null;
-        }
-
-        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler => go != null && Handlers<T>(go).Any();
-
-        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-        {
-            for (var t = root != null ? root.transform : null; t != null; t = t.parent)
-                if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
-            return null;
-        }
     }
 
     public abstract class BaseInputModule : UIBehaviour
@@ -136,7 +99,6 @@ namespace UnityEngine.EventSystems
         public virtual bool IsModuleSupported() => true;
         public virtual void ActivateModule() { }
         public virtual void DeactivateModule() { }
-        public virtual bool IsPointerOverGameObject(int pointerId) => false;
     }
 
     /// <summary>Holds the selected object; each frame it ticks its input modules and lets the first active one process.</summary>
@@ -153,11 +115,9 @@ namespace UnityEngine.EventSystems
         BaseInputModule _module;
         public GameObject firstSelectedGameObject;
         public bool sendNavigationEvents = true;
-        public int pixelDragThreshold = 10;
         public bool alreadySelecting { get; private set; }
         public GameObject currentSelectedGameObject => _selected ? _selected : null;
         public BaseInputModule currentInputModule => _module;
-        public bool isFocused => true;
 
         protected override void OnEnable()
         {
@@ -190,9 +150,6 @@ namespace UnityEngine.EventSystems
             ExecuteEvents.Execute(_selected, pointer, ExecuteEvents.selectHandler);
             alreadySelecting = false;
         }
-
-        public bool IsPointerOverGameObject() => false;
-        public bool IsPointerOverGameObject(int pointerId) => false;
 
         protected virtual void Update()
         {

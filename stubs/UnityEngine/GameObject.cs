@@ -75,8 +75,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isStatic { get; set; }
-
         public Scene scene => new Scene(sceneData);
 
         internal void AssignScene(SceneData scene)
@@ -124,12 +122,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component is Object o ? (bool)o : component != null;
-        }
-
         public Component GetComponent(Type type)
         {
             foreach (var c in components)
@@ -137,20 +129,10 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string typeName)
-        {
-            foreach (var c in components)
-                if (!c.destroyed && c.GetType().Name == typeName) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
-        public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -167,9 +149,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
             => Walk(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
 
-        public void GetComponentsInChildren<T>(List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>()); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 
         public T GetComponentInParent<T>(bool includeInactive)
@@ -181,14 +160,6 @@ namespace UnityEngine
                 if (c != null) return (T)(object)c;
             }
             return default;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = _transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
         }
 
         /// <summary>This object and its descendants, depth first; inactive ones (and below) only when asked.</summary>
@@ -218,16 +189,6 @@ namespace UnityEngine
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var go in Walk(false)) go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (var t = _transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-
         // ---- find ----------------------------------------------------------------
 
         /// <summary>Active objects only; a name with '/' is a path from a root.</summary>
@@ -252,19 +213,9 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-            => SceneManager.AllRoots().SelectMany(r => r.Walk(false)).Where(g => g.tag == tag).ToArray();
-
         internal override void DestroyNow() => Engine.DestroyGameObject(this);
         internal void MarkDestroyed() => base.DestroyNow();
-
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
     }
 
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

@@ -43,7 +43,6 @@ namespace UnityEngine
 
         /// <summary>Keys held this frame (the Rewired stand-in's keyboard reads them).</summary>
         public static IEnumerable<KeyCode> HeldKeys => held;
-        public static bool AnyKeyPressedThisFrame => held.Except(previous).Any();
 
         internal static void BeginFrame()
         {
@@ -58,19 +57,5 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !previous.Contains(key);
         public static bool GetKeyUp(KeyCode key) => previous.Contains(key) && !held.Contains(key);
-        public static bool GetKey(string name) => Enum.TryParse<KeyCode>(name, true, out var k) && GetKey(k);
-        public static bool GetKeyDown(string name) => Enum.TryParse<KeyCode>(name, true, out var k) && GetKeyDown(k);
-        public static bool GetKeyUp(string name) => Enum.TryParse<KeyCode>(name, true, out var k) && GetKeyUp(k);
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => AnyKeyPressedThisFrame;
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static Vector3 mousePosition => new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-        public static Vector2 mouseScrollDelta => Vector2.zero;
-        public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
-        public static int touchCount => 0;
-        public static string inputString => "";
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
-    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
 
     internal class SceneData
     {
@@ -14,7 +13,6 @@ namespace UnityEngine.SceneManagement
         public readonly int handle = _nextHandle++;
         public string name;
         public bool isLoaded;
-        public int buildIndex = -1;
         public readonly List<GameObject> roots = new List<GameObject>();
     }
 
@@ -24,17 +22,12 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { _data = data; }
         internal SceneData data => _data;
         public string name => _data?.name;
-        public string path => _data == null ? "" : "Assets/Scenes/" + _data.name + ".unity";
         public bool isLoaded => _data != null && _data.isLoaded;
-        public int buildIndex => _data?.buildIndex ?? -1;
         public int handle => _data?.handle ?? 0;
-        public int rootCount => GetRootGameObjects().Length;
         public bool IsValid() => _data != null && (SceneManager.IsListed(_data) || _data == SceneManager.dontDestroyScene);
 
         public GameObject[] GetRootGameObjects()
             => _data == null ? new GameObject[0] : _data.roots.Where(g => !g.destroyed && g.transform.parent == null).ToArray();
-
-        public void GetRootGameObjects(List<GameObject> roots) { roots.Clear(); roots.AddRange(GetRootGameObjects()); }
 
         public static bool operator ==(Scene a, Scene b) => a._data == b._data;
         public static bool operator !=(Scene a, Scene b) => a._data != b._data;
@@ -51,17 +44,10 @@ namespace UnityEngine.SceneManagement
         internal static SceneData dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", isLoaded = true };
         static SceneData _active;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
-
         /// <summary>Host entry (not Unity's): the builder creates, in code, the objects the named scene holds.</summary>
         public static void RegisterBuilder(string sceneName, Action build) => builders[sceneName] = build;
-        public static bool HasBuilder(string sceneName) => builders.ContainsKey(sceneName);
-        public static IEnumerable<string> RegisteredScenes => builders.Keys;
 
         public static int sceneCount => scenes.Count;
-        public static int sceneCountInBuildSettings => builders.Count;
         internal static bool IsListed(SceneData d) => scenes.Contains(d);
 
         internal static IEnumerable<GameObject> AllRoots()
@@ -83,33 +69,14 @@ namespace UnityEngine.SceneManagement
             return _active;
         }
 
-        public static Scene GetActiveScene() => new Scene(TargetSceneForNewObjects());
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.data == null || !scene.isLoaded) return false;
-            var old = _active;
-            _active = scene.data;
-            activeSceneChanged?.Invoke(new Scene(old), scene);
-            return true;
-        }
-
         public static Scene GetSceneAt(int index) => new Scene(scenes[index]);
         public static Scene GetSceneByName(string name) => new Scene(scenes.FirstOrDefault(s => s.name == name));
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(scenes.FirstOrDefault(s => s.buildIndex == index));
 
         internal static void MoveToDontDestroy(GameObject go)
         {
             go.sceneData?.roots.Remove(go);
             go.AssignScene(dontDestroyScene);
             if (!dontDestroyScene.roots.Contains(go)) dontDestroyScene.roots.Add(go);
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            go.sceneData?.roots.Remove(go);
-            go.AssignScene(scene.data);
-            scene.data.roots.Add(go);
         }
 
         // ---- load / unload ------------------------------------------------------------------
@@ -122,7 +89,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
-            var data = new SceneData { name = sceneName, buildIndex = builders.Keys.ToList().IndexOf(sceneName) };
+            var data = new SceneData { name = sceneName };
             if (!builders.ContainsKey(sceneName))
                 Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
             scenes.Add(data);
@@ -133,8 +100,6 @@ namespace UnityEngine.SceneManagement
                     foreach (var s in scenes.ToArray()) if (s != data) Unload(s);
                 Build(data);
                 if (mode == LoadSceneMode.Single || _active == null || !scenes.Contains(_active)) _active = data;
-                Time.MarkLevelLoad();
-                sceneLoaded?.Invoke(new Scene(data), mode);
                 op.Complete();
                 return true;
             });
@@ -142,8 +107,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int buildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(buildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options) => UnloadSceneAsync(scene);
 
         /// <summary>The scene's roots are destroyed at once; the operation completes on the next frame.</summary>
         public static AsyncOperation UnloadSceneAsync(Scene scene)
@@ -166,7 +129,6 @@ namespace UnityEngine.SceneManagement
             data.roots.Clear();
             data.isLoaded = false;
             if (_active == data) _active = scenes.FirstOrDefault(s => s.isLoaded);
-            sceneUnloaded?.Invoke(new Scene(data));
         }
 
         static void Build(SceneData data)

@@ -8,18 +8,13 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14, RGBAFloat = 20 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, DefaultHDR = 9 }
-    public enum SpriteMeshType { FullRect = 0, Tight = 1 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
     }
 
     public class Texture2D : Texture
@@ -34,8 +29,6 @@ namespace UnityEngine
         }
 
         public TextureFormat format { get; private set; }
-        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
-        public static Texture2D blackTexture => new Texture2D(4, 4);
 
         public bool Resize(int w, int h)
         {
@@ -44,16 +37,8 @@ namespace UnityEngine
             return true;
         }
 
-        public bool Reinitialize(int w, int h) => Resize(w, h);
-        public Color GetPixel(int x, int y) => _pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = c; }
-        public Color[] GetPixels() => _pixels.Select(p => (Color)p).ToArray();
-        public Color32[] GetPixels32() => (Color32[])_pixels.Clone();
-        public void SetPixels(Color[] colors) { for (int i = 0; i < _pixels.Length && i < colors.Length; i++) _pixels[i] = colors[i]; }
-        public void SetPixels32(Color32[] colors) { for (int i = 0; i < _pixels.Length && i < colors.Length; i++) _pixels[i] = colors[i]; }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
         /// <summary>Copies the pixels of the active render texture (the screen is blank: transparent pixels).</summary>
         public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, false);
@@ -92,12 +77,6 @@ namespace UnityEngine
         internal Color32[] pixels;
         public int depth;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; pixels = new Color32[width * height]; }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
-        public bool Create() => true;
-        public void Release() { }
-        public bool IsCreated() => true;
-        public static RenderTexture GetTemporary(int w, int h, int depth = 0) => new RenderTexture(w, h, depth);
-        public static void ReleaseTemporary(RenderTexture t) { }
         internal Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? (Color)pixels[y * width + x] : Color.clear;
     }
 
@@ -105,19 +84,12 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
-        public Vector4 border { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
             => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
-            => Create(texture, rect, pivot, pixelsPerUnit);
 
         /// <summary>A blank named sprite: the placeholder for missing art.</summary>
         public static Sprite Placeholder(string name)
@@ -132,7 +104,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     /// <summary>Holds the shader and the properties the code sets, and returns them.</summary>
@@ -140,30 +111,9 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> _props = new Dictionary<string, object>();
         public Shader shader { get; set; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public int renderQueue { get; set; }
 
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source._props) _props[kv.Key] = kv.Value; }
-
-        public void SetFloat(string n, float v) => _props[n] = v;
-        public void SetFloat(int id, float v) => _props["#" + id] = v;
-        public float GetFloat(string n) => _props.TryGetValue(n, out var v) && v is float f ? f : 0f;
-        public float GetFloat(int id) => GetFloat("#" + id);
-        public void SetInt(string n, int v) => _props[n] = (float)v;
-        public int GetInt(string n) => (int)GetFloat(n);
-        public void SetColor(string n, Color v) => _props[n] = v;
-        public void SetColor(int id, Color v) => _props["#" + id] = v;
-        public Color GetColor(string n) => _props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
-        public void SetVector(string n, Vector4 v) => _props[n] = v;
-        public Vector4 GetVector(string n) => _props.TryGetValue(n, out var v) && v is Vector4 c ? c : Vector4.zero;
-        public void SetTexture(string n, Texture v) => _props[n] = v;
-        public Texture GetTexture(string n) => _props.TryGetValue(n, out var v) ? v as Texture : null;
-        public bool HasProperty(string n) => _props.ContainsKey(n);
-        public void EnableKeyword(string k) => _props["kw:" + k] = true;
-        public void DisableKeyword(string k) => _props.Remove("kw:" + k);
-        public bool IsKeywordEnabled(string k) => _props.ContainsKey("kw:" + k);
     }
 
     /// <summary>PNG with 8-bit RGBA (and RGB, grey, grey+alpha on read), zlib through System.IO.Compression.</summary>
@@ -308,12 +258,6 @@ namespace UnityEngine.Audio
         readonly System.Collections.Generic.Dictionary<string, float> _values = new System.Collections.Generic.Dictionary<string, float>();
         public bool SetFloat(string name, float value) { _values[name] = value; return true; }
         public bool GetFloat(string name, out float value) => _values.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => _values.Remove(name);
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; set; }
     }
 }
 
@@ -325,7 +269,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
         public override string ToString() => text;
     }
 }

@@ -46,14 +46,10 @@ public class AkMusicSyncCallbackInfo : AkCallbackInfo
     public uint playingID;
     public AkCallbackType musicSyncType;
     public int segmentInfo_iCurrentPosition;
-    public int segmentInfo_iPreEntryDuration;
     public int segmentInfo_iActiveDuration;
-    public int segmentInfo_iPostExitDuration;
-    public int segmentInfo_iRemainingLookAheadTime;
     public float segmentInfo_fBeatDuration;
     public float segmentInfo_fBarDuration;
     public float segmentInfo_fGridDuration;
-    public float segmentInfo_fGridOffset;
     public string userCueName = "";
 }
 
@@ -111,7 +107,6 @@ public static class AkSoundEngine
     class Playing
     {
         public uint id, eventId;
-        public string name;
         public GameObject go;
         public ulong goId;
         public int flags;
@@ -169,7 +164,7 @@ public static class AkSoundEngine
         }
         var p = new Playing
         {
-            id = nextPlayingId++, eventId = GetIDFromString(in_pszEventName), name = in_pszEventName,
+            id = nextPlayingId++, eventId = GetIDFromString(in_pszEventName),
             go = in_gameObjectID, goId = ObjId(in_gameObjectID), flags = (int)in_uFlags,
             callback = in_pfnCallback, cookie = in_pCookie, music = ((int)in_uFlags & MusicFlags) != 0,
         };
@@ -184,15 +179,6 @@ public static class AkSoundEngine
     {
         Print("stop all");
         foreach (var p in playing.ToArray()) End(p);
-    }
-
-    /// <summary>Stops one playing event: its clock ends and it sends end-of-event.</summary>
-    public static void StopPlayingID(uint in_playingID)
-    {
-        var p = Find(in_playingID);
-        if (p == null) return;
-        Print($"stop {p.name} (playing id {p.id})");
-        End(p);
     }
 
     /// <summary>Host entry (not Wwise API): the music reaches the user cue NAME; every playing event that asked for user cues gets it.</summary>

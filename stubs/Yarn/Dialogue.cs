@@ -51,8 +51,6 @@ namespace Yarn
         internal static string NodeStringID(string nodeName) => "line:" + nodeName;
 
         internal bool NodeExists(string name) => name != null && nodes.ContainsKey(name);
-        internal bool isActive => _state != State.Stopped;
-        internal string currentNode => _currentNode;
 
         internal void AddProgram(string source, string programName)
         {

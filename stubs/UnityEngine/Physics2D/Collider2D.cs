@@ -64,17 +64,6 @@ namespace UnityEngine
             }
         }
 
-        public Bounds bounds
-        {
-            get
-            {
-                var s = GetShape();
-                var b = new Bounds();
-                b.SetMinMax(new Vector3(s.min.x, s.min.y, transform.position.z), new Vector3(s.max.x, s.max.y, transform.position.z));
-                return b;
-            }
-        }
-
         /// <summary>Takes part in physics and queries: enabled, on an active object, on a simulated body (if any).</summary>
         internal bool Live
         {
@@ -85,8 +74,6 @@ namespace UnityEngine
                 return rb == null || rb.simulated;
             }
         }
-
-        public bool OverlapPoint(Vector2 point) => Live && Physics2D.Contains(GetShape(), point);
 
         public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results) => Physics2D.OverlapCollider(this, contactFilter, results);
         public int OverlapCollider(ContactFilter2D contactFilter, List<Collider2D> results) => Physics2D.OverlapCollider(this, contactFilter, results);
@@ -151,16 +138,6 @@ namespace UnityEngine
             }
             return new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
         }
-
-        public int pathCount
-        {
-            get => Paths.Count;
-            set { while (Paths.Count < value) Paths.Add(new Vector2[0]); if (Paths.Count > value) Paths.RemoveRange(value, Paths.Count - value); }
-        }
-
-        public Vector2[] points { get => (Vector2[])Paths[0].Clone(); set { Paths.Clear(); Paths.Add((Vector2[])value.Clone()); } }
-        public Vector2[] GetPath(int index) => (Vector2[])Paths[index].Clone();
-        public void SetPath(int index, Vector2[] path) { if (index >= pathCount) pathCount = index + 1; Paths[index] = (Vector2[])path.Clone(); }
 
         internal override Shape2D GetShape()
         {

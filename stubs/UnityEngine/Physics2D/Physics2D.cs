@@ -22,8 +22,6 @@ namespace UnityEngine
         /// <summary>The hit's distance as a part of the query's distance (0 for an endless query).</summary>
         public float fraction;
         public Collider2D collider { get; internal set; }
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Transform transform => collider != null ? collider.transform : null;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
@@ -45,7 +43,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static Vector2 gravity = new Vector2(0, -9.81f);
         public static bool queriesHitTriggers = true;

@@ -109,8 +109,6 @@ namespace UnityEngine
             else torque += t;
         }
 
-        /// <summary>Moves the body to the position during the next physics step.</summary>
-        public void MovePosition(Vector2 p) => movePosition = p;
         /// <summary>Turns the body to the angle (degrees) during the next physics step.</summary>
         public void MoveRotation(float angle) => moveRotation = angle;
 

@@ -63,32 +63,16 @@ namespace UnityEngine
             return new Vector3(0.5f + (hw > 0 ? d.x / (2 * hw) : 0), 0.5f + (hh > 0 ? d.y / (2 * hh) : 0), d.z);
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            float hh = HalfHeight(position.z), hw = hh * aspect;
-            var d = new Vector3((position.x - 0.5f) * 2 * hw, (position.y - 0.5f) * 2 * hh, position.z);
-            return transform.position + transform.rotation * d;
-        }
-
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var v = WorldToViewportPoint(position);
             var p = pixelRect;
             return new Vector3(p.x + v.x * p.width, p.y + v.y * p.height, v.z);
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            var p = pixelRect;
-            var v = new Vector3(p.width > 0 ? (position.x - p.x) / p.width : 0, p.height > 0 ? (position.y - p.y) / p.height : 0, position.z);
-            return ViewportToWorldPoint(v);
-        }
     }
 
     public static class ScreenCapture
     {
-        public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 1);
-
         /// <summary>Writes the screen (blank: nothing is drawn) as a PNG of the screen's size times superSize.</summary>
         public static void CaptureScreenshot(string filename, int superSize)
         {

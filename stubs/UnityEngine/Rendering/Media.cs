@@ -99,6 +99,5 @@ namespace UnityEngine
             => binary != null && binary.Length > 0 ? new AssetBundle() : null;
 
         public T LoadAsset<T>(string name) where T : Object => null;
-        public Object LoadAsset(string name) => null;
     }
 }

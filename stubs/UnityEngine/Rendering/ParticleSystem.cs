@@ -16,9 +16,6 @@ namespace UnityEngine
             public float constantMin, constantMax;
 
             public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; constantMin = 0; constantMax = constant; }
-            public MinMaxCurve(float min, float max) { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; }
-
-            public float constant { get => constantMax; set => constantMax = value; }
 
             internal float Sample(System.Random rng) => mode == ParticleSystemCurveMode.TwoConstants ? constantMin + (float)rng.NextDouble() * (constantMax - constantMin) : constantMax;
 
@@ -48,17 +45,13 @@ namespace UnityEngine
             public bool loop { get => _ps.loop; set => _ps.loop = value; }
             public bool prewarm { get => _ps.prewarm; set => _ps.prewarm = value; }
             public bool playOnAwake { get => _ps.playOnAwake; set => _ps.playOnAwake = value; }
-            public MinMaxCurve startLifetime { get => _ps.startLifetime; set => _ps.startLifetime = value; }
             public MinMaxCurve startSpeed { get => _ps.startSpeed; set => _ps.startSpeed = value; }
-            public float simulationSpeed { get => _ps.simulationSpeed; set => _ps.simulationSpeed = value; }
-            public int maxParticles { get => _ps.maxParticles; set => _ps.maxParticles = value; }
         }
 
         public struct EmissionModule
         {
             readonly ParticleSystem _ps;
             internal EmissionModule(ParticleSystem ps) { _ps = ps; }
-            public bool enabled { get => _ps.emissionEnabled; set => _ps.emissionEnabled = value; }
             /// <summary>Particles per second while the system plays.</summary>
             public MinMaxCurve rateOverTime { get => _ps.rateOverTime; set => _ps.rateOverTime = value; }
         }
@@ -66,27 +59,13 @@ namespace UnityEngine
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
 
-        /// <summary>Playing until emission has ended and the last particle has died.</summary>
-        public bool isPlaying => _playing && !_paused;
-        public bool isEmitting => _playing && _emitting && !_paused;
-        public bool isPaused => _paused;
-        public bool isStopped => !_playing && !_paused;
         public int particleCount => _remaining.Count;
-        /// <summary>Seconds into the current cycle of duration.</summary>
-        public float time => _time;
 
         List<ParticleSystem> Systems(bool withChildren)
             => withChildren ? new List<ParticleSystem>(GetComponentsInChildren<ParticleSystem>()) : new List<ParticleSystem> { this };
 
         public void Play() => Play(true);
         public void Play(bool withChildren) { foreach (var ps in Systems(withChildren)) ps.PlaySelf(); }
-
-        /// <summary>Stops emitting; the particles alive live out their lifetime.</summary>
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren) { foreach (var ps in Systems(withChildren)) { ps._emitting = false; ps._paused = false; ps._time = 0; } }
-
-        public void Pause() => Pause(true);
-        public void Pause(bool withChildren) { foreach (var ps in Systems(withChildren)) if (ps._playing) ps._paused = true; }
 
         public void Clear() => Clear(true);
         public void Clear(bool withChildren) { foreach (var ps in Systems(withChildren)) ps._remaining.Clear(); }

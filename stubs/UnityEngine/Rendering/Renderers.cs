@@ -139,7 +139,5 @@ namespace UnityEngine.Rendering
     public class SortingGroup : Behaviour
     {
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get => SortingLayers.IDToName(sortingLayerID); set => sortingLayerID = SortingLayers.NameToID(value); }
     }
 }

@@ -21,8 +21,6 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
         public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public bool overrideSorting { get; set; }
         public float referencePixelsPerUnit { get; set; } = 100f;
 
         public float scaleFactor
@@ -42,17 +40,6 @@ namespace UnityEngine
         }
 
         public bool isRootCanvas => ParentCanvas() == null;
-
-        /// <summary>The canvas closest to the root among this one and its parents.</summary>
-        public Canvas rootCanvas
-        {
-            get
-            {
-                var root = this;
-                for (var c = ParentCanvas(); c != null; c = c.ParentCanvas()) root = c;
-                return root;
-            }
-        }
 
         void OnEnable() => DriveRootTransform();
         void Update() => DriveRootTransform();
@@ -88,7 +75,6 @@ namespace UnityEngine
         float _alpha = 1f;
         public float alpha { get => _alpha; set => _alpha = Mathf.Clamp01(value); }
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
 
@@ -99,20 +85,10 @@ namespace UnityEngine
         Material _material;
         readonly List<UI.UIVertex> _vertices = new List<UI.UIVertex>();
 
-        public bool cull { get; set; }
-        public bool cullTransparentMesh { get; set; }
-        public int materialCount => _material != null ? 1 : 0;
-
         public void SetColor(Color color) => _color = color;
         public Color GetColor() => _color;
-        public void SetAlpha(float alpha) => _color.a = alpha;
-        public float GetAlpha() => _color.a;
         public void SetMaterial(Material material, int index) => _material = material;
-        public Material GetMaterial() => _material;
-        public Material GetMaterial(int index) => _material;
-        public void Clear() => _vertices.Clear();
 
-        internal int vertexCount => _vertices.Count;
         internal void SetVertices(List<UI.UIVertex> vertices) { _vertices.Clear(); _vertices.AddRange(vertices); }
     }
 
@@ -164,14 +140,5 @@ namespace UnityEngine.UI
             if (canvas.scaleFactor != s) canvas.scaleFactor = s;
             canvas.referencePixelsPerUnit = referencePixelsPerUnit;
         }
-    }
-
-    /// <summary>The pointer raycaster of a canvas (there is no pointer input here: it only marks the canvas as clickable).</summary>
-    [RequireComponent(typeof(Canvas))]
-    public class GraphicRaycaster : UIBehaviour
-    {
-        public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
-        public bool ignoreReversedGraphics = true;
-        public BlockingObjects blockingObjects = BlockingObjects.None;
     }
 }

@@ -76,7 +76,6 @@ namespace UnityEngine.UI
 
         [SerializeField] protected Material m_Material;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
         CanvasRenderer m_CanvasRenderer;
         bool m_VertsDirty, m_MaterialDirty;
 
@@ -91,7 +90,6 @@ namespace UnityEngine.UI
             set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); }
         }
 
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Material material
         {
@@ -99,7 +97,6 @@ namespace UnityEngine.UI
             set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); }
         }
         public virtual Material materialForRendering => material;
-        public virtual Texture mainTexture => material != null ? material.mainTexture : null;
 
         public RectTransform rectTransform => transform as RectTransform;
 
@@ -186,8 +183,6 @@ namespace UnityEngine.UI
             vh.AddTriangle(i + 2, i + 3, i);
         }
 
-        public virtual void SetNativeSize() { }
-
         /// <summary>Fades the CanvasRenderer's colour (which multiplies the graphic's colour) to the target over the duration.</summary>
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
             => CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
@@ -201,15 +196,10 @@ namespace UnityEngine.UI
                 useRGB ? targetColor.b : current.b, useAlpha ? targetColor.a : current.a);
             UIRuntime.StartFade(this, to, duration, ignoreTimeScale);
         }
-
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-            => CrossFadeColor(new Color(1f, 1f, 1f, alpha), duration, ignoreTimeScale, true, false);
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] bool m_Maskable = true;
-        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
     }
 
     /// <summary>A sprite drawn in the rect; filled images show fillAmount of it. Its preferred size is the sprite's.</summary>
@@ -222,23 +212,14 @@ namespace UnityEngine.UI
         Sprite m_OverrideSprite;
         [SerializeField] Type m_Type = Type.Simple;
         [SerializeField] bool m_PreserveAspect;
-        [SerializeField] bool m_FillCenter = true;
         [SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
         [SerializeField] float m_FillAmount = 1f;
-        [SerializeField] bool m_FillClockwise = true;
         [SerializeField] int m_FillOrigin;
 
         public Sprite sprite { get => m_Sprite; set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); } }
         public Sprite overrideSprite { get => m_OverrideSprite != null ? m_OverrideSprite : sprite; set { m_OverrideSprite = value; SetAllDirty(); } }
         public Type type { get => m_Type; set { m_Type = value; SetVerticesDirty(); } }
-        public bool preserveAspect { get => m_PreserveAspect; set { m_PreserveAspect = value; SetVerticesDirty(); } }
-        public bool fillCenter { get => m_FillCenter; set { m_FillCenter = value; SetVerticesDirty(); } }
-        public FillMethod fillMethod { get => m_FillMethod; set { m_FillMethod = value; SetVerticesDirty(); } }
         public float fillAmount { get => m_FillAmount; set { float v = Mathf.Clamp01(value); if (m_FillAmount == v) return; m_FillAmount = v; SetVerticesDirty(); } }
-        public bool fillClockwise { get => m_FillClockwise; set { m_FillClockwise = value; SetVerticesDirty(); } }
-        public int fillOrigin { get => m_FillOrigin; set { m_FillOrigin = value; SetVerticesDirty(); } }
-
-        public override Texture mainTexture => overrideSprite != null ? overrideSprite.texture : base.mainTexture;
 
         /// <summary>Sprite pixels per canvas unit (both default to 100).</summary>
         public float pixelsPerUnit
@@ -252,15 +233,6 @@ namespace UnityEngine.UI
         }
 
         Vector2 SpriteSize => overrideSprite != null ? overrideSprite.rect.size / pixelsPerUnit : Vector2.zero;
-
-        /// <summary>Sizes the rect to the sprite's size.</summary>
-        public override void SetNativeSize()
-        {
-            var rt = rectTransform;
-            if (overrideSprite == null || rt == null) return;
-            rt.sizeDelta = SpriteSize;
-            SetAllDirty();
-        }
 
         protected override void OnPopulateMesh(VertexHelper vh)
         {
@@ -303,15 +275,10 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected string m_Text = "";
         [SerializeField] int m_FontSize = 14;
-        [SerializeField] TextAnchor m_Alignment = TextAnchor.UpperLeft;
         [SerializeField] bool m_RichText = true;
         [SerializeField] float m_LineSpacing = 1f;
 
         public virtual string text { get => m_Text; set { value ??= ""; if (m_Text == value) return; m_Text = value; SetVerticesDirty(); SetLayoutDirty(); } }
-        public int fontSize { get => m_FontSize; set { m_FontSize = value; SetVerticesDirty(); SetLayoutDirty(); } }
-        public TextAnchor alignment { get => m_Alignment; set { m_Alignment = value; SetVerticesDirty(); } }
-        public bool supportRichText { get => m_RichText; set { m_RichText = value; SetVerticesDirty(); SetLayoutDirty(); } }
-        public float lineSpacing { get => m_LineSpacing; set { m_LineSpacing = value; SetVerticesDirty(); SetLayoutDirty(); } }
 
         static readonly Regex richTags = new Regex(@"</?(b|i|size|color|material|quad)(=[^>]*)?>", RegexOptions.IgnoreCase);
 
@@ -351,7 +318,6 @@ namespace UnityEngine.UI
         readonly List<int> m_Indices = new List<int>();
 
         public int currentVertCount => m_Verts.Count;
-        public int currentIndexCount => m_Indices.Count;
 
         public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
 
@@ -362,19 +328,7 @@ namespace UnityEngine.UI
             m_Verts.Add(v);
         }
 
-        public void AddVert(UIVertex v) => m_Verts.Add(v);
         public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
-
-        public void AddUIVertexQuad(UIVertex[] verts)
-        {
-            int start = currentVertCount;
-            for (int i = 0; i < 4; i++) AddVert(verts[i]);
-            AddTriangle(start, start + 1, start + 2);
-            AddTriangle(start + 2, start + 3, start);
-        }
-
-        public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = m_Verts[i];
-        public void SetUIVertex(UIVertex vertex, int i) => m_Verts[i] = vertex;
 
         /// <summary>One vertex per triangle corner.</summary>
         public void GetUIVertexStream(List<UIVertex> stream)

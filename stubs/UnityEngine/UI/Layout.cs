@@ -94,7 +94,6 @@ namespace UnityEngine.UI
         Vector2 m_TotalMin, m_TotalPreferred, m_TotalFlexible;
 
         public RectOffset padding { get => m_Padding; set { m_Padding = value ?? new RectOffset(); SetDirty(); } }
-        public TextAnchor childAlignment { get => m_ChildAlignment; set { m_ChildAlignment = value; SetDirty(); } }
         internal int layoutSignature;
 
         protected RectTransform rectTransform => transform as RectTransform;
@@ -140,7 +139,6 @@ namespace UnityEngine.UI
             m_TotalMin[axis] = totalMin; m_TotalPreferred[axis] = totalPreferred; m_TotalFlexible[axis] = totalFlexible;
         }
 
-        protected float GetTotalMinSize(int axis) => m_TotalMin[axis];
         protected float GetTotalPreferredSize(int axis) => m_TotalPreferred[axis];
         protected float GetTotalFlexibleSize(int axis) => m_TotalFlexible[axis];
 
@@ -178,10 +176,6 @@ namespace UnityEngine.UI
         [SerializeField] protected bool m_ChildControlWidth = true, m_ChildControlHeight = true;
 
         public float spacing { get => m_Spacing; set { m_Spacing = value; SetDirty(); } }
-        public bool childForceExpandWidth { get => m_ChildForceExpandWidth; set { m_ChildForceExpandWidth = value; SetDirty(); } }
-        public bool childForceExpandHeight { get => m_ChildForceExpandHeight; set { m_ChildForceExpandHeight = value; SetDirty(); } }
-        public bool childControlWidth { get => m_ChildControlWidth; set { m_ChildControlWidth = value; SetDirty(); } }
-        public bool childControlHeight { get => m_ChildControlHeight; set { m_ChildControlHeight = value; SetDirty(); } }
 
         bool Controls(int axis) => axis == 0 ? m_ChildControlWidth : m_ChildControlHeight;
         bool Expands(int axis) => axis == 0 ? m_ChildForceExpandWidth : m_ChildForceExpandHeight;
@@ -275,8 +269,6 @@ namespace UnityEngine.UI
         [SerializeField] protected FitMode m_HorizontalFit = FitMode.Unconstrained;
         [SerializeField] protected FitMode m_VerticalFit = FitMode.Unconstrained;
 
-        public FitMode horizontalFit { get => m_HorizontalFit; set { m_HorizontalFit = value; SetDirty(); } }
-        public FitMode verticalFit { get => m_VerticalFit; set { m_VerticalFit = value; SetDirty(); } }
         internal int layoutSignature;
 
         protected override void OnEnable() { LayoutRebuilder.Register(this); SetDirty(); }

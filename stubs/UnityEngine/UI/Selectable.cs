@@ -1,4 +1,4 @@
-// Stand-in for Unity UI (uGUI): Selectable (navigation explicit or by position, interactable, colour tint), Button (submit/click invoke onClick), Slider (value moved by left/right).
+// Stand-in for Unity UI (uGUI): Selectable (navigation explicit or by position, interactable, colour tint), Button (submit invokes onClick), Slider (value moved by left/right).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,8 +22,6 @@ namespace UnityEngine.UI
         public Selectable selectOnDown { get => m_SelectOnDown; set => m_SelectOnDown = value; }
         public Selectable selectOnLeft { get => m_SelectOnLeft; set => m_SelectOnLeft = value; }
         public Selectable selectOnRight { get => m_SelectOnRight; set => m_SelectOnRight = value; }
-
-        public static Navigation defaultNavigation => new Navigation { m_Mode = Mode.Automatic };
     }
 
     [Serializable]
@@ -53,7 +51,7 @@ namespace UnityEngine.UI
     /// A UI control the EventSystem can select. A move event selects the neighbour its navigation names (Explicit) or the
     /// nearest interactable Selectable in that direction (Horizontal/Vertical/Automatic), as Unity does.
     /// </summary>
-    public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IMoveHandler, ISelectHandler, IDeselectHandler
     {
         static readonly List<Selectable> s_Selectables = new List<Selectable>();
         internal static void ClearAll() => s_Selectables.Clear();
@@ -69,7 +67,7 @@ namespace UnityEngine.UI
         [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
-        bool isPointerInside, isPointerDown, hasSelection;
+        bool hasSelection;
 
         public Navigation navigation
         {
@@ -80,9 +78,7 @@ namespace UnityEngine.UI
                 m_SelectOnUp = value.selectOnUp; m_SelectOnDown = value.selectOnDown; m_SelectOnLeft = value.selectOnLeft; m_SelectOnRight = value.selectOnRight;
             }
         }
-        public Transition transition { get => m_Transition; set { m_Transition = value; OnSetProperty(); } }
         public ColorBlock colors { get => m_Colors; set { m_Colors = value; OnSetProperty(); } }
-        public Graphic targetGraphic { get => m_TargetGraphic; set { m_TargetGraphic = value; OnSetProperty(); } }
 
         /// <summary>Turning it off while selected clears the EventSystem's selection, as in Unity.</summary>
         public bool interactable
@@ -121,9 +117,7 @@ namespace UnityEngine.UI
             get
             {
                 if (!IsInteractable()) return SelectionState.Disabled;
-                if (isPointerDown) return SelectionState.Pressed;
                 if (hasSelection) return SelectionState.Selected;
-                if (isPointerInside) return SelectionState.Highlighted;
                 return SelectionState.Normal;
             }
         }
@@ -134,14 +128,13 @@ namespace UnityEngine.UI
             if (!s_Selectables.Contains(this)) s_Selectables.Add(this);
             var es = EventSystem.current;
             hasSelection = es != null && es.currentSelectedGameObject == gameObject;
-            isPointerDown = false;
             DoStateTransition(currentSelectionState, true);
         }
 
         protected override void OnDisable()
         {
             s_Selectables.Remove(this);
-            isPointerInside = isPointerDown = hasSelection = false;
+            hasSelection = false;
             DoStateTransition(SelectionState.Normal, true);
         }
 
@@ -230,7 +223,7 @@ namespace UnityEngine.UI
             }
         }
 
-        // ---- selection and pointer ----------------------------------------------------------------
+        // ---- selection ----------------------------------------------------------------------------
 
         public virtual void Select()
         {
@@ -241,29 +234,10 @@ namespace UnityEngine.UI
 
         public virtual void OnSelect(BaseEventData eventData) { hasSelection = true; Evaluate(); }
         public virtual void OnDeselect(BaseEventData eventData) { hasSelection = false; Evaluate(); }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsInteractable() && m_NavigationMode != Navigation.Mode.None && EventSystem.current != null)
-                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-            isPointerDown = true;
-            Evaluate();
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            isPointerDown = false;
-            Evaluate();
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData) { isPointerInside = true; Evaluate(); }
-        public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; Evaluate(); }
     }
 
-    /// <summary>Invokes onClick on submit or a left click, when active and interactable.</summary>
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    /// <summary>Invokes onClick on submit, when active and interactable.</summary>
+    public class Button : Selectable, ISubmitHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
@@ -274,12 +248,6 @@ namespace UnityEngine.UI
         {
             if (!IsActive() || !IsInteractable()) return;
             m_OnClick.Invoke();
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            Press();
         }
 
         /// <summary>Clicks, then shows the pressed tint for the fade duration (unscaled time).</summary>
@@ -313,7 +281,6 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public Direction direction { get => m_Direction; set => m_Direction = value; }
         public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
         public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
@@ -324,14 +291,6 @@ namespace UnityEngine.UI
             get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
             set => Set(value);
         }
-
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
-            set => this.value = Mathf.Lerp(minValue, maxValue, value);
-        }
-
-        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
         Axis axis => m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft ? Axis.Horizontal : Axis.Vertical;
         bool reverseValue => m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom;
