@@ -94,17 +94,16 @@ namespace Host
         /// <summary>The controls sub-menu: Rewired's control mapper over the rebindable fields.</summary>
         static SubMenu ControlsSubMenu(Transform parent)
         {
-            var controls = Canvas("ControlsSubMenu", parent);
-            var content = Ui("Content", controls.transform);
+            var controls = SubMenuCanvas("ControlsSubMenu", parent, out var content);
             foreach (var (action, label) in new[] { (RewiredConsts.Action.A, "Interact"), (RewiredConsts.Action.B, "Back") })
             {
-                ControlsRoomScene.Field(label + " Keyboard", content.transform, action, Rewired.ControllerType.Keyboard);
-                ControlsRoomScene.Field(label + " Joystick", content.transform, action, Rewired.ControllerType.Joystick);
+                ControlsRoomScene.Field(label + " Keyboard", content, action, Rewired.ControllerType.Keyboard);
+                ControlsRoomScene.Field(label + " Joystick", content, action, Rewired.ControllerType.Joystick);
             }
-            MenuButton("Back", content.transform, "Menu_Back", GenericButton.ButtonType.back, g => g.doSave = true);
-            Add<LinkChildSelectables>(content);
-            Add<Rewired.UI.ControlMapper.ControlMapper>(content);
-            return Add<SubMenu>(controls.gameObject, s => s.controlControlMapper = true);
+            MenuButton("Back", content, "Menu_Back", GenericButton.ButtonType.back, g => g.doSave = true);
+            Add<Rewired.UI.ControlMapper.ControlMapper>(content.gameObject);
+            controls.controlControlMapper = true;
+            return controls;
         }
 
         static void SettingSlider(string name, Transform parent, string labelNode, SettingsManager.Setting setting, float min, float max, bool whole)
