@@ -57,6 +57,42 @@ public class ControlsTests
     }
 
     [Fact]
+    public void AGlyphTypeWhoseVariantIsUnsetShowsTheBaseGlyph()
+    {
+        using var game = new TestGame();
+        var host = game.Boot("ControlsRoom");
+        var prompt = GameObject.Find("PromptA").GetComponent<ControlDependentSprite>();
+        prompt.glyphTypeJoystick = GlyphType.small;
+        prompt.glyphTypeKeyboard = GlyphType.small;
+        foreach (var glyph in ControlsManager.instance.controllers.SelectMany(c => c.glyphs)) glyph.spriteSmall = null;
+        ControlsManager.instance.keyboardKeySmall = null;
+
+        host.Execute("press A");
+        Assert.True(Shows("PromptA/Joypad: Gamepad_A"));
+        host.Execute("key Space");
+        Assert.True(Shows("PromptA/Keyboard: keyboardKey"));
+        Assert.True(Shows("PromptA/Keyboard/Key: Space bar"));
+        Assert.Equal(prompt.fontSizeSmall, prompt.keyboardGlyphObject.GetComponentInChildren<TMPro.TMP_Text>().fontSize);
+    }
+
+    [Fact]
+    public void TheControlsPromptShrunkAwayComesBackAtItsSize()
+    {
+        using var game = new TestGame();
+        game.Boot("ControlsRoom");
+        var prompt = GameObject.Find("ControlsPrompt").GetComponent<ControlsPrompt>();
+        StartDialogueEnds(); // its node enabled the prompt
+        prompt.Disable();
+        Engine.RunSeconds(0.5f);
+        Assert.False(prompt.GetComponent<Canvas>().enabled);
+
+        prompt.Enable();
+        Engine.RunSeconds(0.3f);
+        Assert.True(prompt.GetComponent<Canvas>().enabled);
+        Assert.Equal(Vector3.one, prompt.transform.localScale);
+    }
+
+    [Fact]
     public void SwitchPadSwapsThePlayersLayout()
     {
         using var game = new TestGame();

@@ -179,6 +179,84 @@ public class DialogueTests
     }
 
     [Fact]
+    public void W11_ALanguageChangeKeepsTheStoryVariables()
+    {
+        using var game = TalkTo(-3);
+        AdvanceTo("Do you think the boat comes today?");
+        Press("A");
+        Press("Fire1");
+        Finish();
+        SettingsManager.instance.language = Language.da;
+        Assert.Equal("today", VariableStorageElk.instance.GetValue("$boat_bet").AsString);
+        Assert.True(VariableStorageElk.instance.GetValue("$day_over").AsBool);
+    }
+
+    [Fact]
+    public void W11_DefaultNumbersReadTheSameInEveryLocale()
+    {
+        using var game = new TestGame();
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            var storage = Make<VariableStorageElk>("Storage", v => v.defaultVariables = new[]
+            {
+                new VariableStorageElk.DefaultVariable { name = "speed", value = "1.5" }
+            });
+            Assert.Equal(1.5f, storage.GetValue("$speed").AsNumber);
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
+    public void W11_ALabelDirectlyUnderARootCanvasGetsItsText()
+    {
+        using var game = new TestGame();
+        game.Boot();
+        string exception = null;
+        Application.LogCallback onLog = (message, trace, type) => { if (type == LogType.Exception) exception = message; };
+        Application.logMessageReceived += onLog;
+        try
+        {
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            var label = new GameObject("Label", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
+            label.transform.SetParent(canvas.transform, false);
+            label.GetComponent<TMPro.TMP_Text>().text = "Menu_Back";
+            label.AddComponent<DialogueToText>();
+            Engine.RunFrames(3);
+            Assert.Equal("Back", label.GetComponent<TMPro.TMP_Text>().text);
+        }
+        finally { Application.logMessageReceived -= onLog; }
+        Assert.Null(exception);
+    }
+
+    [Fact]
+    public void AMissingLineIsSkippedAndOptionsBeyondTheButtonsAreLeftOut()
+    {
+        using var game = new TestGame();
+        game.Boot("Village Talk");
+        var ui = DialogueUIElk.instance;
+        var strings = new System.Collections.Generic.Dictionary<string, string>();
+        Assert.Equal(Yarn.Dialogue.HandlerExecutionType.ContinueExecution,
+            ui.RunLine(new Yarn.Line { ID = "line:missing" }, strings, () => { }));
+
+        var options = new Yarn.OptionSet.Option[ui.optionButtons.Count + 1];
+        for (int i = 0; i < options.Length; i++)
+        {
+            options[i] = new Yarn.OptionSet.Option { Line = new Yarn.Line { ID = "option" + i }, ID = i };
+            strings["option" + i] = "Option " + i;
+        }
+        int chosen = -1;
+        ui.RunOptions(new Yarn.OptionSet { Options = options }, strings, o => chosen = o);
+        Engine.RunFrames(2);
+        Assert.All(ui.optionButtons, b => Assert.True(b.gameObject.activeSelf));
+        ui.SetOption(1);
+        Engine.RunFrames(2);
+        Assert.Equal(1, chosen);
+        Assert.False(ui.buttonContainer.activeSelf);
+    }
+
+    [Fact]
     public void W12_TheClosetsVoicesAreSubtitledInTime()
     {
         using var game = TalkTo(-11);

@@ -215,8 +215,8 @@ public class ControlDependentSprite : MonoBehaviour
     }
 
     /// <summary>
-    /// The base sprite must exist even though a variant is chosen afterwards; the variant itself
-    /// can still be null.
+    /// The base sprite must exist even though a variant is chosen afterwards; a variant that is
+    /// not set falls back to the base sprite.
     /// </summary>
     void SetGlyph(Glyph glyph, ControllerType controllerType)
     {
@@ -243,6 +243,7 @@ public class ControlDependentSprite : MonoBehaviour
                 case GlyphType.disabled:    sprite = glyph.spriteDisabled; break;
                 case GlyphType.highlight:   sprite = glyph.spriteHighlight; break;
             }
+            if (!sprite) sprite = glyph.sprite;
             
             joypadGlyphObject.SetActive(true);
             keyboardGlyphObject.SetActive(false);
@@ -274,6 +275,7 @@ public class ControlDependentSprite : MonoBehaviour
                 case GlyphType.disabled:    sprite = glyph.spriteDisabled; break;
                 case GlyphType.highlight:   sprite = glyph.spriteHighlight; break;
             }
+            if (!sprite) sprite = glyph.sprite;
             
             joypadGlyphObject.SetActive(false);
             keyboardGlyphObject.SetActive(true);

@@ -16,6 +16,9 @@ public class ControlsPrompt : MonoBehaviour
     public void Enable()
     {
         _canvas.enabled = true;
+        // A shrink still running from Disable is stopped, and the scale it left is undone.
+        transform.DOKill();
+        transform.localScale = Vector3.one;
         // Punch of 10% over 0.2s with vibrato 10 to draw attention when shown.
         transform.DOPunchScale(0.1f * Vector3.one, 0.2f, 10);
     }
@@ -23,8 +26,8 @@ public class ControlsPrompt : MonoBehaviour
     [YarnCommand("Disable")]
     public void Disable()
     {
-        // The canvas is disabled only after the shrink finishes; Enable does not reset scale, so
-        // it relies on the punch tween.
+        // The canvas is disabled only after the shrink finishes; Enable stops the shrink and resets
+        // the scale.
         transform.DOScale(0f * Vector3.one, 0.3f).SetEase(Ease.InBack).OnComplete(() => {
             _canvas.enabled = false;
         }

@@ -18,9 +18,8 @@ public class DialogueElk : MonoBehaviour
 
     public void HandleNewLanguage( Language language )
     {
-        // Clear stored variables and the runner's state so a conversation in progress does not
-        // keep text from the previous language.
-        dialogueRunner.variableStorage.Clear();
+        // Clear the runner's state so a conversation in progress does not keep text from the
+        // previous language; the stored variables are story progress and stay.
         dialogueRunner.Clear();
     }
 

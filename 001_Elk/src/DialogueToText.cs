@@ -81,8 +81,8 @@ public class DialogueToText : MonoBehaviour
         }
 
         // Toggling the parent control forces it to refresh its visuals after the label changes.
-        var button = transform.parent.GetComponent<Button>();
-        var slider = transform.parent.parent.GetComponent<Slider>();
+        var button = transform.parent ? transform.parent.GetComponent<Button>() : null;
+        var slider = transform.parent && transform.parent.parent ? transform.parent.parent.GetComponent<Slider>() : null;
         if (button)
         {
             button.enabled = false;

@@ -75,11 +75,12 @@ public class DialogueUIElk : DialogueUIBehaviour
     public override Yarn.Dialogue.HandlerExecutionType RunLine( Line line,
         IDictionary<string, string> strings, System.Action onComplete)
     {
-        // On a missing ID the out parameter sets line.Text to null, and the Trim in AnalyzeLine
-        // would then throw.
+        // On a missing ID the out parameter sets line.Text to null; it is made empty, so the line
+        // is skipped.
         if( !strings.TryGetValue( line.ID, out line.Text ) ) 
         {
             Debug.LogError($"Unable to get line with ID {line.ID}");
+            line.Text = "";
         }
 
         line = AnalyzeLine( line );
@@ -455,7 +456,7 @@ public class DialogueUIElk : DialogueUIBehaviour
     public IEnumerator DoRunOptions( OptionSet optionsCollection,
         IDictionary<string, string> strings, System.Action<int> selectOption )
     {
-        // Extra options would index past the end of optionButtons and throw.
+        // Options beyond the last button are not shown.
         if( optionsCollection.Options.Length > optionButtons.Count )
         {
             Debug.LogWarning( "There are more options to present than there are" +
@@ -468,6 +469,10 @@ public class DialogueUIElk : DialogueUIBehaviour
 
         foreach( var optionString in optionsCollection.Options )
         {
+            if( i >= optionButtons.Count )
+            {
+                break;
+            }
             if( !strings.TryGetValue( optionString.Line.ID, out string option ) )
             {
                 Debug.LogError( $"Unable to get option line with ID {optionString.Line.ID}" );

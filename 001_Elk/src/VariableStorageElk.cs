@@ -78,7 +78,7 @@ public class VariableStorageElk : VariableStorageBehaviour
                 // error is raised.
                 case Value.Type.Number:
                     float result = 0;
-                    float.TryParse(variable.value, out result);
+                    float.TryParse(variable.value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result);
                     parsed = result;
                     break;
                 case Value.Type.String:
