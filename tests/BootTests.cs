@@ -26,6 +26,34 @@ public class BootTests
         Assert.Contains(GameHost.Screen(), line => line.Contains("NEW GAME"));
     }
 
+    // B1: a splash lasts as long as its fade curve (three seconds), then the next one shows.
+    [Fact]
+    public void EachSplashLastsAsLongAsItsCurve()
+    {
+        using var game = new TestGame();
+        Assert.True(new GameHost(TextWriter.Null).Boot(null));
+        var publisher = GameObject.Find("SplashScreen_Publisher");
+        var studio = GameObject.Find("SplashScreen_Studio").GetComponent<CanvasGroup>();
+        Assert.True(Engine.RunUntil(() => publisher.GetComponent<CanvasGroup>().alpha > 0, 3));
+        Engine.RunSeconds(3.1f);
+        Assert.False(publisher.activeSelf);
+        Assert.True(studio.alpha > 0);
+    }
+
+    // B3: a start-up with the base and another scene already open loads the objects of every open scene.
+    [Fact]
+    public void StartUpLoadsTheObjectsOfEveryOpenScene()
+    {
+        using var game = new TestGame();
+        game.Boot();
+        UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("ExplorationBase", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Shore", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        Engine.RunFrames(2);
+        MySceneManager.instance.StartUpGame();
+        Assert.True(Engine.RunUntil(() => MySceneManager.instance.isInitialized, 15));
+        Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Shore Water").isLoaded); // the shore's own objects load its water
+    }
+
     [Fact]
     public void UnknownSnapshotNamesTheKnownOnes()
     {

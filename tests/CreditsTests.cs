@@ -136,7 +136,7 @@ public class CreditsTests
         finally { config.BuildFor = ""; }
     }
 
-    // B9: with the watermark off, the version is not written.
+    // B9: with the watermark off, the version is not written, and neither the version text nor the watermark is shown.
     [Fact]
     public void NoWatermarkMeansNoBuildInfo()
     {
@@ -148,6 +148,7 @@ public class CreditsTests
             game.Boot();
             Assert.Contains(GameHost.Screen(), l => l.Contains("NEW GAME"));
             Assert.DoesNotContain(GameHost.Screen(), l => l.Contains("V1.0"));
+            Assert.DoesNotContain(GameHost.Screen(), l => l.Contains("MainMenu/VersionNumber") || l.Contains("MainMenu/Watermark"));
         }
         finally { config.ShowWatermark = true; }
     }

@@ -129,6 +129,30 @@ public class DialogueTests
         Assert.InRange(Vector2.Distance(bo.transform.position, Player.transform.position), 0.6f, 2.5f);
     }
 
+    // W5: staging leaves alone the face parts a character lacks: a character without a face ends its interaction, one
+    // without crying whites stops crying.
+    [Fact]
+    public void W5_StagingSparesTheFacePartsACharacterLacks()
+    {
+        using var game = new TestGame();
+        game.Boot("Village Talk");
+        var go = new GameObject("Scarecrow");
+        go.SetActive(false);
+        var agent = go.AddComponent<DialogueAgent>();
+        var scarecrow = go.AddComponent<Character>();
+        go.SetActive(true);
+        agent.EndInteraction();
+        Assert.False(scarecrow.isIdleTalking);
+
+        var ylva = Find<NpcCharacter>("Ylva");
+        var eyes = ylva.face.eyes;
+        ylva.Turn(Vector2.down); // to the camera, eyes showing
+        eyes.cryingEyes = null;
+        ylva.SetCryingWhites();
+        ylva.SetNormalWhites();
+        Assert.True(Engine.RunUntil(() => eyes.eyeWhites.gameObject.activeSelf, 3));
+    }
+
     [Fact]
     public void W10_NarrationFillsTheScreenUntilA()
     {

@@ -162,4 +162,30 @@ public class ExplorationTests
         Assert.Equal("CM Indoor", Find<CameraManager>("Main Camera").currentVirtual.name);
         Assert.Null(GameObject.Find("Well"));
     }
+
+    [Fact]
+    public void BlackBarsFollowTheResolutionUntilTheyAreDestroyed()
+    {
+        using var game = new TestGame();
+        game.Boot("Village");
+        BlackBars Bars(string name) => Make<BlackBars>(name, b =>
+        {
+            b.topBar = new GameObject("Top", typeof(RectTransform)).GetComponent<RectTransform>();
+            b.bottomBar = new GameObject("Bottom", typeof(RectTransform)).GetComponent<RectTransform>();
+            b.rightBar = new GameObject("Right", typeof(RectTransform)).GetComponent<RectTransform>();
+            b.leftBar = new GameObject("Left", typeof(RectTransform)).GetComponent<RectTransform>();
+        });
+        var gone = Bars("GoneBars");
+        var bars = Bars("Bars");
+        UnityEngine.Object.Destroy(gone.gameObject);
+        Engine.RunFrames(1);
+        try
+        {
+            Screen.width = 1440; // 4:3, letterboxed top and bottom
+            Engine.RunFrames(2);
+            Assert.Equal(0.875f, bars.topBar.anchorMin.y, 3);
+            Assert.DoesNotContain(CameraManager.OnChangeAspectRatio.GetInvocationList(), d => d.Target is BlackBars b && b == null);
+        }
+        finally { Screen.width = 1920; }
+    }
 }

@@ -13,11 +13,11 @@ public class FishingTests
     static int Count(string audioEvent) => AkSoundEngine.posted.Count(e => e == audioEvent);
     static bool Says(string line) => GameHost.Screen().Any(l => l.EndsWith("SpeechBubbleNormal/Text: " + line));
 
-    /// <summary>Boots into the game at the time the host's example commands start from (12 s).</summary>
+    /// <summary>Boots into the game at the time the host's example commands start from (8.5 s).</summary>
     static void Start(TestGame game)
     {
         game.Boot("Fishing");
-        Assert.True(Engine.RunUntil(() => Time.time >= 12, 15));
+        Assert.True(Engine.RunUntil(() => Time.time >= 8.5f, 15));
     }
 
     /// <summary>

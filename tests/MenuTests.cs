@@ -226,4 +226,18 @@ public class MenuTests
         Assert.True(Pause.instance.isPaused);
         Assert.Equal(0f, Time.timeScale);
     }
+
+    [Fact]
+    public void B6_TheMenusSlidersLetGoOfThePauseWhenTheMenuUnloads()
+    {
+        using var game = new TestGame();
+        var host = game.Boot();
+        Run(host, "hold VerticalLUI 0.3 -1", "hold VerticalLUI 0.3 -1", "press AUI", "wait 0.5", "press BUI", "wait 0.5"); // the settings' sliders shown
+        Run(host, "hold VerticalLUI 0.3 1", "hold VerticalLUI 0.3 1", "press AUI", "wait 0.5", "press AUI", "wait 6");
+        Assert.False(SceneManager.GetSceneByName("Main Menu").IsValid());
+        Run(host, "press Start");
+        Assert.True(Pause.instance.isPaused);
+        var onPause = (Action)typeof(Pause).GetField("OnPause", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Assert.DoesNotContain(onPause.GetInvocationList(), d => d.Target is CustomSlider);
+    }
 }

@@ -102,6 +102,26 @@ public class StoryJobsTests
     }
 
     [Fact]
+    public void W6_ANoneTransitionIsUsedOnceAndTheNextLocationChangeFades()
+    {
+        using var game = new TestGame();
+        game.Boot("Farm Morning");
+        FinishDialogue();
+        var none = ScriptableObject.CreateInstance<TransitionData>();
+        none.transitionType = TransitionType.none;
+        TransitionCanvas.instance.customTransition = none;
+        LockManager.SetLock(none, LockManager.LockType.transition);
+        Engine.RunFrames(3);
+        Assert.False(TransitionCanvas.instance.isCompletelyOpaque);
+        LockManager.Unlock(none);
+        Engine.RunFrames(2);
+
+        Walk(0.5f);
+        Use();
+        Assert.Equal("Farmhouse", LocationManager.instance.currentLocation);
+    }
+
+    [Fact]
     public void W7_TheBarnDoorLoadsTheBarnAndItsExitUnloadsIt()
     {
         using var game = new TestGame();
@@ -150,6 +170,28 @@ public class StoryJobsTests
         Assert.False(map.activeSelf);
         Assert.Contains("walking_home_map_away", AkSoundEngine.posted);
         Assert.False(LockManager.CheckLock(LockManager.LockType.playerControl));
+    }
+
+    [Fact]
+    public void W8_AMapSwitchedOffWhileOpenLetsDialogueAndYBackIn()
+    {
+        using var game = new TestGame();
+        game.Boot("Farm Evening");
+        FinishDialogue();
+        var map = Find("WorldMap");
+        var canvas = Find("WorldMapCanvas");
+        Press("Y");
+        Engine.RunSeconds(0.5f);
+        Assert.True(map.activeSelf);
+
+        canvas.SetActive(false);
+        canvas.SetActive(true);
+        Engine.RunFrames(2);
+        Assert.False(map.activeSelf);
+        Assert.False(LockManager.CheckLock(LockManager.LockType.dialogue));
+        Press("Y");
+        Engine.RunSeconds(0.5f);
+        Assert.True(map.activeSelf);
     }
 
     [Fact]

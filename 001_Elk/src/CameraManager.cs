@@ -19,6 +19,11 @@ public class BlackBars : MonoBehaviour
         CameraManager.OnChangeAspectRatio += HandleChangeAspectRatio;
     }
 
+    void OnDestroy()
+    {
+        CameraManager.OnChangeAspectRatio -= HandleChangeAspectRatio;
+    }
+
     void HandleChangeAspectRatio(Rect rect)
     {
         // Only each bar's inner edge is set here. For example, rect.y 0.125 makes the top bar

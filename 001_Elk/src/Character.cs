@@ -163,7 +163,10 @@ public class Character : MonoBehaviour
     [YarnCommand("Look")]
     public void Look(string thingWithLookAt)
     {
-        face.LookAt(LookAt.GetLookAtTransform(thingWithLookAt));
+        if (face)
+        {
+            face.LookAt(LookAt.GetLookAtTransform(thingWithLookAt));
+        }
     }
 
     public virtual void Speak()
@@ -405,8 +408,8 @@ public class Character : MonoBehaviour
         }
 
         _talkToCharacter = GetCharacter(characterName);
-        // The two characters start on opposite turns; throws if the name is not found.
-        isIdleTalking = !_talkToCharacter.isIdleTalking;
+        // The two characters start on opposite turns; a name that is not found talks to no one.
+        isIdleTalking = _talkToCharacter && !_talkToCharacter.isIdleTalking;
     }
 
     protected virtual void ApplyIdleBehaviour()

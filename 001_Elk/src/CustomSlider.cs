@@ -16,6 +16,11 @@ public class CustomSlider : MonoBehaviour, IMoveHandler
         Pause.OnPause += HandlePause;
     }
 
+    private void OnDestroy()
+    {
+        Pause.OnPause -= HandlePause;
+    }
+
     private void Start()
     {
         UpdateValue();

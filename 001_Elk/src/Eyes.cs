@@ -106,13 +106,19 @@ public class Eyes : MonoBehaviour
     {
         // The old whites are hidden before switching, since UpdateActive only touches the current
         // set.
-        _currentWhites.gameObject.SetActive(false);
+        if (_currentWhites)
+        {
+            _currentWhites.gameObject.SetActive(false);
+        }
         _currentWhites = cryingEyes;
         UpdateActive();
     }
     public void SetNormalWhites()
     {
-        _currentWhites.gameObject.SetActive(false);
+        if (_currentWhites)
+        {
+            _currentWhites.gameObject.SetActive(false);
+        }
         _currentWhites = eyeWhites;
         UpdateActive();
     }

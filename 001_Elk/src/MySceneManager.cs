@@ -75,7 +75,7 @@ public class MySceneManager : MonoBehaviour
         {
             yield return LoadObjectsCr("ExplorationBase");
             // Load up the currently loaded mods
-            for (int i = 0; i < SceneManager.sceneCount - 1; i++)
+            for (int i = 0; i < SceneManager.sceneCount; i++)
             {
                 var scene = SceneManager.GetSceneAt(i);
                 if (scene.name != "ExplorationBase")

@@ -32,7 +32,7 @@ public class SplashScreen : MonoBehaviour
             _videoPlayer.Play();
         }
 
-        for (float t = 0; t < alphaCurve.length; t += Time.deltaTime)
+        for (float t = 0; t < alphaCurve[alphaCurve.length - 1].time; t += Time.deltaTime)
         {
             _canvasGroup.alpha = alphaCurve.Evaluate(t);
             yield return null;

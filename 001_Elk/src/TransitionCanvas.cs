@@ -37,8 +37,7 @@ public class TransitionCanvas : MonoBehaviour
         if (!isInUse && LockManager.CheckLock(LockManager.LockType.transition))
         {
             // isInUse is set before the coroutine first yields, so Update does not start a second
-            // one; a none-type transition never sets it and is retried every frame while the lock
-            // stays.
+            // one.
             StartCoroutine(TransitionCr());
         }
     }
@@ -67,6 +66,11 @@ public class TransitionCanvas : MonoBehaviour
         _currentTransition = customTransition ? customTransition : defaultTransition;
 
         if (_currentTransition.transitionType == TransitionType.none) {
+            // Nothing is shown, but the custom transition is still used up once its locks are gone.
+            isInUse = true;
+            yield return new WaitWhile(() => LockManager.CheckLock(LockManager.LockType.transition));
+            isInUse = false;
+            customTransition = null;
             yield break;
         }
 

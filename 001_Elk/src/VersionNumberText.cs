@@ -9,7 +9,7 @@ public class VersionNumberText : MonoBehaviour
         RuntimeBuildConfig buildConfig = RuntimeBuildConfig.GetInstance();
         if (!buildConfig.ShowWatermark)
         {
-            Destroy(this);
+            Destroy(gameObject);
             return;
         }
 

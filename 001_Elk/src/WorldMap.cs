@@ -28,6 +28,8 @@ public class WorldMap : MonoBehaviour
         }
         map.SetActive(false);
         buttonImage.gameObject.SetActive(true);
+        // A map left open when the object was disabled is closed here, so its lock goes too.
+        LockManager.Unlock(_mapLock);
         _isMapOpen = false;
     }
 

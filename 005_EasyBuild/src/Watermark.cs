@@ -20,8 +20,8 @@ namespace EasyBuild
 				// In a player build the watermark stays only when the config loads and enables it.
 				if (currentBuildParameters == null || !currentBuildParameters.ShowWatermark)
 				{
-					// Removes only this component, so the text object itself stays visible.
-					Destroy(this);
+					// Removes the whole object, so no watermark text stays on screen.
+					Destroy(gameObject);
 				}
 			}
 		}

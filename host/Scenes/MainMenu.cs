@@ -71,7 +71,7 @@ namespace Host
             var highlighter = Image("MenuHighlighter", root.transform, "MenuHighlighter");
             Add<MenuHighlighter>(highlighter.gameObject, h => { h.lerp = 0.5f; h.extraSize = new Vector2(20, 10); });
 
-            var version = Text("VersionNumber", root.transform, "");
+            var version = Text("VersionNumber", root.transform, "V0.0");
             Add<VersionNumberText>(version.gameObject);
             var watermark = Ui("Watermark", root.transform);
             Text("Text", watermark.transform, "");
