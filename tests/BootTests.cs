@@ -35,6 +35,18 @@ public class BootTests
         Assert.Contains("Prologue", output.ToString());
     }
 
+    // B5: a sprite key the save never held reads back as the caller's default.
+    [Fact]
+    public void SpriteNeverSavedReadsBackAsTheDefault()
+    {
+        using var game = new TestGame();
+        var manager = TestGame.MakePrefsManager();
+        manager.InitializeAndLoad();
+        var fallback = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 4);
+
+        Assert.Same(fallback, PlayerPrefsManager.GetSprite("Creation_Nobody", fallback));
+    }
+
     // B12: GAME_LOAD=saveFile boots past the menu straight into the current save file's snapshot.
     [Fact]
     public void SaveFileLoadBootsIntoTheSavedSnapshot()

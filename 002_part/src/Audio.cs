@@ -120,6 +120,7 @@ public class Audio : MonoBehaviour
         // Skips posting when the remembered state already matches, so repeat calls don't restart
         // or stop the music twice. The flag tracks calls only, so StopAll does not reset it.
         if (turnOn == _isMusicPlaying) return; // In desired state already, don't play.
+        if (!_instance) return;
 
         if (turnOn)
         {
@@ -130,7 +131,7 @@ public class Audio : MonoBehaviour
             Event("ms_stop");
         }
 
-        // Set even when there is no Audio instance and nothing was posted.
+        // Set only when an Audio instance posted the event.
         _isMusicPlaying = turnOn;
     }
 
@@ -441,9 +442,8 @@ public class Audio : MonoBehaviour
             Debug.Log("Unloading SoundBank " + soundBankLoad.bank.Name + ".");
 
         soundBankLoad.bank.Unload();
-        // Removes by reference, so it only drops the entry when the same SoundBankLoad object that
-        // was loaded is passed.
-        loadedSoundBanks.Remove(soundBankLoad);
+        // Removes by bank Id, as LoadSoundBank checks, so any SoundBankLoad of that bank drops it.
+        loadedSoundBanks.RemoveAll(sb => sb.bank.Id == soundBankLoad.bank.Id);
     }
 
     /// <summary>

@@ -93,13 +93,15 @@ public class PlayerPrefsManager : MonoBehaviour
                         
                         Debug.Log($"A save file was found at the wrong location. Will convert if file progress is further.");
                         
-                        // Loads the older file; its data replaces the maps, so every key but the
-                        // three progress entries comes from it.
+                        // Loads the older file; the current save's keys then go over its data, and
+                        // the three progress entries keep the furthest.
                         fileIoFileHandler.InitializeAndLoad(newData =>
                         {
                             var saveOnSuccesCallback = OnDataLoaded;
                             OnDataLoaded = null;
                             
+                            PlayerPrefsData currentData = _data;
+                            _data = new PlayerPrefsData();
                             SetSerializedData(newData);
                             
                             OnDataLoaded = saveOnSuccesCallback;
@@ -107,6 +109,9 @@ public class PlayerPrefsManager : MonoBehaviour
                             string newDataStr1 = GetString(progressNames[0], "");
                             string newDataStr2 = GetString(progressNames[1], "");
                             string newDataStr3 = GetString(progressNames[2], "");
+                            foreach (var kv in currentData.SavedInt) _data.SavedInt[kv.Key] = kv.Value;
+                            foreach (var kv in currentData.SavedFloat) _data.SavedFloat[kv.Key] = kv.Value;
+                            foreach (var kv in currentData.SavedString) _data.SavedString[kv.Key] = kv.Value;
                             
                             // Ties keep the current save's value.
                             furthestProgress1 = GetFurthestProgress(furthestProgress1, newDataStr1);
@@ -124,7 +129,8 @@ public class PlayerPrefsManager : MonoBehaviour
                             IEnumerator saveRoutine = SaveCr();
                             while (saveRoutine.MoveNext()) { }
                             
-                            // Rename the old file
+                            // Rename the old file, replacing the backup an earlier migration left
+                            File.Delete(alternativeFilePath + ".old");
                             File.Move(alternativeFilePath, alternativeFilePath + ".old");
 
                             onSuccesCallback?.Invoke();
@@ -370,8 +376,8 @@ public class PlayerPrefsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Missing size values default to 8. LoadImage resizes the texture to the PNG, so the stored
-    /// width and height must match it for the rect to fit.
+    /// A key never stored gives defaultValue. Missing size values default to 8. LoadImage resizes
+    /// the texture to the PNG, so the stored width and height must match it for the rect to fit.
     /// </summary>
     public static Sprite GetSprite(string key, Sprite defaultValue = null)
     {
@@ -379,6 +385,9 @@ public class PlayerPrefsManager : MonoBehaviour
         {
             Debug.LogError("Data was updated or read in PlayerPrefsManager, but it has not yet been initialized.");
         }
+
+        if (!_data.SavedString.ContainsKey(key))
+            return defaultValue;
 
         int height = GetInt(key + "_height", 8);
         int width = GetInt(key + "_width", 8);
