@@ -73,6 +73,19 @@ public class BeerTests
     }
 
     [Fact]
+    public void TheLiquidSitsAtTheGlassBottomFrameAfterFrame()
+    {
+        using var game = new TestGame();
+        FirstGlass(game);
+        // The pivot sits the cup's padding (0.05) below where the scene put it, upright and tilted alike.
+        var liquid = Cup.liquidPosition;
+        Engine.RunSeconds(1);
+        Assert.Equal(-0.05f, liquid.localPosition.y, 3);
+        PourTilted(1);
+        Assert.Equal(-0.05f, liquid.localPosition.y, 3);
+    }
+
+    [Fact]
     public void TooLittleBeerOutranksTooMuchFoamAndAMatchIsPerfect()
     {
         using var game = new TestGame();

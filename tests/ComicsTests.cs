@@ -76,6 +76,20 @@ public class ComicsTests
     }
 
     [Fact]
+    public void APressWhileThePageFadesTurnsNoFurther()
+    {
+        using var game = new TestGame();
+        game.Boot("MrBoComic");
+        Read("A storm rolled in over Mr Bo's house.");
+        Simulate.Press("A");
+        Engine.RunSeconds(0.1f);
+        // Pressed again during the 0.4 s fade to the next page.
+        Press("A");
+        Assert.Equal("mrbo_comic_page2", Page);
+        Assert.True(Narrates("Someone knocked at the door."));
+    }
+
+    [Fact]
     public void AnActivatablePagePlaysItsExtraNodeBeforeItTurns()
     {
         using var game = new TestGame();

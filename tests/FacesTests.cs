@@ -90,6 +90,21 @@ public class FacesTests
     }
 
     [Fact]
+    public void AHeldStickerStopsWithTheHandAtTheEdge()
+    {
+        using var game = new TestGame();
+        game.Boot("Faces");
+        HandTo(-6.5f, -3);
+        PressA();
+        var sticker = UnityEngine.Object.FindObjectsOfType<FacesSticker>().Single(s => s.pickedUp).transform;
+        var offset = sticker.position - Hand.transform.position;
+        // Pushed 3 units left from x = -6.5, the hand stops at its limit of -8.5.
+        Stick("HorizontalL", -3);
+        Assert.Equal(-8.5f, Hand.transform.position.x, 3);
+        Assert.True((sticker.position - Hand.transform.position - offset).magnitude < 0.01f);
+    }
+
+    [Fact]
     public void TheSealDoesNothingUntilMoreThanThreeStickersAreOnTheBalloon()
     {
         using var game = new TestGame();

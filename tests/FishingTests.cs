@@ -103,6 +103,23 @@ public class FishingTests
     }
 
     [Fact]
+    public void TheBeerRopesEndStaysOnTheRopeWhenTheLastBeerIsReeledAway()
+    {
+        using var game = new TestGame();
+        Start(game);
+        var rope = Object.FindObjectOfType<FishingBeerRope>().GetComponent<LineRenderer>();
+        // Points 7 and 8 start 0.6 apart; the last segment is held to that length as Beer4 pulls point 7 away.
+        float longest = 0;
+        ThrowAndSink(0.75f, "Beer4");
+        HoldA(4, () =>
+        {
+            longest = Mathf.Max(longest, (rope.GetPosition(8) - rope.GetPosition(7)).magnitude);
+            return Count("fishingGame_catch_beer") == 1;
+        });
+        Assert.True(longest < 0.61f, "last segment stretched to " + longest);
+    }
+
+    [Fact]
     public void AnIdleHookedFishSlipsOffAfterItsFourthPull()
     {
         using var game = new TestGame();

@@ -100,6 +100,24 @@ public class PartyTests
     }
 
     [Fact]
+    public void M7_EachPlayedCardLandsOnThePileAtItsPlace()
+    {
+        using var game = new TestGame();
+        game.Boot("Party");
+        VariableStorageElk.instance.SetValue("$_playedBefore", true);
+        Choose(1, "GelkStack");
+        Assert.True(Engine.RunUntil(() => Stack.playerHand.hand.Count == 4 && Stack.handBehaviours[2].hand.Count == 4, 15));
+        Engine.RunSeconds(0.5f);
+        Press("A", 0.6f);
+        // The newest card on the pile lies one shift step per card below it, as the pile is kept in place.
+        var pile = Stack.gelkStack;
+        Assert.True((Assert.Single(pile.stack).transform.position - pile.transform.position).magnitude < 0.001f);
+        Assert.True(Engine.RunUntil(() => pile.stack.Count == 2, 5));
+        Engine.RunSeconds(0.6f);
+        Assert.True((pile.stack[1].transform.position - pile.transform.position - pile.cardShiftedFactor).magnitude < 0.001f);
+    }
+
+    [Fact]
     public void M7_GoingOverTheLimitCostsALifeClearsThePileAndFriggPlaysAgain()
     {
         using var game = new TestGame();

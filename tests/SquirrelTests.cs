@@ -112,6 +112,18 @@ public class SquirrelTests
     }
 
     [Fact]
+    public void TheMillSqueaksOnceWhateverIsPlacedAfterIt()
+    {
+        using var game = new TestGame();
+        game.Boot("SquirrelTrap");
+        Carry(MakerAt("Mill"), new Vector2(0, 5));
+        Assert.Equal(1, Count("sq_game_squeaky_wheel"));
+        Carry(MakerAt("Straight"), new Vector2(4, 8));
+        Assert.Equal(2, SquirrelPlayArea.instance.totalParts);
+        Assert.Equal(1, Count("sq_game_squeaky_wheel"));
+    }
+
+    [Fact]
     public void ALauncherUnderTheDropThrowsTheBallsBackUp()
     {
         using var game = new TestGame();

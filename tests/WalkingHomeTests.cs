@@ -132,6 +132,23 @@ public class WalkingHomeTests
     }
 
     [Fact]
+    public void EnableMapAtTheStartShowsTheButtonAndYOpensTheMap()
+    {
+        using var game = new TestGame();
+        // A start node that enables the map without opening it first.
+        var snapshot = HostAssets.FindSnapshot("WalkingHome");
+        snapshot.startDialogueNode = null;
+        try { game.Boot("WalkingHome"); }
+        finally { snapshot.startDialogueNode = "WalkingHome"; }
+        Assert.False(MapShown);
+        Game.EnableMap();
+        Engine.RunFrames(1);
+        Assert.Contains(GameHost.Screen(), l => l.EndsWith("MapButtonY"));
+        Press("Y");
+        Assert.True(MapShown);
+    }
+
+    [Fact]
     public void TheDoorsDisableMapLeavesYDead()
     {
         using var game = new TestGame();

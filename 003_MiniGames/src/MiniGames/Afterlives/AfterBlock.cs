@@ -39,6 +39,7 @@ namespace MiniGames.Afterlives
             {
                 gameManager.AddBlock();
                 transform.position = new Vector3(Mathf.Round(transform.position.x), Mathf.Round(transform.position.y), transform.position.z);
+                yPosAtFallStart = transform.position.y;
                 // Sorting by grid row lets blocks at different heights overlap in a consistent
                 // order.
                 _spriteRenderer.sortingOrder = Mathf.RoundToInt(transform.position.y);
@@ -129,6 +130,7 @@ namespace MiniGames.Afterlives
             // Drawn above everything while it tumbles off screen.
             _spriteRenderer.sortingOrder = 300;
             _spriteRenderer.sortingLayerName = "Foreground";
+            destroyed = true;
 
             rb.isKinematic = false;
             rb.constraints = RigidbodyConstraints2D.None;

@@ -15,10 +15,12 @@ namespace MiniGames.Beer
 
         private float _velocity;
         private float _outerPosition;
+        private float _restHeight;
 
         void Awake()
         {
             _outerPosition = transform.localPosition.x;
+            _restHeight = transform.localPosition.y;
         }
         void LateUpdate()
         {
@@ -45,17 +47,17 @@ namespace MiniGames.Beer
             // angle of 5 gives t = 15 / 20 = 0.75.
             if (Mathf.Abs(localZAngle) < smallAngle)
             {
-                transform.localPosition = new Vector2(Mathf.Lerp(-_outerPosition, _outerPosition, (smallAngle + localZAngle) / (2 * smallAngle)), transform.localPosition.y) + Vector2.down * cup.padding;
+                transform.localPosition = new Vector2(Mathf.Lerp(-_outerPosition, _outerPosition, (smallAngle + localZAngle) / (2 * smallAngle)), _restHeight) + Vector2.down * cup.padding;
                 return;
             }
             else if (localZAngle < 0)
             {
-                transform.localPosition = new Vector2(-_outerPosition, transform.localPosition.y) + Vector2.down * cup.padding;
+                transform.localPosition = new Vector2(-_outerPosition, _restHeight) + Vector2.down * cup.padding;
                 return;
             }
             else
             {
-                transform.localPosition = new Vector2(_outerPosition, transform.localPosition.y) + Vector2.down * cup.padding;
+                transform.localPosition = new Vector2(_outerPosition, _restHeight) + Vector2.down * cup.padding;
                 return;
             }
         }

@@ -53,6 +53,8 @@ namespace MiniGames.Comics
                 // Kills any fade-out still running so it cannot fight this fade-in.
                 transitionImage.DOKill();
                 yield return transitionImage.DOFade(1, nextPagePrefab.transitionToFadeInTime).SetEase(nextPagePrefab.transitionToFadeInCurve).WaitForCompletion();
+                // A press during the fade-in must not turn the page that has not been shown yet.
+                nextPage = false;
             
                 // The old page is destroyed only once fully covered, so the swap is never visible.
                 Destroy(_currentPage.gameObject);

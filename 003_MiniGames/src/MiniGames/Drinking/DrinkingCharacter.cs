@@ -82,9 +82,10 @@ namespace MiniGames.Drinking {
 			yield return new WaitForSeconds(0.4f/animationSpeed);
 			
 			var isReady = false;
-			// The handler is a one-shot. It is removed right after the first beat so it does not
-			// pile up on the static event.
-			System.Action O = delegate { isReady = true; };
+			// The handler is a one-shot. It removes itself at the first beat, so it does not pile
+			// up on the static event even when a reset stops this coroutine while it waits.
+			System.Action O = null;
+			O = delegate { isReady = true; DrinkingGameController.OnBeat -= O; };
 			DrinkingGameController.OnBeat += O;
 			yield return new WaitUntil(()=>isReady);
 			DrinkingGameController.OnBeat -= O;
@@ -101,7 +102,7 @@ namespace MiniGames.Drinking {
 
 		public IEnumerator Dance(float duration) {
 			_character.SetExpression(":D");
-			yield return new WaitForSeconds(0.5f);
+			yield return new WaitForSeconds(duration);
 			_character.SetExpression(":)");
 		}
 

@@ -79,9 +79,10 @@ namespace MiniGames.Drinking
             }
             yield return SetAnimationInt("DrinkingGame", 0, 0, 1f, animationSpeed);
 
-            // Subscribed only for this wait and removed after, so repeated resets do not pile up
-            // handlers.
-            System.Action onBeat = () => isReady = true;
+            // Subscribed only for this wait and removed at the beat, so repeated or stopped resets
+            // do not pile up handlers.
+            System.Action onBeat = null;
+            onBeat = () => { isReady = true; DrinkingGameController.OnBeat -= onBeat; };
             DrinkingGameController.OnBeat += onBeat;
             yield return new WaitUntil(() => isReady);
             DrinkingGameController.OnBeat -= onBeat;

@@ -73,24 +73,24 @@ namespace MiniGames.Faces {
                 }
             }
 
+            var handStart = transform.position;
             // While a seal is poked, the hand stays still unless the held sticker is that seal
             // itself.
             if ((_currentSticker && _currentSeal && _currentSticker.gameObject == _currentSeal.gameObject) || !_currentSeal) {
                 transform.Translate(move * speed * Time.deltaTime, Space.World);
             }
 
-            if (_currentSticker) {
-                _currentSticker.transform.Translate(move * speed * Time.deltaTime, Space.World);
-            }
-
-            // The clamp applies only to the hand. A held sticker moves by the full input and can
-            // drift past the limits.
+            // The hand is clamped to its limits, and a held sticker moves as far as the hand did.
             var pos = (Vector2)transform.localPosition;
             if (pos.x < minPos.x) pos.x = minPos.x;
             if (pos.y < minPos.y) pos.y = minPos.y;
             if (pos.x > maxPos.x) pos.x = maxPos.x;
             if (pos.y > maxPos.y) pos.y = maxPos.y;
             transform.localPosition = pos;
+
+            if (_currentSticker) {
+                _currentSticker.transform.Translate(transform.position - handStart, Space.World);
+            }
 
             handRenderer.sprite = _currentSticker || _currentSeal ? handClosed : handOpen;
 

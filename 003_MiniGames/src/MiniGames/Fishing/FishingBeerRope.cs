@@ -33,11 +33,10 @@ namespace MiniGames.Fishing
             _pointCount = _lineRenderer.positionCount;
             _points = new Vector3[_pointCount];
             _lineRenderer.GetPositions(_points);
-            // There is one rest length per segment, but this loop and the solver loops below stop
-            // one short, so the last segment is never measured or constrained.
+            // There is one rest length per segment.
             _lengths = new float[_pointCount - 1];
 
-            for (int i = 0; i < _lengths.Length - 1; i++)
+            for (int i = 0; i < _lengths.Length; i++)
             {
                 _lengths[i] = (_points[i + 1] - _points[i]).magnitude;
             }
@@ -75,7 +74,7 @@ namespace MiniGames.Fishing
 
             // Only stretched segments are corrected, with each end moved half the excess; a slack
             // segment is left as it is.
-            for (int i = 0; i < _lengths.Length - 1; i++)
+            for (int i = 0; i < _lengths.Length; i++)
             {
                 Vector2 direction = _points[i + 1] - _points[i];
                 float dist = direction.magnitude;
@@ -93,7 +92,7 @@ namespace MiniGames.Fishing
 
             // Where a joint bends sharper than angleLimit, it is pulled toward the midpoint of its
             // neighbours by angleLerp to soften the kink.
-            for (int i = 1; i < _lengths.Length - 1; i++)
+            for (int i = 1; i < _lengths.Length; i++)
             {
                 float angle = Vector2.Angle(_points[i - 1] - _points[i], _points[i + 1] - _points[i]);
 

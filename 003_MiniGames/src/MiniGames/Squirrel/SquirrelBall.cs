@@ -10,9 +10,8 @@ namespace MiniGames.Squirrel {
         public SpriteRenderer spriteRenderer;
         
         void Start() {
-            // The upper bound of the int Random.Range is exclusive, so this always picks
-            // sprites[0].
-            spriteRenderer.sprite = sprites[Random.Range(0, 1)];
+            // The upper bound of the int Random.Range is exclusive, so every sprite can be picked.
+            spriteRenderer.sprite = sprites[Random.Range(0, sprites.Length)];
             transform.rotation = Quaternion.Euler(0, 0, Random.Range(0, 360));
         }
 

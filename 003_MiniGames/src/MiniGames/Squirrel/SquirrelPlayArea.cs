@@ -43,7 +43,7 @@ public class SquirrelPlayArea : MonoBehaviour
         CountParts();
 
         // The squeak starts when the first mill is placed and stops when the last one is removed.
-        if (PartCount("Mill") == 1)
+        if (squirrelObject.type == "Mill" && PartCount("Mill") == 1)
             Audio.Event("sq_game_squeaky_wheel");
     }
 

@@ -18,10 +18,10 @@ namespace MiniGames.Squirrel {
                 // How far the wheel is from the target's angle, folded into a 45° period (180° for
                 // the boot wheel). The offset is scaled by catchUpSpeed and taken off the motor
                 // speed.
-                theNumber = Mathf.Abs((wheelRigidbody.rotation - targetRigidbody.rotation + 22.5f) % 45f) - 22.5f;
+                theNumber = Mathf.Repeat(wheelRigidbody.rotation - targetRigidbody.rotation + 22.5f, 45f) - 22.5f;
             }
             else {
-                theNumber = Mathf.Abs((wheelRigidbody.rotation - targetRigidbody.rotation + 90f) % 180f) - 90;
+                theNumber = Mathf.Repeat(wheelRigidbody.rotation - targetRigidbody.rotation + 90f, 180f) - 90;
             }
 
             theNumber *= catchUpSpeed;

@@ -26,9 +26,8 @@ namespace MiniGames.Stack
             cardToAdd.InitializePlay(cardToAdd.card);
             
             cardToAdd.UpdateSorting("Shadow", stack.Count);
-            // The offset uses Count+50, so the new card is first sent 50 shift steps beyond the
-            // pile; the next AddToStack re-sorts it back to its index.
-            cardMover.MoveCard(cardToAdd, transform.position + (cardShiftedFactor * (stack.Count+50)), transform, "stack");
+            // The new card goes to its own index, where the next AddToStack keeps it.
+            cardMover.MoveCard(cardToAdd, transform.position + (cardShiftedFactor * (stack.Count-1)), transform, "stack");
         }
         
         private void KeepStackInPlace()

@@ -6,7 +6,7 @@ namespace MiniGames.Stitch {
         public Vector3 endPosition;
         public Vector3 punchRotation;
         
-        private Vector2 _startPosition;
+        private Vector3 _startPosition;
 
         private void Start() {
             _startPosition = transform.position;

@@ -17,7 +17,7 @@ namespace MiniGames.WalkingHome {
         public Image mapImage;
         public Image mapUnderlayImage;
 
-        private bool _isMapOpen = true;
+        private bool _isMapOpen = false;
         private bool _isMapDisabled = false;
 
         public  float drunknessAmount          = 90;
@@ -28,8 +28,8 @@ namespace MiniGames.WalkingHome {
 
         private object _mapLock = new object();
         /// <summary>
-        /// The map starts disabled even though _isMapOpen starts true, so nothing reacts to input
-        /// until EnableMap is called.
+        /// The map starts disabled and closed, so nothing reacts to input until EnableMap is
+        /// called.
         /// </summary>
         protected override void OnEnable() {
             InputModifier.drunknessAmount = drunknessAmount;
