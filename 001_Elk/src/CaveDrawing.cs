@@ -17,7 +17,7 @@ public class CaveDrawing : MonoBehaviour
     {
         _spriteRenderer = GetComponent<SpriteRenderer>();
         _image = GetComponent<Image>();
-        // The subscription is never removed, so a destroyed drawing stays in the static event.
+        // The subscription is removed in OnDestroy.
         CaveLights.OnLightsOn += ApplyDrawingIfExists;
 
         if (checkDrawingAlreadyExistsFrom)
@@ -28,6 +28,11 @@ public class CaveDrawing : MonoBehaviour
             if (laterThanBrave)
                 ApplyDrawingIfExists();
         }
+    }
+
+    void OnDestroy()
+    {
+        CaveLights.OnLightsOn -= ApplyDrawingIfExists;
     }
 
     void ApplyDrawingIfExists()

@@ -49,7 +49,7 @@ public class CharacterTurnSprite : MonoBehaviour
         {
             // With multiplying on, x=-1 and offset 0.1 places the part at -0.1, mirroring it.
             float xDirection = multiplyxOffsetsByDirection ? direction.x : 1;
-            transform.localPosition = new Vector2(xOffsets[index] * xDirection, transform.localPosition.y);
+            transform.localPosition = new Vector3(xOffsets[index] * xDirection, transform.localPosition.y, transform.localPosition.z);
         }
 
         if (noFlipping)

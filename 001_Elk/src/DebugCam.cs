@@ -137,19 +137,19 @@ public class DebugCam : MonoBehaviour
 					_dollyTime += 0.4f;
 				}
 
-				if (Input.GetKeyDown(KeyCode.KeypadMinus))
+				if (Input.GetKeyDown(KeyCode.KeypadMinus) && _dollyTime > 0.4f)
 				{
 					_dollyTime -= 0.4f;
 				}
 			}
 
-			if (Input.GetKey(KeyCode.KeypadPlus))
+			if (!Input.GetKey(KeyCode.LeftAlt) && Input.GetKey(KeyCode.KeypadPlus))
 			{
 				// Held keys change speed by 5 per second, kept within 0 to 100.
 				speed = Mathf.Clamp(speed + (5f * Time.deltaTime), 0, 100);
 			}
 
-			if (Input.GetKey(KeyCode.KeypadMinus))
+			if (!Input.GetKey(KeyCode.LeftAlt) && Input.GetKey(KeyCode.KeypadMinus))
 			{
 				speed = Mathf.Clamp(speed - (5f * Time.deltaTime), 0, 100);
 			}

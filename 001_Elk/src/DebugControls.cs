@@ -96,13 +96,16 @@ public class DebugControls : MonoBehaviour
             StartManager.instance.ReloadFrom(testState);
         }
 
-        // Holding all four shoulder buttons reloads on every frame they stay held, since GetButton
-        // is not edge-triggered.
+        // Holding all four shoulder buttons reloads once, on the frame the last of them goes down.
         if (Input.GetKeyDown(KeyCode.Alpha7) ||
             (ReInput.players.GetPlayer(0).GetButton("TL")
                 && ReInput.players.GetPlayer(0).GetButton("TR")
                 && ReInput.players.GetPlayer(0).GetButton("BL")
-                && ReInput.players.GetPlayer(0).GetButton("BR"))
+                && ReInput.players.GetPlayer(0).GetButton("BR")
+                && (ReInput.players.GetPlayer(0).GetButtonDown("TL")
+                    || ReInput.players.GetPlayer(0).GetButtonDown("TR")
+                    || ReInput.players.GetPlayer(0).GetButtonDown("BL")
+                    || ReInput.players.GetPlayer(0).GetButtonDown("BR")))
             )
         {
             StartManager.instance.ReloadFromDebugSnapshot();

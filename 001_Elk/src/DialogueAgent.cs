@@ -78,13 +78,16 @@ public class DialogueAgent : MonoBehaviour, IInteractable
 
     void OnEnable()
     {
-        // Keyed by GameObject name. Two enabled agents with the same name make Add throw.
-        activeDialogueAgents.Add(name, this);
+        // Keyed by GameObject name. Of two enabled agents with the same name, the later one is kept.
+        activeDialogueAgents[name] = this;
     }
 
     void OnDisable()
     {
-        activeDialogueAgents.Remove(name);
+        if (activeDialogueAgents.TryGetValue(name, out DialogueAgent agent) && agent == this)
+        {
+            activeDialogueAgents.Remove(name);
+        }
     }
 
     public virtual void Speak()
@@ -173,6 +176,10 @@ public class DialogueAgent : MonoBehaviour, IInteractable
         {
             EndInteraction();
             currentDialogueAgents.Remove(this);
+            if (currentSpeaker == this)
+            {
+                currentSpeaker = null;
+            }
         }
         DialogueCamera.instance.RemoveNormalTarget(this);
     }

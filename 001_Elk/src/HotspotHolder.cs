@@ -72,8 +72,8 @@ public class HotspotHolder : MonoBehaviour
                 break;
         }
 
-        // A duplicate key keeps the first holder and logs. The second holder's OnDisable will
-        // still remove the first holder's entry.
+        // A duplicate key keeps the first holder and logs. The second holder's OnDisable leaves
+        // the first holder's entry in place.
         if (hotspotHolders.ContainsKey(location))
         {
             UnityEngine.Debug.Log("Hotspotholder appearing twice.", gameObject);
@@ -87,6 +87,10 @@ public class HotspotHolder : MonoBehaviour
     /// </summary>
     void OnDisable()
     {
+        if (!hotspotHolders.ContainsValue(this))
+        {
+            return;
+        }
         switch (lookupMethod)
         {
             case LookupMethod.location:

@@ -51,7 +51,7 @@ public class MenuHighlighter : MonoBehaviour
         {
             // With nothing selected, the height collapses toward zero while the width is kept.
             _rectTransform.sizeDelta = Vector2.Lerp(_rectTransform.sizeDelta, new Vector2(_rectTransform.sizeDelta.x, 0), lerp);
-            _activeLastFrame = true;
+            _activeLastFrame = false;
         }
     }
 }

@@ -20,7 +20,7 @@ public class PropellerReactor : Reactor
 
     IEnumerator ReactCr()
     {
-        for (float t = 0; t <= speed.length; t += Time.deltaTime)
+        for (float t = 0; t <= speed[speed.length - 1].time; t += Time.deltaTime)
         {
             // _index persists across reactions, so each spin continues from the last sprite shown.
             _index += speed.Evaluate(t);
