@@ -107,6 +107,11 @@ public class ControlsManager : MonoBehaviour
         _inputModule = EventSystem.current.currentInputModule;
     }
 
+    void OnDestroy()
+    {
+        ReInput.controllers.RemoveLastActiveControllerChangedDelegate(HandleControllerChange);
+    }
+
     void HandleControllerChange(Controller newController)
     {
         //save controller

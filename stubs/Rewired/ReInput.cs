@@ -97,6 +97,11 @@ namespace Rewired
             {
                 if (callback != null) Core.listeners.Add(callback);
             }
+
+            public void RemoveLastActiveControllerChangedDelegate(ActiveControllerChangedDelegate callback)
+            {
+                Core.listeners.Remove(callback);
+            }
         }
 
         /// <summary>The stand-in's state: actions, controllers, players, default maps; updated at the start of each frame.</summary>
