@@ -267,7 +267,7 @@ public class StoryJobsTests
     public void MissionsAreFoundByTheirIdNotTheirAssetName()
     {
         using var game = new TestGame();
-        TestGame.MakePrefsManager();
+        TestGame.MakePrefsManager().InitializeAndLoad();
         var mission = ScriptableObject.CreateInstance<MissionSO>();
         mission.name = "Pinball mission";
         mission.id = "Find_Pinball";
