@@ -96,20 +96,7 @@ public class PartyTests
         Engine.RunSeconds(0.5f);
         Press("A", 0.6f);
         Assert.False(OnScreen("Everyone holds four cards."));
-        Assert.Single(Stack.gelkStack.stack);
-    }
-
-    [Fact]
-    public void M7_EachPlayedCardLandsOnThePileAtItsPlace()
-    {
-        using var game = new TestGame();
-        game.Boot("Party");
-        VariableStorageElk.instance.SetValue("$_playedBefore", true);
-        Choose(1, "GelkStack");
-        Assert.True(Engine.RunUntil(() => Stack.playerHand.hand.Count == 4 && Stack.handBehaviours[2].hand.Count == 4, 15));
-        Engine.RunSeconds(0.5f);
-        Press("A", 0.6f);
-        // The newest card on the pile lies one shift step per card below it, as the pile is kept in place.
+        // Each played card lands on the pile at its place: one shift step per card below it.
         var pile = Stack.gelkStack;
         Assert.True((Assert.Single(pile.stack).transform.position - pile.transform.position).magnitude < 0.001f);
         Assert.True(Engine.RunUntil(() => pile.stack.Count == 2, 5));

@@ -386,7 +386,7 @@ public class PlayerPrefsManager : MonoBehaviour
             Debug.LogError("Data was updated or read in PlayerPrefsManager, but it has not yet been initialized.");
         }
 
-        if (!_data.SavedString.ContainsKey(key))
+        if (!HasKey(key))
             return defaultValue;
 
         int height = GetInt(key + "_height", 8);
