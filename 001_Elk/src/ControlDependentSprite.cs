@@ -159,7 +159,7 @@ public class ControlDependentSprite : MonoBehaviour
                     if (controllerType == ControllerType.Keyboard)
                     {
                         //set glyph
-                        glyph = ControlsManager.instance.GetKeyboarrdGlyph(aem);
+                        glyph = ControlsManager.instance.GetKeyboardGlyph(aem);
 
                         //switch gameobjects
                         joypadGlyphObject.SetActive(false);

@@ -184,10 +184,10 @@ public class ControlsManager : MonoBehaviour
         IEnumerable<Controller> controllers = player.controllers.Controllers.Where(x => x.type == currentControlType);
 
         //find last active
-        double minActiveTime = controllers.Count() > 0 ? controllers.Max(x => x.GetLastTimeActive()) : Double.MaxValue;
+        double lastActiveTime = controllers.Count() > 0 ? controllers.Max(x => x.GetLastTimeActive()) : Double.MaxValue;
 
         //select controller by last time active
-        Controller controller = controllers.FirstOrDefault(x => x.GetLastTimeActive() == minActiveTime);
+        Controller controller = controllers.FirstOrDefault(x => x.GetLastTimeActive() == lastActiveTime);
 
         //no valid controller found
         if (controller == null)
@@ -230,7 +230,7 @@ public class ControlsManager : MonoBehaviour
 
         if (controller.type == ControllerType.Keyboard)
         {
-            return GetKeyboarrdGlyph(aem);
+            return GetKeyboardGlyph(aem);
         }
 
         //return null if no valid controller was found
@@ -258,7 +258,7 @@ public class ControlsManager : MonoBehaviour
         return null;
     }
 
-    public Glyph GetKeyboarrdGlyph(ActionElementMap aem)
+    public Glyph GetKeyboardGlyph(ActionElementMap aem)
 	{
         // Keyboard glyphs are built fresh each call from shared key sprites, with the label taken
         // from the element name.
