@@ -222,9 +222,9 @@ public class DialogueAgent : MonoBehaviour, IInteractable
             {
                 if (currentDialogueAgent != dialogueAgent)
                 {
-                    if (currentDialogueAgent is HumanDialogueAgent humanDiaryAgent)
+                    if (currentDialogueAgent is HumanDialogueAgent humanAgent)
                     {
-                        humanDiaryAgent.SetFocus(dialogueAgent);
+                        humanAgent.SetFocus(dialogueAgent);
                     }
                 }
             }
