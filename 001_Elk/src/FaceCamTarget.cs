@@ -12,7 +12,7 @@ public class FaceCamTarget : MonoBehaviour
 
     Character _character;
 
-    bool _isCurrecntTarget;
+    bool _isCurrentTarget;
     Vector2 _myDirectionBefore;
 
     void Awake()
@@ -47,7 +47,7 @@ public class FaceCamTarget : MonoBehaviour
         {
             // Keeps the facing from before the first SetAsTarget, so repeated targeting does not
             // overwrite it.
-            if (!_isCurrecntTarget)
+            if (!_isCurrentTarget)
             {
                 _myDirectionBefore = _character.direction;
             }
@@ -59,7 +59,7 @@ public class FaceCamTarget : MonoBehaviour
             _character.Turn(_myDirectionBefore);
         }
 
-        _isCurrecntTarget = doIt;
+        _isCurrentTarget = doIt;
     }
 
     public static FaceCamTarget GetFaceCamTarget(string characterName)
