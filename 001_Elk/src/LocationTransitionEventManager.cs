@@ -6,15 +6,15 @@ public class LocationTransitionEventManager : MonoBehaviour
 
     void OnEnable()
     {
-        LocationManager.OnLocationChange += NewHandleNewLocation;
+        LocationManager.OnLocationChange += HandleLocationChange;
     }
 
     void OnDisable()
     {
-        LocationManager.OnLocationChange -= NewHandleNewLocation;
+        LocationManager.OnLocationChange -= HandleLocationChange;
     }
 
-    void NewHandleNewLocation(string locationName)
+    void HandleLocationChange(string locationName)
     {
         // On the first change _lastLocation is still null, so no row with a non-null from can
         // match.
