@@ -161,10 +161,9 @@ public class DebugControls : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.I))
         {
-            // Logs node names despite the variable name.
-            foreach (string variableStorageKey in DialogueElk.instance.dialogueRunner.dialogue.allNodes)
+            foreach (string nodeName in DialogueElk.instance.dialogueRunner.dialogue.allNodes)
             {
-                UnityEngine.Debug.Log(variableStorageKey);
+                UnityEngine.Debug.Log(nodeName);
             }
         }
 
