@@ -10,10 +10,10 @@ public class FollowGameObjectByName : MonoBehaviour
 
     private void Start()
     {
-        GameObject gameObject = GameObject.Find(followThisObject);
-        if (gameObject)
+        GameObject go = GameObject.Find(followThisObject);
+        if (go)
         {
-            transform.position = gameObject.transform.position;
+            transform.position = go.transform.position;
         }
     }
 }
