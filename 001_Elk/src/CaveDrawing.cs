@@ -23,9 +23,8 @@ public class CaveDrawing : MonoBehaviour
         if (checkDrawingAlreadyExistsFrom)
         {
             var timeline = SnapshotManager.instance.snapshotTimeline;
-            var ss = SnapshotManager.instance.currentSnapshot;
-            bool laterThanBrave = timeline.CompareSnapshots(ss, checkDrawingAlreadyExistsFrom) >= 0;
-            if (laterThanBrave)
+            var currentSnapshot = SnapshotManager.instance.currentSnapshot;
+            if (timeline.CompareSnapshots(currentSnapshot, checkDrawingAlreadyExistsFrom) >= 0)
                 ApplyDrawingIfExists();
         }
     }
