@@ -29,13 +29,11 @@ public class Darkness : MonoBehaviour
         _spriteRenderer.enabled = true;
         
         // Keeps the current alpha so the fade below starts from it instead of jumping.
-        Color c =  new Color(
+        _spriteRenderer.color = new Color(
             float.Parse (r, CultureInfo.InvariantCulture.NumberFormat),
             float.Parse (g, CultureInfo.InvariantCulture.NumberFormat),
             float.Parse (b, CultureInfo.InvariantCulture.NumberFormat),
             _spriteRenderer.color.a);
-
-        _spriteRenderer.color = c;
 
         Debug.Log(float.Parse (a, CultureInfo.InvariantCulture.NumberFormat));
         Debug.Log(a);

@@ -14,8 +14,7 @@ public class FillSnapshotButtons : MonoBehaviour
         foreach (var snapshot in SnapshotManager.instance.snapshotTimeline.chapters[chapterNum].snapshots)
         {
             var buttonGO = Instantiate(buttonPrefab, transform);
-            var button = buttonGO.GetComponent<GenericButton>();
-            button.snapshot = snapshot;
+            buttonGO.GetComponent<GenericButton>().snapshot = snapshot;
             buttonGO.GetComponentInChildren<TextMeshProUGUI>().text = snapshot.name;
         }
     }
