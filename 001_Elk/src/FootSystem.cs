@@ -133,7 +133,7 @@ public class FootSystem : MonoBehaviour
     void CheckSurface(Transform t)
     {
         // A collider on the Surface layer overrides the location base surface.
-        Collider2D surfaceCollider = Physics2D.OverlapPoint((Vector2)t.position, _surfaceLayer);
+        Collider2D surfaceCollider = Physics2D.OverlapPoint(t.position, _surfaceLayer);
 
         if (surfaceCollider)
         {
