@@ -16,8 +16,8 @@ public class NodeVisitedTracker : MonoBehaviour
         // Scripts call visited("Node") to check whether NodeComplete recorded that node.
         dialogueRunner.RegisterFunction( "visited", 1, ( Yarn.Value[] parameters ) =>
         {
-            Yarn.Value arg1 = parameters[0];
-            return _visitedNodes.Contains( arg1.AsString );
+            Yarn.Value nodeName = parameters[0];
+            return _visitedNodes.Contains( nodeName.AsString );
         } );
     }
 
