@@ -142,10 +142,10 @@ public class NpcDialogueAgent : HumanDialogueAgent
         interactable = interactable.Interact(this);
         if (interactable != null)
         {
-            DialogueAgent diaryAgent = interactable as DialogueAgent;
-            if (diaryAgent != null)
+            DialogueAgent dialogueAgent = interactable as DialogueAgent;
+            if (dialogueAgent != null)
             {
-                StartCoroutine(TalkToDialogueAgentCr(diaryAgent));
+                StartCoroutine(TalkToDialogueAgentCr(dialogueAgent));
             }
             else
             {
