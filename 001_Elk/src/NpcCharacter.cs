@@ -201,10 +201,10 @@ public class NpcCharacter : Character {
 
             // Pushes away when too close, so the follower doesn't overlap its target.
             if (magnitude < followPushDistance) {
-                var velocity2 = _currentMoveSpeed + followRubberBanding.Evaluate(followPushDistance - magnitude);
-                var offset2 = -dir / magnitude * velocity2 * Time.deltaTime * waitingMultiplier;
-                offset2.y *= scaleDownY;
-                transform.Translate(offset2);
+                var pushVelocity = _currentMoveSpeed + followRubberBanding.Evaluate(followPushDistance - magnitude);
+                var pushOffset = -dir / magnitude * pushVelocity * Time.deltaTime * waitingMultiplier;
+                pushOffset.y *= scaleDownY;
+                transform.Translate(pushOffset);
             }
 
             // A follower that ends up more than 20 units away snaps to half a unit from the target
@@ -741,11 +741,11 @@ public class NpcCharacter : Character {
 
         var collisionResult = new RaycastHit2D[maxCollisions];
 
-        int countRet = bumpIntoThingsCollider.Cast(currentDir, collisionLayer, collisionResult,
+        int hitCount = bumpIntoThingsCollider.Cast(currentDir, collisionLayer, collisionResult,
             offset.magnitude,
             true);
 
-        for (int i = 0; i < countRet; i++) {
+        for (int i = 0; i < hitCount; i++) {
             Vector2 normalDir = collisionResult[i].normal.normalized;
             float dot = Vector2.Dot(currentDir, normalDir);
             // The hit surface faces along the motion, so the move isn't blocked and the original
