@@ -12,7 +12,7 @@ public class SpeechBubbleNormal : SpeechBubble
 
             // This is the screen width divided by 16/9, the height a 16:9 image of that width
             // would have.
-            var actualWidth = Screen.width / 1.777777777777777f;
+            var bandHeight = Screen.width / 1.777777777777777f;
             float screenTop;
             float screenBottom;
             // When the screen is taller than 16:9, the usable band is centred vertically and is
@@ -20,9 +20,9 @@ public class SpeechBubbleNormal : SpeechBubble
             // 1263.75.
             if ((float) Screen.height / Screen.width > 9f / 16f)
             {
-                float difference = actualWidth / 2f;
-                screenTop = difference + Screen.height / 2f;
-                screenBottom = -difference + Screen.height / 2f;
+                float halfBandHeight = bandHeight / 2f;
+                screenTop = halfBandHeight + Screen.height / 2f;
+                screenBottom = -halfBandHeight + Screen.height / 2f;
             }
             else
             {
