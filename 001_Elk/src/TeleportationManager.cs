@@ -46,8 +46,7 @@ public class TeleportationManager : MonoBehaviour
             yield return LocationManager.instance.SetLocation(target.intoLocation, doTransition: false);
 
         yield return null;
-        var pcm = PlayerCharacterManager.instance;
-        pcm.currentPlayerCharacter.transform.position = TeleportationTargetBehaviour.GetTeleportTargetPosition(target);
+        PlayerCharacterManager.instance.currentPlayerCharacter.transform.position = TeleportationTargetBehaviour.GetTeleportTargetPosition(target);
         // Reset velocity (mostly for jellyfish)
         var cam = CameraManager.instance.currentVirtual;
         // Toggling the virtual camera for a frame makes it snap to the new position instead of
