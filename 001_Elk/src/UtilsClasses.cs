@@ -46,13 +46,13 @@ public class GrabBag
 	//call this to grab an intger from the bag you created
 	public int Grab()
 	{
-		int r = Random.Range(0, members.Count);
-		int n = members[r];
-		members.RemoveAt(r);
+		int index = Random.Range(0, members.Count);
+		int member = members[index];
+		members.RemoveAt(index);
 		if (members.Count == 0)
 		{
 			PopulateBag();
 		}
-		return n;
+		return member;
 	}
 }
