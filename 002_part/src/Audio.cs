@@ -318,7 +318,7 @@ public class Audio : MonoBehaviour
         AkSoundEngine.GetSourcePlayPosition(playingId, out timeMs);
 
         // The engine reports whole milliseconds; for example 2500 ms becomes 2.5 seconds.
-        return timeMs / (float) 1000;
+        return timeMs / 1000f;
     }
 
     // Protected / Private methods -----------------------------------------------------
@@ -389,7 +389,7 @@ public class Audio : MonoBehaviour
             if (DEBUG_EXCLUSIVE_EVENT)
                 Debug.LogFormat("Does it match playingId {0} and eventId {1}?", playingId, playingEventId);
 
-            // Event IDs are hashed from the name the same way as line 335, so the name and the
+            // Event IDs are hashed from the name the same way as eventId above, so the name and the
             // playing ID can be compared.
             if (playingEventId == eventId)
                 return true;

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Members take implicit values from zero in order, so inserting or reordering renumbers them.
 /// </summary>
-public enum Language : System.Int32
+public enum Language
 {
     en,
     da,

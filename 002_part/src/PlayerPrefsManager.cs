@@ -196,8 +196,8 @@ public class PlayerPrefsManager : MonoBehaviour
 
         string GetFurthestProgress(string leftProgressString, string rightProgressString)
         {
-            int leftProgress = FindPathForProgressString(leftProgressString);
-            int rightProgress = FindPathForProgressString(rightProgressString);
+            int leftProgress = GetProgressRank(leftProgressString);
+            int rightProgress = GetProgressRank(rightProgressString);
 
             if (leftProgress < rightProgress)
             {
@@ -210,7 +210,7 @@ public class PlayerPrefsManager : MonoBehaviour
 
         // Rank is chapter times 100 plus snapshot, for example chapter 3 snapshot 12 gives 312.
         // Order holds only while snapshotNum stays below 100. Unparsable progress ranks 0.
-        int FindPathForProgressString(string progressString)
+        int GetProgressRank(string progressString)
         {
             SaveDataPlaceholder data = JsonUtility.FromJson<SaveDataPlaceholder>(progressString);
             if (data == null)

@@ -116,7 +116,7 @@ public class SettingsManager : MonoBehaviour
         {
             if (_language == (Language)(-1))
             {
-                _language = (Language)PlayerPrefsManager.GetInt("language", (int)(-1));
+                _language = (Language)PlayerPrefsManager.GetInt("language", -1);
 
                 // Default language if none is selected
                 if (_language == (Language)(-1))
