@@ -98,8 +98,7 @@ namespace MiniGames.Comics
 
         protected ComicPage InstantiatePage(int index)
         {
-            var newPage = Instantiate(pagePrefabs[index].gameObject, pageHolder).GetComponent<ComicPage>();
-            return newPage;
+            return Instantiate(pagePrefabs[index].gameObject, pageHolder).GetComponent<ComicPage>();
         }
     }
 }
