@@ -24,8 +24,6 @@ public enum AkCallbackType
     AK_MusicSyncGrid = 0x1000,
     AK_MusicSyncUserCue = 0x2000,
     AK_MusicSyncPoint = 0x4000,
-    /// <summary>Not a stock Wwise value (the game's code names it, see gaps.md (A)); a free bit, never sent.</summary>
-    AK_MusicSyncDuration = 0x8000,
     AK_EnableGetSourcePlayPosition = 0x100000,
     AK_EnableGetMusicPlayPosition = 0x200000,
 }
@@ -84,7 +82,7 @@ public static class AkSoundEngine
 
     const int MusicFlags = (int)(AkCallbackType.AK_MusicSyncBeat | AkCallbackType.AK_MusicSyncBar | AkCallbackType.AK_MusicSyncEntry
         | AkCallbackType.AK_MusicSyncExit | AkCallbackType.AK_MusicSyncGrid | AkCallbackType.AK_MusicSyncUserCue
-        | AkCallbackType.AK_MusicSyncPoint | AkCallbackType.AK_MusicSyncDuration | AkCallbackType.AK_EnableGetMusicPlayPosition);
+        | AkCallbackType.AK_MusicSyncPoint | AkCallbackType.AK_EnableGetMusicPlayPosition);
 
     // ---- the record the host and tests read (not Wwise API) -----------------------------
     /// <summary>Every event name posted, in order.</summary>

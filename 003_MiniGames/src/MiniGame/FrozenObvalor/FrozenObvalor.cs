@@ -287,7 +287,7 @@ namespace MiniGame.FrozenObvalor
                 case AkCallbackType.AK_MusicSyncBar:
                     _currentBar++;
                     break;
-                case AkCallbackType.AK_MusicSyncDuration:
+                case AkCallbackType.AK_Duration:
                     break;
                 case AkCallbackType.AK_MusicSyncUserCue:
                     _mostRecentCustomCue = info.userCueName;
