@@ -50,16 +50,16 @@ public class DrinkingButtonLayout : MonoBehaviour
                     // Prompts whose action is not 6 to 9 keep their position.
                     switch (controlDependentSprite.action)
                     {
-                        case 6:
+                        case RewiredConsts.Action.Fire1:
                             controlDependentSprite.transform.localPosition = new Vector2(0, -50);
                             break;
-                        case 7:
+                        case RewiredConsts.Action.Fire2:
                             controlDependentSprite.transform.localPosition = new Vector2(100, -50);
                             break;
-                        case 8:
+                        case RewiredConsts.Action.Fire3:
                             controlDependentSprite.transform.localPosition = new Vector2(-100, -50);
                             break;
-                        case 9:
+                        case RewiredConsts.Action.Fire4:
                             controlDependentSprite.transform.localPosition = new Vector2(0, 50);
                             break;
                     }
@@ -74,16 +74,16 @@ public class DrinkingButtonLayout : MonoBehaviour
                 {
                     switch (controlDependentSprite.action)
                     {
-                        case 6:
+                        case RewiredConsts.Action.Fire1:
                             controlDependentSprite.transform.localPosition = new Vector2(0, -100);
                             break;
-                        case 7:
+                        case RewiredConsts.Action.Fire2:
                             controlDependentSprite.transform.localPosition = new Vector2(100, 0);
                             break;
-                        case 8:
+                        case RewiredConsts.Action.Fire3:
                             controlDependentSprite.transform.localPosition = new Vector2(-100, 0);
                             break;
-                        case 9:
+                        case RewiredConsts.Action.Fire4:
                             controlDependentSprite.transform.localPosition = new Vector2(0, 100);
                             break;
                     }
