@@ -10,7 +10,7 @@ namespace MiniGame.FrozenObvalor
         /// <summary>
         /// Passing -1 disables every system. Any other number must be a valid index.
         /// </summary>
-        public void SetParticleSystem(int num, bool prewarm = true)
+        public void SetParticleSystem(int index, bool prewarm = true)
         {
             // All systems are disabled first so at most one is ever active.
             for (int i = 0; i < particleSystems.Length; i++)
@@ -18,12 +18,12 @@ namespace MiniGame.FrozenObvalor
                 particleSystems[i].gameObject.SetActive(false);
             }
 
-            if (num != -1)
+            if (index != -1)
             {
-                var main = particleSystems[num].main;
+                var main = particleSystems[index].main;
                 // Prewarm is set before activation so it takes effect when the system starts.
                 main.prewarm = prewarm;
-                particleSystems[num].gameObject.SetActive(true);
+                particleSystems[index].gameObject.SetActive(true);
             }
         }
     }
