@@ -65,14 +65,14 @@ namespace MiniGames.Afterlives
                 ghostBlock = GameObject.Instantiate(selectedBlock, this.transform);
                 ghostBlock.transform.position = this.transform.position;
 
-                AfterBlock temp = ghostBlock.GetComponent<AfterBlock>();
-                if (temp.mixedCollider)
+                AfterBlock afterBlock = ghostBlock.GetComponent<AfterBlock>();
+                if (afterBlock.mixedCollider)
                 {
-                    Destroy(temp.slant);
+                    Destroy(afterBlock.slant);
                 }
                 // The copy's block script is removed so the ghost never falls or counts as a
                 // block.
-                Destroy(temp);
+                Destroy(afterBlock);
                 _collider = ghostBlock.GetComponent<Collider2D>();
                 // As a trigger the ghost only senses overlaps and never pushes blocks.
                 _collider.isTrigger = true;

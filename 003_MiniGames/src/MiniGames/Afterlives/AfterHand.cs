@@ -207,26 +207,26 @@ namespace MiniGames.Afterlives
         /// does not return, so an object that is both still continues below.
         /// </summary>
         void SelectBlock() {
-            Collider2D test = Physics2D.OverlapPoint(transform.position, 1 << 14);
-            if (test != null) {
-                if (test.GetComponent<AfterBell>() != null) {
+            Collider2D hit = Physics2D.OverlapPoint(transform.position, 1 << 14);
+            if (hit != null) {
+                if (hit.GetComponent<AfterBell>() != null) {
                     bell.PlayerFinish();
                 }
                 
-                AfterBlock isABlock = test.gameObject.GetComponent<AfterBlock>();
-                if (isABlock != null) {
+                AfterBlock block = hit.gameObject.GetComponent<AfterBlock>();
+                if (block != null) {
                     Audio.Event("afterlives_selectBlock");
                     bulldoze = false;
                     bulldozeButton.sprite = bulldozeButtonSprites[0];
                     cursorSpriteRenderer.sprite = cursorSprites[1];
                     // Stores the palette object itself as the prefab, so placed blocks are copies
                     // of it with its current state.
-                    selectedBlock = test.gameObject;
+                    selectedBlock = hit.gameObject;
 
-                    ghostSprite.sprite = isABlock._spriteRenderer.sprite;
+                    ghostSprite.sprite = block._spriteRenderer.sprite;
                     blockPlacer.UpdatePlacer(selectedBlock);
                 } else {
-                    if (test.gameObject.name == "Bulldozer") {
+                    if (hit.gameObject.name == "Bulldozer") {
                         BulldozeButton();
                     }
                 }
@@ -266,12 +266,12 @@ namespace MiniGames.Afterlives
 
         void DestroyBlock() {
             if (actionArea == "buildArea") {
-                Collider2D test = Physics2D.OverlapPoint(transform.position, 1 << 14);
-                if (test != null) {
-                    AfterBlock isABlock = test.gameObject.GetComponent<AfterBlock>();
-                    if (isABlock != null) {
+                Collider2D hit = Physics2D.OverlapPoint(transform.position, 1 << 14);
+                if (hit != null) {
+                    AfterBlock block = hit.gameObject.GetComponent<AfterBlock>();
+                    if (block != null) {
                         Audio.Event("afterlives_removeBlock");
-                        isABlock.DestroyBlock();
+                        block.DestroyBlock();
                     }
                 }
             }
