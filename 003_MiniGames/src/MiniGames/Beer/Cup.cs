@@ -223,13 +223,12 @@ namespace MiniGames.Beer
             }
 
 
-            LiquidData out2 = new LiquidData
+            return new LiquidData
             {
                 height = height,
                 isSpilling = isSpilling,
                 extraHeight = extraHeight
             };
-            return out2;
         }
 
         public void SetGetMoreCups(bool doIt)
