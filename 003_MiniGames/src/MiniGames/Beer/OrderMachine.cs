@@ -79,7 +79,7 @@ namespace MiniGames.Beer
         /// Checks run in order, so too little beer outranks any foam complaint, and complaints
         /// outrank perfect ratings. Too much beer is never singled out.
         /// </summary>
-        Rating HappinessString(float foamDescrepancy, float beerDescrepancy)
+        Rating HappinessRating(float foamDescrepancy, float beerDescrepancy)
         {
             Rating rating;
             rating = new Rating();
@@ -158,15 +158,15 @@ namespace MiniGames.Beer
             if (DEBUG)
                 Debug.LogFormat("Delivered foam:{0} Delivered beer:{1}", foamAmount, beerAmount);
             // Positive means more than ordered, negative less.
-            float descrepancy1 = foamAmount - _currentOrder.foamAmount;
-            float descrepancy2 = beerAmount - _currentOrder.beerAmount;
+            float foamDescrepancy = foamAmount - _currentOrder.foamAmount;
+            float beerDescrepancy = beerAmount - _currentOrder.beerAmount;
             if (DEBUG)
-                Debug.LogFormat("Descrepancy foam:{0} Descrepancy beer:{1}", descrepancy1, descrepancy2);
+                Debug.LogFormat("Descrepancy foam:{0} Descrepancy beer:{1}", foamDescrepancy, beerDescrepancy);
             timeIndicator.fillAmount = 1;
             cupCanvas.enabled = false;
             _isOrderingState = false;
 
-            Rating rating = HappinessString(descrepancy1, descrepancy2);
+            Rating rating = HappinessRating(foamDescrepancy, beerDescrepancy);
 
             OnDeliver?.Invoke(_currentOrder, rating);
         }
