@@ -122,9 +122,9 @@ namespace MiniGames.Beer
 		/// </summary>
 		private bool CheckDelivery()
 		{
-			var temp = _receivedDelivery;
+			var delivered = _receivedDelivery;
 			_receivedDelivery = false;
-			return temp;
+			return delivered;
 		}
 
 		/// <summary>
