@@ -92,15 +92,15 @@ namespace MiniGames.BottleGame
 				}
 			}
 
-			int num = 0;
+			int number = 0;
 			for(int i = 0; i < textItems.Length; i++)
 			{
 				// A blank line reuses the previous number, and StoryBit hides it.
-				if(textItems[i].Trim() != "") num++;
+				if(textItems[i].Trim() != "") number++;
 				var bitGO = Instantiate(storyBitPrefab, storyContainer);
 				var bit = bitGO.GetComponent<StoryBit>();
 				
-				bit.Init(textItems[i], num, outOf);
+				bit.Init(textItems[i], number, outOf);
 				
 				storyBits.Add(bit);
 			}
@@ -153,10 +153,10 @@ namespace MiniGames.BottleGame
 			// The scroll limit is the scaled parchment height minus the visible height. It is
 			// recomputed each frame because the punch tween changes the scale.
 			_maxY = _parchmentRectTransform.sizeDelta.y * _parchmentRectTransform.localScale.y - _rectTransform.sizeDelta.y;
-			var rotation = ReInput.players.GetPlayer(0).GetAxisRaw("VerticalL");
+			var verticalInput = ReInput.players.GetPlayer(0).GetAxisRaw("VerticalL");
 			// Past 0.8 input the speed eases toward the top speed. Below that it snaps back to the
 			// base speed.
-			if (Mathf.Abs(rotation) > 0.8f)
+			if (Mathf.Abs(verticalInput) > 0.8f)
 			{
 				_currentSpeed = Mathf.Lerp(_currentSpeed, parchmentTopSpeed, lerpToTopSpeed);
 			}
@@ -165,10 +165,10 @@ namespace MiniGames.BottleGame
 				_currentSpeed = parchmentSpeed;
 			}
 			var pos = _parchmentRectTransform.anchoredPosition;
-			pos.y += (Time.deltaTime * _currentSpeed * rotation);
+			pos.y += (Time.deltaTime * _currentSpeed * verticalInput);
 			// Under active input the parchment may overshoot by bufferSpace. With no input it
 			// springs back toward the nearer endpoint.
-			if (Mathf.Abs(rotation) > 0.1f)
+			if (Mathf.Abs(verticalInput) > 0.1f)
 			{
 				pos.y = Mathf.Clamp(pos.y, _minY - bufferSpace, _maxY + bufferSpace);
 			} 

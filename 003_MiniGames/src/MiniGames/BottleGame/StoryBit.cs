@@ -9,14 +9,14 @@ namespace MiniGames.BottleGame
 		public TextMeshProUGUI text;
 		public TextMeshProUGUI numberText;
 		
-		public void Init(string text, int num, int outOf)
+		public void Init(string text, int number, int outOf)
 		{
 			this.text.text = text.Trim();
 			// A blank entry shows no counter. It renders a newline so it still takes up one line
 			// of spacing.
 			if (this.text.text != "")
 			{
-				numberText.text = $"{num}/{outOf}";
+				numberText.text = $"{number}/{outOf}";
 			}
 			else
 			{
