@@ -84,11 +84,11 @@ namespace MiniGames.Drinking {
 			var isReady = false;
 			// The handler is a one-shot. It removes itself at the first beat, so it does not pile
 			// up on the static event even when a reset stops this coroutine while it waits.
-			System.Action O = null;
-			O = delegate { isReady = true; DrinkingGameController.OnBeat -= O; };
-			DrinkingGameController.OnBeat += O;
+			System.Action onBeat = null;
+			onBeat = delegate { isReady = true; DrinkingGameController.OnBeat -= onBeat; };
+			DrinkingGameController.OnBeat += onBeat;
 			yield return new WaitUntil(()=>isReady);
-			DrinkingGameController.OnBeat -= O;
+			DrinkingGameController.OnBeat -= onBeat;
 
 			_character.SetAnimationInt("DrinkingGame", 5);
 			// This is null when nothing was revealed since the last reset.
