@@ -56,9 +56,9 @@ namespace MiniGames.Drinking
                 var actualValue = Random.value < successRate ? value : Random.Range(1, 5);
                 
                 
-                var grabBagInt = _characterGrabbag.Grab();
-                _characters[grabBagInt].SetAnimationInt(animationParameter, actualValue);
-                _characters[grabBagInt].SetAnimationSpeed(animationSpeed);
+                var characterIndex = _characterGrabbag.Grab();
+                _characters[characterIndex].SetAnimationInt(animationParameter, actualValue);
+                _characters[characterIndex].SetAnimationSpeed(animationSpeed);
                 
                 // Staggers the characters by up to delayRandom seconds each; with zero delay all
                 // are set in one frame.
