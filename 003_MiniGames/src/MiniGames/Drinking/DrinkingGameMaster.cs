@@ -51,37 +51,37 @@ public class DrinkingGameMaster : DrinkingCharacter {
 		var directionNum = cardNum < 4 ? (canTrick ? grabBagCard4.Grab() : cardNum) : grabBagCard4.Grab();
 
 		DoEyes(directionNum, trickyEyes);
-		int n;
+		int feintDirection;
 		switch(doFeint) {
 			case FeintType.classicFeint:
 				// The feint direction is drawn from 0..2 and bumped by one when it matches the
 				// real direction.
-				n = Random.Range(0, 3);
-				if(n == directionNum) n += 1;
+				feintDirection = Random.Range(0, 3);
+				if(feintDirection == directionNum) feintDirection += 1;
 				var cardNum2 = wrongFeintCard ? Random.Range(0, allowCard5 ? 5 : 4) : cardNum;
-				DoEyes(n , trickyEyes);
+				DoEyes(feintDirection , trickyEyes);
 				// Each feint is a 0.4 s glance followed by 0.2 s neutral, so a double feint adds
 				// 1.2 s.
-				_character.SetAnimationInt("DrinkingGame", n+1);
+				_character.SetAnimationInt("DrinkingGame", feintDirection+1);
 				yield return new WaitForSeconds(0.4f);
 				_character.SetAnimationInt("DrinkingGame", 0);
 				yield return new WaitForSeconds(0.2f);
 				break; 
 			case FeintType.doubleFeint:
-				var n1 = Random.Range(0, 3);
-				if(n1 == directionNum) n1 += 1;
+				var firstFeintDirection = Random.Range(0, 3);
+				if(firstFeintDirection == directionNum) firstFeintDirection += 1;
 				var cardNum3 = wrongFeintCard ? Random.Range(0, allowCard5 ? 5 : 4) : cardNum;
-				DoEyes(n1 , trickyEyes);
-				_character.SetAnimationInt("DrinkingGame", n1+1);
+				DoEyes(firstFeintDirection , trickyEyes);
+				_character.SetAnimationInt("DrinkingGame", firstFeintDirection+1);
 				yield return new WaitForSeconds(0.4f);
 				_character.SetAnimationInt("DrinkingGame", 0);
 				yield return new WaitForSeconds(0.2f);
 				
-				n = Random.Range(0, 3);
-				if(n == directionNum) n += 1;
+				feintDirection = Random.Range(0, 3);
+				if(feintDirection == directionNum) feintDirection += 1;
 				var cardNum4 = wrongFeintCard ? Random.Range(0, allowCard5 ? 5 : 4) : cardNum;
-				DoEyes(n , trickyEyes);
-				_character.SetAnimationInt("DrinkingGame", n+1);
+				DoEyes(feintDirection , trickyEyes);
+				_character.SetAnimationInt("DrinkingGame", feintDirection+1);
 				yield return new WaitForSeconds(0.4f);
 				_character.SetAnimationInt("DrinkingGame", 0);
 				yield return new WaitForSeconds(0.2f);
