@@ -37,9 +37,9 @@ namespace MiniGames.Faces
     public bool Check()
     {
       // Reading consumes the flag; a second call that frame returns false.
-      var temp = _hasBeenSqueezed;
+      var squeezed = _hasBeenSqueezed;
       _hasBeenSqueezed = false;
-      return temp;
+      return squeezed;
     }
   }
 }
