@@ -33,8 +33,8 @@ namespace MiniGames.Faces {
         public Vector2 maxPos;
         public Vector2 minPos;
         Vector3 _interactStartPosition;
-        int _method1Count;
-        int _method2Count;
+        int _tapCount;
+        int _dragCount;
 
         void Update() {
             var move = new Vector2(
@@ -56,14 +56,14 @@ namespace MiniGames.Faces {
                     // release without moving keeps the sticker held, so the next press drops it.
                     if (
                         ((transform.position - _interactStartPosition).magnitude > 0.01f &&
-                        _method2Count + 1 > _method1Count) ||
-                        _method2Count > _method1Count + 1
+                        _dragCount + 1 > _tapCount) ||
+                        _dragCount > _tapCount + 1
                         ) {
-                        _method2Count++;
+                        _dragCount++;
                         PutDown();
                     }
                     else { 
-                        _method1Count++;
+                        _tapCount++;
                     }
                 }
 
