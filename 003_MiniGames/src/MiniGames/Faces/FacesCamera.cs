@@ -18,7 +18,7 @@ namespace MiniGames.Faces {
         public static FacesCamera instance;
         public Camera cam;
         List<Face> _faces = new List<Face>();
-        Texture2D _lastFaceSprite;
+        Texture2D _lastFaceTexture;
 
         void Awake() {
             instance = this;
@@ -34,7 +34,7 @@ namespace MiniGames.Faces {
             Snap();
 
             Sprite sprite = Sprite.Create(
-                _lastFaceSprite,
+                _lastFaceTexture,
                 new Rect(0, 0, 1024, 1024),
                 new Vector2(0.5f, 0.5f),
                 250
@@ -60,10 +60,10 @@ namespace MiniGames.Faces {
         void Snap() {
             RenderTexture.active = cam.targetTexture;
 
-            _lastFaceSprite = new Texture2D(1024, 1024);
-            _lastFaceSprite.filterMode = FilterMode.Bilinear;
-            _lastFaceSprite.ReadPixels(new Rect(0, 0, 1024, 1024), 0, 0);
-            _lastFaceSprite.Apply();
+            _lastFaceTexture = new Texture2D(1024, 1024);
+            _lastFaceTexture.filterMode = FilterMode.Bilinear;
+            _lastFaceTexture.ReadPixels(new Rect(0, 0, 1024, 1024), 0, 0);
+            _lastFaceTexture.Apply();
         }
 
         public Face GetFace(string drawingFaceData) {
@@ -90,7 +90,7 @@ namespace MiniGames.Faces {
             // The "000#" format pads to four digits, so image 7 becomes "Face_0007.png".
             string filePath = Application.dataPath + "/../Saves/" + "Face_" + imageNum.ToString("000#") + ".png";
             Directory.CreateDirectory(Application.dataPath + "/../Saves/");
-            File.WriteAllBytes(filePath, _lastFaceSprite.EncodeToPNG());
+            File.WriteAllBytes(filePath, _lastFaceTexture.EncodeToPNG());
 
             // The counter goes up only after the write succeeds, so a failed write does not skip a
             // number.
