@@ -98,9 +98,7 @@ namespace MiniGames.Fishing
 
                 if (angle < angleLimit)
                 {
-                    Vector3 point = Vector3.Lerp(_points[i], (_points[i - 1] + _points[i + 1]) / 2, angleLerp);
-
-                    _points[i] = point;
+                    _points[i] = Vector3.Lerp(_points[i], (_points[i - 1] + _points[i + 1]) / 2, angleLerp);
                 }
             }
 
