@@ -33,13 +33,13 @@ namespace MiniGames.Squirrel
         {
             _spriteRenderer.material = MaterialHolder.instance.spriteLighten;
             // Uses the same 200 grey tint as the part and maker highlights.
-            _spriteRenderer.color = new Color32((byte)200, (byte)200, (byte)200, (byte)255);
+            _spriteRenderer.color = new Color32(200, 200, 200, 255);
         }
 
         void UnHighlight()
         {
             _spriteRenderer.material = MaterialHolder.instance.spriteDefault;
-            _spriteRenderer.color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+            _spriteRenderer.color = new Color32(255, 255, 255, 255);
         }
     }
 }

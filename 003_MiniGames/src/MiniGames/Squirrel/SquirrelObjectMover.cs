@@ -82,7 +82,7 @@ namespace MiniGames.Squirrel
             for (var i = 0; i < spriteRenderers.Length; i++)
             {
                 spriteRenderers[i].material = MaterialHolder.instance.spriteLighten;
-                spriteRenderers[i].color = new Color32((byte)200, (byte)200, (byte)200, (byte)255);
+                spriteRenderers[i].color = new Color32(200, 200, 200, 255);
             }
         }
 
@@ -91,7 +91,7 @@ namespace MiniGames.Squirrel
             for (var i = 0; i < spriteRenderers.Length; i++)
             {
                 spriteRenderers[i].material = MaterialHolder.instance.spriteDefault;
-                spriteRenderers[i].color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+                spriteRenderers[i].color = new Color32(255, 255, 255, 255);
             }
         }
         

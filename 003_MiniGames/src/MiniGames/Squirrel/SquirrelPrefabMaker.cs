@@ -60,7 +60,7 @@ public class SquirrelPrefabMaker : MonoBehaviour
         for (var i = 0; i < spriteRenderers.Length; i++)
         {
             spriteRenderers[i].material = MaterialHolder.instance.spriteLighten;
-            spriteRenderers[i].color = new Color32((byte)200, (byte)200, (byte)200, (byte)255);
+            spriteRenderers[i].color = new Color32(200, 200, 200, 255);
         }
     }
 
@@ -69,7 +69,7 @@ public class SquirrelPrefabMaker : MonoBehaviour
         for (var i = 0; i < spriteRenderers.Length; i++)
         {
             spriteRenderers[i].material = MaterialHolder.instance.spriteDefault;
-            spriteRenderers[i].color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+            spriteRenderers[i].color = new Color32(255, 255, 255, 255);
         }
     }
 }
