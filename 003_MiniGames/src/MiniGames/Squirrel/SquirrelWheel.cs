@@ -12,22 +12,22 @@ namespace MiniGames.Squirrel {
 
         public bool bootWheel;
         
-        private float theNumber;
+        private float angleOffset;
         private void Update() {
             if (!bootWheel) {
                 // How far the wheel is from the target's angle, folded into a 45° period (180° for
                 // the boot wheel). The offset is scaled by catchUpSpeed and taken off the motor
                 // speed.
-                theNumber = Mathf.Repeat(wheelRigidbody.rotation - targetRigidbody.rotation + 22.5f, 45f) - 22.5f;
+                angleOffset = Mathf.Repeat(wheelRigidbody.rotation - targetRigidbody.rotation + 22.5f, 45f) - 22.5f;
             }
             else {
-                theNumber = Mathf.Repeat(wheelRigidbody.rotation - targetRigidbody.rotation + 90f, 180f) - 90;
+                angleOffset = Mathf.Repeat(wheelRigidbody.rotation - targetRigidbody.rotation + 90f, 180f) - 90;
             }
 
-            theNumber *= catchUpSpeed;
+            angleOffset *= catchUpSpeed;
 
             var m = wheelJoint.motor;
-            m.motorSpeed = targetSpeed - theNumber;
+            m.motorSpeed = targetSpeed - angleOffset;
             wheelJoint.motor = m;
         }
     }
