@@ -48,8 +48,8 @@ namespace MiniGames.Squirrel {
                     // is skipped but the next drop time still advances.
                     Collider2D[] overlap = new Collider2D[2];
 
-                    int val = Physics2D.OverlapCollider(ballFinder, obstructFilter, overlap);
-                    if (val < 2) {
+                    int overlapCount = Physics2D.OverlapCollider(ballFinder, obstructFilter, overlap);
+                    if (overlapCount < 2) {
                         SpawnBall();
                     }
 
