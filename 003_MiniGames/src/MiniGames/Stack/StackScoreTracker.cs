@@ -65,7 +65,7 @@ namespace MiniGames.Stack
                 Audio.Event("gelkStack_stackShake");
                 // The ping pitch follows the counter, so each card added to the pile pings higher;
                 // a counter of 0 only resets the pitch, with no ping.
-                Audio.Rtpc("gelkStack_stackPingPitch", (float)gameCode.gelkStackCounter);
+                Audio.Rtpc("gelkStack_stackPingPitch", gameCode.gelkStackCounter);
                 Audio.Event("gelkStack_stackPing");
             }
             else if (gameCode.gelkStackCounter == 0)
