@@ -96,8 +96,8 @@ namespace MiniGames
             // Get barCounter
             float newInHyperMeasureTime = 0;
 
-            AKRESULT aKRESULT = AkSoundEngine.GetPlayingSegmentInfo(_playingId, _segmentInfo);
-            if (aKRESULT == AKRESULT.AK_Success)
+            AKRESULT result = AkSoundEngine.GetPlayingSegmentInfo(_playingId, _segmentInfo);
+            if (result == AKRESULT.AK_Success)
             {
                 // Position in ms becomes seconds, divided by bar length. Example: 5000 ms at 2 s
                 // per bar is 2.5, which gives 0.5.
@@ -120,7 +120,7 @@ namespace MiniGames
             }
             else if (DEBUG)
             {
-                Debug.LogWarning($"AKRESULT was {aKRESULT}");
+                Debug.LogWarning($"AKRESULT was {result}");
             }
 
             // check for reactions
