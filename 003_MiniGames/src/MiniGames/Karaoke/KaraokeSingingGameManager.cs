@@ -44,13 +44,13 @@ namespace MiniGames.Karaoke
             // Waits one full bar after the music starts, so the first line of dialogue lands on
             // the beat grid.
             yield return new WaitUntil(() => singingReactorRepeater.barCounter >= (1));
-            int beatcounting = singingReactorRepeater.hyperMeasureCount;
+            int hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             DialogueElk.instance.dialogueRunner.StartDialogue("DreamSinging1");
 
             // Plus one: singing starts two hypermeasure boundaries later, which leaves time for
             // the intro line.
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting + 1);
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure + 1);
 
             singingReactorRepeater.SetSinging(true);
 
@@ -59,12 +59,12 @@ namespace MiniGames.Karaoke
             // least one note has been sung.
             yield return new WaitUntil(() => singingReactorRepeater.barCounter % singingReactorRepeater.barsInHyperMeasure == singingReactorRepeater.barsInHyperMeasure - 2);
             singingReactorRepeater.FinishTutorial();
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
-            // beatcounting is refreshed before every wait so each wait covers exactly one new
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
+            // hypermeasure is refreshed before every wait so each wait covers exactly one new
             // hypermeasure.
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting);
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure);
 
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
             singingReactorRepeater.SetSinging(false);
             DialogueUIElk.instance.Next();
             // The one-frame yield lets the dialogue advance before the face is turned back toward
@@ -72,25 +72,25 @@ namespace MiniGames.Karaoke
             yield return null;
             _frigg.face.LookAt(_beth.dialogueAgent.lookAt.transform);
             DialogueElk.instance.dialogueRunner.StartDialogue("DreamSinging2");
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting);
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure);
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             singingReactorRepeater.SetSinging(true);
             DialogueUIElk.instance.Next();
             yield return null;
             _frigg.face.LookAt(_beth.dialogueAgent.lookAt.transform);
 
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting);
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure);
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             singingReactorRepeater.SetSinging(false);
             DialogueElk.instance.dialogueRunner.StartDialogue("DreamSinging3");
 
             Debug.Log("Main hypermeasure 1");
 
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting );
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure );
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             singingReactorRepeater.SetSinging(true);
             DialogueUIElk.instance.Next();
@@ -99,8 +99,8 @@ namespace MiniGames.Karaoke
 
             
 
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting );
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure );
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             singingReactorRepeater.SetSinging(false);
             yield return null;
@@ -110,52 +110,52 @@ namespace MiniGames.Karaoke
 
             Debug.Log("Main hypermeasure 1" );
 
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting );
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure );
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             singingReactorRepeater.SetSinging(true);
 
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting );
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure );
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             singingReactorRepeater.SetSinging(false);
             yield return null;
 
             Debug.Log("Main hypermeasure 1" );
 
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting );
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure );
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             singingReactorRepeater.SetSinging(true);
 
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting );
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure );
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             singingReactorRepeater.SetSinging(false);
             yield return null;
             
             Debug.Log("Main hypermeasure 1" );
 
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting );
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure );
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             singingReactorRepeater.SetSinging(true);
 
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting );
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure );
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             singingReactorRepeater.SetSinging(false);
             yield return null;
 
             Debug.Log("Main hypermeasure 2" );
 
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting );
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure );
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
 
             singingReactorRepeater.SetSinging(true);
 
-            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > beatcounting );
-            beatcounting = singingReactorRepeater.hyperMeasureCount;
+            yield return new WaitUntil(() => singingReactorRepeater.hyperMeasureCount > hypermeasure );
+            hypermeasure = singingReactorRepeater.hyperMeasureCount;
             
             singingReactorRepeater.SetSinging(false);
 
