@@ -356,10 +356,10 @@ namespace MiniGames.Kill
 
             // Back slots get lower sibling indexes, so slot 0 (index 3) draws on top and slot 3
             // (index 0) draws at the bottom.
-            toolCard.transform.SetSiblingIndex(SetCardPosition(toolCard.cardPosition));
+            toolCard.transform.SetSiblingIndex(SiblingIndexForPosition(toolCard.cardPosition));
         }
 
-        private int SetCardPosition(int positionIn) {
+        private int SiblingIndexForPosition(int positionIn) {
             // Only holds for exactly four card slots.
             return 3 - positionIn;
         }
