@@ -14,7 +14,7 @@ namespace MiniGames.What
         public GameObject redArrow;
         public float cyoteTime;
         private float _offTime;
-        private float epo = 10;
+        private float _growMultiplier = 10;
 
         public Vector2 direction { get; private set; }
 
@@ -83,17 +83,17 @@ namespace MiniGames.What
         {
             if (isOn)
             {
-                // epo grows by one each frame while held, so the growth speeds up the longer it
-                // charges. It resets to 10 on release.
-                epo += 1;
+                // _growMultiplier grows by one each frame while held, so the growth speeds up the
+                // longer it charges. It resets to 10 on release.
+                _growMultiplier += 1;
                 _offTime = 0;
-                length += Time.deltaTime * ((growSpeed * 3.5f) * epo);
+                length += Time.deltaTime * ((growSpeed * 3.5f) * _growMultiplier);
                 // The length is a 0 to 1 value used for the arrow scale and the charge RTPC.
                 length = Mathf.Clamp01(length);
             }
             else
             {
-                epo = 10;
+                _growMultiplier = 10;
                 _offTime += Time.deltaTime;
                 
                 // The charge survives brief releases shorter than cyoteTime, then drops to zero.
