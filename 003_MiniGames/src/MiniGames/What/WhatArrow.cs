@@ -42,8 +42,7 @@ namespace MiniGames.What
                     direction = dir;
                     // With keyboard controls, the aim sways up to 25 degrees times the curve value
                     // over time. keyboardLock freezes the aim in place.
-                    Vector2 keyDir = Quaternion.AngleAxis(keyboardCurve.Evaluate(Time.time) * 25, new Vector3(0, 0, 1)) * (Vector3)direction;
-                    direction = keyDir;
+                    direction = Quaternion.AngleAxis(keyboardCurve.Evaluate(Time.time) * 25, new Vector3(0, 0, 1)) * direction;
                     transform.up = direction;
                 }
             }
