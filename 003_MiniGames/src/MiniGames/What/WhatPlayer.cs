@@ -45,7 +45,7 @@ namespace MiniGames.What
             input = new Vector2(ReInput.players.GetPlayer(0).GetAxisRaw("HorizontalL"), ReInput.players.GetPlayer(0).GetAxisRaw("VerticalL"));
             if (input.magnitude > deadzone && currentGolfable != null)
             {
-                arrow.Set(input, (Vector2)currentGolfable.transform.position);
+                arrow.Set(input, currentGolfable.transform.position);
             }
             else
             {
@@ -197,19 +197,19 @@ namespace MiniGames.What
                 currentGolfable = null;
                 // Reloading: a new hidden projectile is spawned under the shooter position and
                 // becomes the next ball to hit.
-                GameObject temp = Instantiate(shooterObject, shooterPosition.position, Quaternion.Euler(0, 0, 0), shooterPosition);
-                shotObjects.Add(temp.gameObject);
+                GameObject projectile = Instantiate(shooterObject, shooterPosition.position, Quaternion.Euler(0, 0, 0), shooterPosition);
+                shotObjects.Add(projectile.gameObject);
 
-                currentGolfable = temp.GetComponent<WhatGolfable>();
+                currentGolfable = projectile.GetComponent<WhatGolfable>();
                 currentGolfable.gameObject.SetActive(false);
                 currentGolfable._camera = currentCamera;
 
                 //Destroy bullets after 10 have been made
                 if(shotObjects.Count > 10)
                 {
-                    GameObject pid = shotObjects[0];
+                    GameObject oldestShot = shotObjects[0];
                     shotObjects.RemoveAt(0);
-                    Destroy(pid);
+                    Destroy(oldestShot);
                 }
             }
 
