@@ -130,9 +130,9 @@ namespace MiniGames.What
 
 
             // Anything other than a joystick counts as keyboard.
-            bool damnCondition = (ControlsManager.instance.currentControlType != ControllerType.Joystick);
-            arrow.keyboardControls = damnCondition;
-            player.keyboardControls = damnCondition;
+            bool useKeyboard = (ControlsManager.instance.currentControlType != ControllerType.Joystick);
+            arrow.keyboardControls = useKeyboard;
+            player.keyboardControls = useKeyboard;
 
             if (DebugControls.isDeveloperOrEditor && Input.GetKeyDown(KeyCode.F))
             {
