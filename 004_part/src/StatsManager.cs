@@ -50,11 +50,11 @@ public class StatsManager : MonoBehaviour
             Debug.LogError("Cannot set stat. Stats manager not initialized");
         }
 
-        Stat statStat = GetStat(statSO);
-        statStat.value = value;
+        Stat stat = GetStat(statSO);
+        stat.value = value;
 
-        _statInterface.UpdateStat(statStat);
-        onStatUpdated?.Invoke(statStat);
+        _statInterface.UpdateStat(stat);
+        onStatUpdated?.Invoke(stat);
     }
 
 
