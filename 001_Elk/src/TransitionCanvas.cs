@@ -65,15 +65,6 @@ public class TransitionCanvas : MonoBehaviour
         // to the default.
         _currentTransition = customTransition ? customTransition : defaultTransition;
 
-        if (_currentTransition.transitionType == TransitionType.none) {
-            // Nothing is shown, but the custom transition is still used up once its locks are gone.
-            isInUse = true;
-            yield return new WaitWhile(() => LockManager.CheckLock(LockManager.LockType.transition));
-            isInUse = false;
-            customTransition = null;
-            yield break;
-        }
-
         isInUse = true;
 
         // Starts from the transition colour at zero alpha so the fade-in only changes alpha.
@@ -85,6 +76,10 @@ public class TransitionCanvas : MonoBehaviour
 
         switch (_currentTransition.transitionType)
         {
+            case TransitionType.none:
+                // Nothing is shown, but the custom transition is still used up once its locks are gone.
+                yield return new WaitWhile(() => LockManager.CheckLock(LockManager.LockType.transition));
+                break;
             case TransitionType.normal:
                 yield return TransitionNormalCr();
                 break;
