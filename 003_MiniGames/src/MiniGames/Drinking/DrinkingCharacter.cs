@@ -88,7 +88,6 @@ namespace MiniGames.Drinking {
 			onBeat = delegate { isReady = true; DrinkingGameController.OnBeat -= onBeat; };
 			DrinkingGameController.OnBeat += onBeat;
 			yield return new WaitUntil(()=>isReady);
-			DrinkingGameController.OnBeat -= onBeat;
 
 			_character.SetAnimationInt("DrinkingGame", 5);
 			// This is null when nothing was revealed since the last reset.

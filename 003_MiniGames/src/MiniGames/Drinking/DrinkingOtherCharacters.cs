@@ -85,7 +85,6 @@ namespace MiniGames.Drinking
             onBeat = () => { isReady = true; DrinkingGameController.OnBeat -= onBeat; };
             DrinkingGameController.OnBeat += onBeat;
             yield return new WaitUntil(() => isReady);
-            DrinkingGameController.OnBeat -= onBeat;
 
             foreach (var npcCharacter in _characters)
             {
